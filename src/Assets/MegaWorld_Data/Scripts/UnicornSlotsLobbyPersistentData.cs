@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class UnicornSlotsLobbyPersistentData : MonoBehaviour 
+{
+	public float _lastScrollAreaPosition = 0f;
+	
+	void Start () 
+	{
+		_lastScrollAreaPosition = 0f;
+	}
+    void Update () 
+    {
+	
+	}
+}

@@ -1,0 +1,6 @@
+public class BonusResult
+{
+    public long bonusWin;
+    public int bonusScore;
+    public int bonusMultiplier;
+}

@@ -1,0 +1,80 @@
+using UnityEngine;
+using MelriRia;
+
+public class LoadingManager
+{
+
+    public static LoadingManager instance;
+
+    private bool shouldInstantiate = false;
+
+    // loading screen
+    private MelriRia.LoadingScreen loadingScreen;
+    private GameObject loadingObjectInstance;
+
+    private IStageLoader stageLoader;
+
+    private string resourceRequestTag = string.Empty;
+
+    public LoadingManager() { }
+
+    public static LoadingManager sharedManager()
+    {
+        if (instance == null)
+        {
+            instance = new LoadingManager();
+        }
+        return instance;
+    }
+
+    public void setResourceRequestTag(string resourceRequestTag)
+    {
+        this.resourceRequestTag = resourceRequestTag;
+    }
+
+    public void startLoading(float timeout, string loadingText)
+    {
+        if (!shouldInstantiate)
+        {
+            GameObject loadingObject = ResourceManager.sharedManager.LoadPrefab("LoadingScreen", resourceRequestTag);
+            loadingObjectInstance = Object.Instantiate(loadingObject) as GameObject;
+            loadingScreen = loadingObjectInstance.GetComponent<MelriRia.LoadingScreen>();
+            loadingScreen.timeout = timeout;
+            loadingScreen.LoadingText = loadingText;
+            loadingScreen.onTimeout += LoadingScreenTimeouted;
+
+            shouldInstantiate = true;
+        }
+    }
+
+    private IStageLoader instantiateStageLoader(string requestTag)
+    {
+        GameObject stageLoaderPrefab = ResourceManager.sharedManager.LoadPrefab("StageLoader", requestTag);
+        GameObject stageLoaderObject = Object.Instantiate(stageLoaderPrefab) as GameObject;
+        IStageLoader toReturn = (IStageLoader)stageLoaderObject.GetComponent(typeof(IStageLoader));
+        return toReturn;
+    }
+
+    public void LoadStage(string requestTag, string stageName, StageOpenTriggerType triggerType)
+    {
+        IStageLoader temp = instantiateStageLoader(requestTag);
+        temp.LoadStage(stageName, triggerType);
+        stageLoader = temp;
+    }
+
+    public void stopLoading()
+    {
+        if (shouldInstantiate)
+        {
+            Object.DestroyImmediate(loadingObjectInstance);
+            shouldInstantiate = false;
+        }
+    }
+
+    private void LoadingScreenTimeouted()
+    {
+        stopLoading();
+    }
+
+
+}

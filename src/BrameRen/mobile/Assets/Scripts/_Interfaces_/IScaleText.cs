@@ -1,0 +1,4 @@
+public interface IScaledText
+{
+    void ScaleText();
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace MelriRia
+{
+    public interface IExperienceGainAnimation
+    {
+        void ShowExperienceGainAnimation(float percent, Action onEnd);
+    }
+
+}

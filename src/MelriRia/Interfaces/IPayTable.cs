@@ -1,0 +1,7 @@
+public interface IPayTable
+{
+    int[][] tableData { get; }
+
+    int lowPayoutThreshold { get; }
+    int highPayoutThreshold { get; }
+}

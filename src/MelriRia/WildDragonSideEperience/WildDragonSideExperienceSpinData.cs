@@ -1,0 +1,15 @@
+namespace MelriRia
+{
+	public class WildDragonSideExperienceSpinData : ISideExperienceSymbolData
+	{
+
+
+		public WildDragonSideExperienceSpinData() {}
+
+		public SideExperienceDataType type {
+			get {
+				return SideExperienceDataType.WILD_DRAGON_EXPERIENCE;
+			}
+		}
+	}
+}

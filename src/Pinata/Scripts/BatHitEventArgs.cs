@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class BatHitEventArgs :System.EventArgs
+{
+	public Vector2 HitPosition;
+}

@@ -1,0 +1,8 @@
+namespace NativeDialogModes
+{
+    public enum eModes
+    {
+        WEBVIEW_DIALOG_MODE,
+        FAST_APP_SWITCH_SHARE_DIALOG
+    }
+}

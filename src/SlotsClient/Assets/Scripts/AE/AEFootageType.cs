@@ -1,0 +1,5 @@
+public enum AEFootageType
+{
+    SolidSource,
+    FileSource
+}

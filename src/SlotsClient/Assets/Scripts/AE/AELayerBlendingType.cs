@@ -1,0 +1,5 @@
+public enum AELayerBlendingType
+{
+    NORMAL,
+    ADD
+}

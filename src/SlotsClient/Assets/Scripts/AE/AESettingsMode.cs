@@ -1,0 +1,5 @@
+public enum AESettingsMode
+{
+    Simple,
+    Advanced
+}

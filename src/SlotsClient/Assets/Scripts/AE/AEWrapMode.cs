@@ -1,0 +1,5 @@
+public enum AEWrapMode
+{
+    Once,
+    Loop
+}

@@ -1,0 +1,18 @@
+public interface ITextComponent
+{
+	string text
+	{
+		get;
+		set;
+	}
+
+    UnityEngine.GameObject gameObject
+    {
+        get;
+    }
+
+	UnityEngine.Transform transform
+	{
+		get;
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using MelriRia;
+
+namespace MelriRia
+{
+    public enum FixedOptionBonusType
+    {
+        Roullette
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+
+public interface ISideExperienceDirector
+{
+    IWin getExperienceWin(ISpinResult spinResult);
+}

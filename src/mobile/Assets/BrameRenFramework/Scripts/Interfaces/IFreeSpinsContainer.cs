@@ -1,0 +1,13 @@
+using UnityEngine;
+
+
+
+
+namespace MelriRia
+{
+    public interface IFreeSpinsContainer
+    {
+        void setFreeSpins(int freeSpins);
+        void setPosition(Vector3 position);
+    }
+}

@@ -1,0 +1,10 @@
+using ReelMachine;
+using System.Collections.Generic;
+
+namespace MelriRia
+{	
+	public interface IResultGeneretorComponent
+	{
+		List<BonusResultEntry> generate(int bonusScore);
+	}
+}

@@ -1,0 +1,10 @@
+namespace MelriRia
+{
+using UnityEngine;
+
+public enum BonusEntryType
+{
+    DecimalValue,
+    EnumValue, 
+}
+}

@@ -1,0 +1,7 @@
+namespace MelriRia
+{
+    public interface IMachineData
+    {
+        long Jackpot { get;}
+    }
+}
