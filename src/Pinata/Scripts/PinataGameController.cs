@@ -63,7 +63,7 @@ public class PinataGameController : AbstractPresetScoreBonus {
 		_bonusResults = generator.GenerateBonusResults(_scoreAmount,MAXIMUM_BONUS_ENTRIES,LOWEST_BONUS_DENOMINATOR);
 		string resultString = string.Empty;
 		foreach(BonusResultEntry entry in _bonusResults) {
-			if(entry.EntryType == BonusResultEntry.BonusResultEntryType.Score) {
+			if(entry.EntryType == BonusEntryType.DecimalValue) {
 				resultString += (int)entry.EntryValue + ", ";
 			}
 		}

@@ -32,7 +32,7 @@ public class LocalisedITextComponent : MonoBehaviour, ILocalisedText
 	
 	private void OnEnable()
 	{
-		MelriRia.ResourceManager.sharedManager.onLanguageChange += HandleOnChangeLanguage;
+		ResourceManager.sharedManager.onLanguageChange += HandleOnChangeLanguage;
 	}
 	
 	void HandleOnChangeLanguage (object sender, System.EventArgs e)
@@ -42,7 +42,7 @@ public class LocalisedITextComponent : MonoBehaviour, ILocalisedText
 	
 	private void OnDisable()
 	{
-		MelriRia.ResourceManager.sharedManager.onLanguageChange -= HandleOnChangeLanguage;
+		ResourceManager.sharedManager.onLanguageChange -= HandleOnChangeLanguage;
 	}
 	
 	private void TranslateText ()

@@ -29,7 +29,7 @@ public class LocalisedText : MonoBehaviour, ILocalisedText
 	
 	private void OnEnable()
 	{
-		MelriRia.ResourceManager.sharedManager.onLanguageChange += HandleOnChangeLanguage;
+		ResourceManager.sharedManager.onLanguageChange += HandleOnChangeLanguage;
 	}
 	
 	void HandleOnChangeLanguage (object sender, System.EventArgs e)
@@ -39,7 +39,7 @@ public class LocalisedText : MonoBehaviour, ILocalisedText
 	
 	private void OnDisable()
 	{
-		MelriRia.ResourceManager.sharedManager.onLanguageChange -= HandleOnChangeLanguage;
+		ResourceManager.sharedManager.onLanguageChange -= HandleOnChangeLanguage;
 	}
 	
 	public void SetText(string newEnglishText)

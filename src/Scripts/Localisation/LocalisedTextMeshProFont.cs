@@ -63,12 +63,12 @@ public class LocalisedTextMeshProFont : MonoBehaviour
 	//update the font whenever the language changes
 	private void OnEnable ()
 	{
-		MelriRia.ResourceManager.sharedManager.onLanguageChange += HandleOnChangeLanguage;
+		ResourceManager.sharedManager.onLanguageChange += HandleOnChangeLanguage;
 	}
 
 	private void OnDisable ()
 	{
-		MelriRia.ResourceManager.sharedManager.onLanguageChange -= HandleOnChangeLanguage;
+		ResourceManager.sharedManager.onLanguageChange -= HandleOnChangeLanguage;
 	}
 
 	//CJK languages

@@ -656,11 +656,15 @@ public class AdManager : MonoBehaviour {
             if (adNetworksDictionary.ContainsKey(adNeworksPriortyByPlacement_element))
             {
                 AdNetwork adNetwork = adNetworksDictionary[adNeworksPriortyByPlacement_element];
-                if (adNetwork.IsInterstitialLoaded(placement))
+                adNetwork.ShowInterstitial(placement);
+                while (adNetwork.IsInterstitialBeingProcessed(placement))
+                {
+                    yield return null;
+                }
+                if (adNetwork.IsInterstitialDisplayed(placement))
                 {
                     LogManager.sharedManager.Log("Interstial Ad Show Start: " + adNeworksPriortyByPlacement[index].ToString() + "---Placement: " + placement);
                     AnalyticsManager.sharedManager().logEvent("Interstial Ad Show Start: " + adNeworksPriortyByPlacement[index].ToString() + "---Placement: " + placement);
-                    adNetwork.ShowInterstitial(placement);
                     break;
                 }
             }

@@ -282,12 +282,12 @@ namespace MelriRia.Bonuses
                 BonusResultEntry entry = testBonusResult[i];
                 if (entry.EntryType == BonusEntryType.EnumValue)
                 {
-                    if (entry.EntryValue == (Int32)BonusEnumValues.Repeat)
+                    if ((Int32)entry.EntryValue == (Int32)UnlimitedLengthEnum.AGAIN)
                     {
                         currentResult.Enqueue(new CardData(0, CardType.AGAIN));
                     }
                 }
-                else if (entry.EntryType == BonusEntryType.ScoreValue)
+                else if (entry.EntryType == BonusEntryType.DecimalValue)
                 {
                     currentResult.Enqueue(new CardData((Int32)entry.EntryValue, CardType.SCORE));
                 }

@@ -14,7 +14,7 @@ using MelriRia;
 
         OnFailure failureDelegate;
 
-        public static readonly string HOST_MELRIRIA = "game-server.example";
+        public static readonly string HOST_MELRIRIA = System.Environment.GetEnvironmentVariable("MELRIRIA_SERVER_HOST") ?? "game-server.example";
 
 		WWWForm form = new WWWForm();
 		

@@ -3,7 +3,6 @@ using System.Collections;
 using UnityEngine;
 using System.Collections.Generic;
 using MelriRia;
-using Reel;
 
 public class SpinDirector : MonoBehaviour {
 	public delegate void spinStartCallback(ISpinResult spinResult);

@@ -198,6 +198,7 @@ namespace MelriRia
 
 		public void Awake()
 		{
+			Deserialize();
 			data.heightConfiguration.setHasJackpot(data.jackpotConfiguration.hasJackpot);
 			data.heightConfiguration.setMachineType(data.machineType);
 		}

@@ -213,7 +213,7 @@ namespace  MelriRia.Bonuses
 
 			for (int i=0;i<results.Count;i++) 
 			{
-				if (results[i].EntryType == BonusEntryType.Score)
+				if (results[i].EntryType == BonusEntryType.DecimalValue)
 				{
 					_winAmounts.Add((int)results[i].EntryValue);
 				}

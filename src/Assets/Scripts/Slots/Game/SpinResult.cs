@@ -31,6 +31,7 @@ public class SpinResult : ISpinResult
     public int lowPayoutThreshold { get; set; }
     public int highPayoutThreshold { get; set; }
     public long sideExperincesWins { get; set; }
+    public long sideBetReturn { get; set; }
 
     /** Constructor */
     public SpinResult(MelriRia.ResultSet resultSet)

@@ -197,7 +197,7 @@ namespace MelriRia.Bonuses {
             Queue<CookieData> adaptedResults = new Queue<CookieData>();
 
             for (int i = 0; i < results.Count; i++) {
-                if (results[i].EntryType == BonusResultEntry.BonusEntryType.SCORE) {
+                if (results[i].EntryType == BonusEntryType.DecimalValue) {
                     CookieData cookieData = new CookieData((int)results[i].EntryValue, CookieType.SCORE);
                     adaptedResults.Enqueue(cookieData);
                 } else {

@@ -187,6 +187,8 @@ public class CascadingSpinResult : ISpinResult
         set { _sideExperincesWins = value; }
     }
 
+    public long sideBetReturn { get; set; }
+
     public CascadingSpinResult(ResultSet resultSet)
     {
         this.spinResultType = SPIN_RESULT_TYPE.CASCADE;

@@ -5,6 +5,7 @@ namespace MelriRia
 {
     public enum FixedOptionBonusType
     {
-        Roullette
+        Roullette,
+        FIXED_OPTION_BONUS_TYPE_1 = Roullette
     }
 }

@@ -1,10 +1,8 @@
 using UnityEngine;
 using System.Collections;
-using unityquake.emulator;
 using System.Collections.Generic;
 using System.Linq;
 
-using Holoville.HOTween;
 
 namespace MelriRia.Bonuses
 {

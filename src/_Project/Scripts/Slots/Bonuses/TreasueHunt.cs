@@ -3,9 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using UnityEngine;
-using UnityEngine.UI;
 
-using Holoville.HOTween;
 
 
 namespace MelriRia.Bonuses
@@ -308,13 +306,13 @@ namespace MelriRia.Bonuses
 			for(int i = 0; i < results.Count; i++)
 			{
 				var res = results[i];
-				if (res.EntryType == BonusEntryType.NumValue)
+				if (res.EntryType == BonusEntryType.DecimalValue)
 				{
 					treasueResult.Enqueue(new TreasureData((int)res.EntryValue, TreasureType.SCORE));
 				}
 				else if (res.EntryType == BonusEntryType.EnumValue)
 				{
-					if ((int)res.EntryValue == (int)UnlimitedLengthWithInventoryBonusResultsGenerator.BonusResultItemType.AgainResultItem)
+					if ((int)res.EntryValue == (int)UnlimitedLengthEnum.AGAIN)
 					{
 						treasueResult.Enqueue(new TreasureData(0, TreasureType.AGAIN));
 					}

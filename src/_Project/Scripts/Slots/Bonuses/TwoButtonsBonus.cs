@@ -1,7 +1,5 @@
 using System;
-using Holoville.HOTween;
 using UnityEngine;
-using UI;
 
 namespace MelriRia.Bonuses
 {

@@ -1,4 +1,3 @@
-using ReelMachine;
 using System.Collections.Generic;
 
 namespace MelriRia

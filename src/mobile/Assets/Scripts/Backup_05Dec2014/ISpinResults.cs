@@ -33,6 +33,7 @@ public interface  ISpinResult
     int highPayoutThreshold { get; set; }
 
     long sideExperincesWins { get; set; }
+    long sideBetReturn { get; set; }
 
     bool shouldDisplayFlyingSack { get; set; }
     

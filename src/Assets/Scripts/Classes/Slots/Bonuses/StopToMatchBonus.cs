@@ -201,7 +201,7 @@ namespace MelriRia.Bonuses
             List<int> bonusGeneratedResultList = new List<int>();
             foreach (BonusResultEntry bonusResultEntry in bonusGeneratedResult)
             {
-                if (bonusResultEntry.EntryType == BonusResultEntry.EntryTypes.Win)
+                if (bonusResultEntry.EntryType == BonusEntryType.DecimalValue)
                 {
                     bonusGeneratedResultList.Add((int) bonusResultEntry.EntryValue);
                 }

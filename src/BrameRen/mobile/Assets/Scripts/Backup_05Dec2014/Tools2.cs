@@ -108,7 +108,7 @@ public static class Tools
        }
    }
    
-   public static void disableButton(tk2dUIItem targetButton, string disabledSpriteName)
+   public static void disableButton(tk2dUIItem targetButton, string disabledSpriteName = null)
    {
        if (targetButton == null)
        {
@@ -130,7 +130,7 @@ public static class Tools
       return result;
    }
    
-   public static void enableButton(tk2dUIItem targetButton, string enabledSpriteName)
+   public static void enableButton(tk2dUIItem targetButton, string enabledSpriteName = null)
    {
         if (targetButton == null)
        {
@@ -139,7 +139,8 @@ public static class Tools
        
        targetButton.enabled = true;
        tk2dTextMesh[] textElements = targetButton.GetComponentsInChildren<tk2dTextMesh>();
-       replaceSprite(targetButton, enabledSpriteName);
+       if (enabledSpriteName != null)
+           replaceSprite(targetButton, enabledSpriteName);
        
        foreach (tk2dTextMesh currentTextElement in textElements)
        {

@@ -13,7 +13,7 @@ public class LineAnimator
 {
 	public const float LINE_ANIMATION_DURATION = 0.7f;
 	public const float AUTO_SPIN_LINE_ANIMATION_DURATION = 0.5f;
-	public static readonly float k_LineWidth = Screen.width/50;
+	public static readonly float k_LineWidth = UnityEngine.Screen.width/50;
 	private readonly int k_DefaultOrderInLayer = 2;
 
 	private LineDefinitions m_LineDefinitions;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace MelriRia
 {
@@ -437,7 +436,7 @@ namespace MelriRia
 			this.setStickyWildEffects();
 			if (this.gainAnimation != null)
 			{
-				float target = (float)spinResult.score / LevelComponent.getLevelUpNeededScore(this.player.getLevel());
+				float target = (float)(spinResult.score / LevelComponent.getLevelUpNeededScore(this.player.getLevel()));
 				long currentScore = this.player.getScore();
 				this.gainAnimation.ShowExperienceGainAnimation(target, delegate
 				{

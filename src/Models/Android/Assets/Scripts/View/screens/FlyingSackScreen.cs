@@ -98,7 +98,7 @@ namespace MelriRia
 			m_CoinObject.transform.parent = null;
 		}
 		void endFlyMovement(float duration){
-			SoundManager.sharedManager().FadeSource(thrustSoundSource,duration*1.5f);
+			SoundManager.sharedManager().FadeSource(thrustSoundSource,duration*1.5f,0);
 			Vector3 sackEndPosition;
 			float horizontalScreenSize = (rightScreenCorner.x - leftScreenCorner.x);
 			if(isDirectionRight){

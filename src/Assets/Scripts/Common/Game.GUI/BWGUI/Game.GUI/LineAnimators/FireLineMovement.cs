@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 
-public delegate void AnimationComplete();
 public class FireLineMovement : MonoBehaviour 
 {
     public GameObject p_SelfReferance;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Interlocked.QuantumStrike.UI;
 using MelriRia;
 
 namespace MelriRia

@@ -1,0 +1,43 @@
+// The host's commands on the running game: taps on buttons, application pause, and a listing of what is on screen.
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+namespace MelriRiaHost
+{
+	public static class Commands
+	{
+		// Taps the active object at a path or with a name: its tk2d button, or its toggle.
+		public static bool Tap(string pathOrName)
+		{
+			GameObject go = GameObject.Find(pathOrName);
+			tk2dUIItem item = go == null ? null : go.GetComponent<tk2dUIItem>();
+			if (item == null)
+				return false;
+			item.SimulateClick();
+			return true;
+		}
+
+		// Sends OnApplicationPause to every behaviour, as Unity does when the app goes to the background and back.
+		public static void Pause(bool paused)
+		{
+			foreach (GameObject go in Engine.Objects.Where(g => g.activeInHierarchy))
+				go.SendMessage("OnApplicationPause", paused, SendMessageOptions.DontRequireReceiver);
+		}
+
+		// The active objects that show a text or can be tapped, with their paths.
+		public static string Show()
+		{
+			StringBuilder sb = new StringBuilder();
+			foreach (GameObject go in Engine.Objects.Where(g => g.activeInHierarchy))
+			{
+				string texts = string.Join(" | ", go.GetComponents<ITextComponent>().Select(t => t.text).Where(t => !string.IsNullOrEmpty(t)));
+				bool button = go.GetComponent<tk2dUIItem>() != null && go.GetComponent<tk2dUIItem>().enabled;
+				if (texts.Length > 0 || button)
+					sb.AppendLine(Engine.PathOf(go) + (button ? " [tap]" : "") + (texts.Length > 0 ? ": " + texts : ""));
+			}
+			return sb.ToString();
+		}
+	}
+}

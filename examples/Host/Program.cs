@@ -1,0 +1,60 @@
+// The host example: plays Unity's part. It starts the game server stand-in, builds the first scene,
+// then runs frames and reads commands, one a line (see README): tap, wait, key, pause, resume, show, quit.
+using System;
+using System.IO;
+using System.Linq;
+using GameServerStandIn;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+namespace MelriRiaHost
+{
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			GameServer server = GameServer.Start();
+			Environment.SetEnvironmentVariable("MELRIRIA_SERVER_HOST", server.Host);
+			Application.persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "MelriRia");
+			FirstScene.Build(args.Length > 0 ? args[0] : null);
+			Engine.Run(1);
+			Console.WriteLine("MelriRia is running (game server on " + server.Host + "). Commands: tap <object>, wait <seconds>, key <KeyCode>, pause, resume, show, quit");
+			string line;
+			while ((line = Console.ReadLine()) != null && !Application.quitRequested)
+			{
+				string[] words = line.Trim().Split(new[] { ' ' }, 2);
+				string arg = words.Length > 1 ? words[1].Trim() : "";
+				switch (words[0])
+				{
+					case "":
+						continue;
+					case "quit":
+						server.Stop();
+						return 0;
+					case "wait":
+						Engine.Run(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture));
+						break;
+					case "tap":
+						Console.WriteLine(Commands.Tap(arg) ? "tapped " + arg : "nothing to tap at " + arg);
+						break;
+					case "key":
+						Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg));
+						break;
+					case "pause":
+					case "resume":
+						Commands.Pause(words[0] == "pause");
+						break;
+					case "show":
+						Console.Write(Commands.Show());
+						break;
+					default:
+						Console.WriteLine("unknown command: " + words[0]);
+						continue;
+				}
+				Engine.Run(0.5f);
+			}
+			server.Stop();
+			return 0;
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace MelriRia
+{
+	public class MachineTableDimensions
+	{
+		public int numOfRows;
+		public int numOfColumns;
+		public List<int> reelLengths;
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace MelriRia
+{
+	[Serializable]
+	public class WinScreenPrefabNames
+	{
+		public string mainPrefab;
+		public string soundPrefab;
+	}
+}

@@ -1,0 +1,6 @@
+using MelriRia;
+
+public interface IStageLoader
+{
+    void LoadStage(string stageName, StageOpenTriggerType triggerType);
+}

@@ -1,0 +1,8 @@
+namespace MelriRia
+{
+	public interface ISideExperienceOdds
+	{
+		void Parse(JSONObject jsonObject);
+		string getOddsUniqueName();
+	}
+}

@@ -1,0 +1,7 @@
+namespace MelriRia
+{
+	public interface ISideExperienceResultData
+	{
+		SideExperienceDataType type { get; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace MelriRia
+{
+	public interface ISideExperienceSymbolData
+	{
+		SideExperienceDataType type { get; }
+	}
+}

@@ -1,0 +1,8 @@
+namespace MelriRia
+{
+	public enum StageType
+	{
+		Game,
+		Lobby
+	}
+}

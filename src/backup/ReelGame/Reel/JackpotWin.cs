@@ -1,0 +1,19 @@
+public class JackpotWin : IWin
+{
+	private long winAmount;
+
+	public JackpotWin(int winAmount)
+	{
+		this.winAmount = winAmount;
+	}
+
+	public WIN_TYPE getWinType()
+	{
+		return WIN_TYPE.JACKPOT;
+	}
+
+	public long getWinAmount()
+	{
+		return winAmount;
+	}
+}

@@ -1,0 +1,46 @@
+// Test helper: each test gets a fresh world (engine reset, its own empty PlayerPrefs); the game server stand-in runs once for all.
+using System;
+using System.IO;
+using GameServerStandIn;
+using MelriRiaHost;
+using UnityEngine.StandIn;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace MelriRia.Tests
+{
+	public static class World
+	{
+		static GameServer _server;
+
+		public static GameServer Server
+		{
+			get
+			{
+				if (_server == null)
+				{
+					_server = GameServer.Start();
+					Environment.SetEnvironmentVariable("MELRIRIA_SERVER_HOST", _server.Host);
+				}
+				return _server;
+			}
+		}
+
+		public static void Fresh()
+		{
+			Engine.Reset();
+			UnityEngine.Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "MelriRiaTests", Guid.NewGuid().ToString("N"));
+			UnityEngine.Random.InitState(1);
+		}
+
+		// The host's first scene with the given first stage, after its first second.
+		public static void Start(string firstStage)
+		{
+			Fresh();
+			Server.ToString();
+			FirstScene.Build(firstStage);
+			Engine.Run(1);
+		}
+	}
+}
