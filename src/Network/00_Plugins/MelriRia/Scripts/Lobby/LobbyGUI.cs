@@ -89,6 +89,42 @@ namespace MelriRia
             Tools.ShootCoinsAt(collectButton.transform.position, balanceText.transform.position, 2f, 20, this);
         }
 
+        public override void runStageLaunchAnimationSequence(string stageName, System.Action onComplete)
+        {
+            onComplete();
+        }
+
+        public override void runStageLockedAnimationSequence(string stageName, System.Action onComplete)
+        {
+        }
+
+        public override void SetUIStatus(bool enabled)
+        {
+            openStoreButton.enabled = enabled;
+            collectButton.setEnabled(enabled);
+            settingsButton.enabled = enabled;
+            foreach (var machine in _machines)
+            {
+                machine.button.enabled = enabled;
+            }
+        }
+
+        public override void setStageDownloadStatus(string stageName, bool isDownloading)
+        {
+        }
+
+        public override void setStageDownloadProgress(string stageName, float progress)
+        {
+        }
+
+        public override void onStageDownloadStarted(string stageName)
+        {
+        }
+
+        public override void onStageDownloadCompleted(string stageName, bool downloadSucceeded, string resultString)
+        {
+        }
+
         private void onMachineButtonPress(string machineName)
         {
             OnMachinePress(machineName);

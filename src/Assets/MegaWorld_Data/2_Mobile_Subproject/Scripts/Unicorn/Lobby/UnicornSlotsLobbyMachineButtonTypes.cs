@@ -1,0 +1,9 @@
+namespace MelriRia
+{
+	public enum UnicornSlotsLobbyMachineButtonTypes
+	{
+		MachineButton,
+		MoreGames,
+		ComingSoon
+	}
+}

@@ -1,0 +1,6 @@
+namespace MelriRia
+{
+    public class LobbyChapterDownloadProgressBar : LegendSlotsLobbyStageDownloadProgress
+    {
+    }
+}
