@@ -8,14 +8,32 @@ namespace MelriRiaHost
 {
 	public static class Commands
 	{
-		// Taps the active object at a path or with a name: its tk2d button, or its toggle.
+		// Taps the active object at a path or with a name: its tk2d button, or its toggle (an exception in the game's handler is logged, as Unity does).
 		public static bool Tap(string pathOrName)
 		{
 			GameObject go = GameObject.Find(pathOrName);
 			tk2dUIItem item = go == null ? null : go.GetComponent<tk2dUIItem>();
 			if (item == null)
 				return false;
-			item.SimulateClick();
+			try
+			{
+				item.SimulateClick();
+			}
+			catch (System.Exception e)
+			{
+				Debug.LogException(e);
+			}
+			return true;
+		}
+
+		// Types a text into the active text input at a path or with a name.
+		public static bool Type(string pathOrName, string text)
+		{
+			GameObject go = GameObject.Find(pathOrName);
+			tk2dUITextInput input = go == null ? null : go.GetComponent<tk2dUITextInput>();
+			if (input == null)
+				return false;
+			input.Text = text;
 			return true;
 		}
 
@@ -26,7 +44,7 @@ namespace MelriRiaHost
 				go.SendMessage("OnApplicationPause", paused, SendMessageOptions.DontRequireReceiver);
 		}
 
-		// The active objects that show a text or can be tapped, with their paths.
+		// The active objects that show a text or a named sprite or can be tapped, with their paths.
 		public static string Show()
 		{
 			StringBuilder sb = new StringBuilder();
@@ -34,8 +52,9 @@ namespace MelriRiaHost
 			{
 				string texts = string.Join(" | ", go.GetComponents<ITextComponent>().Select(t => t.text).Where(t => !string.IsNullOrEmpty(t)));
 				bool button = go.GetComponent<tk2dUIItem>() != null && go.GetComponent<tk2dUIItem>().enabled;
-				if (texts.Length > 0 || button)
-					sb.AppendLine(Engine.PathOf(go) + (button ? " [tap]" : "") + (texts.Length > 0 ? ": " + texts : ""));
+				string sprite = go.GetComponent<tk2dBaseSprite>() == null ? null : go.GetComponent<tk2dBaseSprite>().spriteName;
+				if (texts.Length > 0 || button || !string.IsNullOrEmpty(sprite))
+					sb.AppendLine(Engine.PathOf(go) + (button ? " [tap]" : "") + (string.IsNullOrEmpty(sprite) ? "" : " <" + sprite + ">") + (texts.Length > 0 ? ": " + texts : ""));
 			}
 			return sb.ToString();
 		}

@@ -42,7 +42,8 @@ namespace MelriRiaHost
 				Stage("ClassicSevens", StageType.Game, 0, 1, false),
 				Stage("CascadeCharms", StageType.Game, 0, 2, false),
 				Stage("PandaJungle", StageType.Game, 0, 3, true),
-				Stage("DownloadMachine", StageType.Game, 1, 1, false)
+				Stage("DownloadMachine", StageType.Game, 1, 1, false),
+				Stage("BrameRenChapter2", StageType.Lobby, 1, 1, true)
 			};
 			gameConfig.stages.RemoveAll(s => s != gameConfig.stages[0] && s.name == firstStage);
 			SetField(gameConfig, "_hasStageLoader", firstStage != "Lobby");

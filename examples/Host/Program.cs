@@ -1,5 +1,5 @@
 // The host example: plays Unity's part. It starts the game server stand-in, builds the first scene,
-// then runs frames and reads commands, one a line (see README): tap, wait, key, pause, resume, show, quit.
+// then runs frames and reads commands, one a line (see README): tap, type, wait, key, language, pause, resume, show, quit.
 using System;
 using System.IO;
 using System.Linq;
@@ -18,7 +18,7 @@ namespace MelriRiaHost
 			Application.persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "MelriRia");
 			FirstScene.Build(args.Length > 0 ? args[0] : null);
 			Engine.Run(1);
-			Console.WriteLine("MelriRia is running (game server on " + server.Host + "). Commands: tap <object>, wait <seconds>, key <KeyCode>, pause, resume, show, quit");
+			Console.WriteLine("MelriRia is running (game server on " + server.Host + "). Commands: tap <object>, type <input> <text>, wait <seconds>, key <KeyCode>, language <culture>, pause, resume, show, quit");
 			string line;
 			while ((line = Console.ReadLine()) != null && !Application.quitRequested)
 			{
@@ -36,6 +36,13 @@ namespace MelriRiaHost
 						break;
 					case "tap":
 						Console.WriteLine(Commands.Tap(arg) ? "tapped " + arg : "nothing to tap at " + arg);
+						break;
+					case "type":
+						string[] input = arg.Split(new[] { ' ' }, 2);
+						Console.WriteLine(Commands.Type(input[0], input.Length > 1 ? input[1] : "") ? "typed into " + input[0] : "no text input at " + input[0]);
+						break;
+					case "language":
+						System.Globalization.CultureInfo.CurrentUICulture = new System.Globalization.CultureInfo(arg);
 						break;
 					case "key":
 						Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg));

@@ -28,6 +28,8 @@ namespace UnityEngine
 		string _error;
 		bool _done;
 		Texture2D _texture;
+		// A bundle download (not a cached load) takes a second of simulated time, its progress rising meanwhile.
+		float _downloadedAt;
 
 		public WWW(string url) : this(url, (WWWForm)null) { }
 
@@ -44,7 +46,10 @@ namespace UnityEngine
 			_cacheVersion = version;
 			_bytes = Caching.Read(_cacheName, version);
 			if (_bytes == null)
+			{
 				_task = Send(url, null);
+				_downloadedAt = Time.time + 1;
+			}
 		}
 
 		public string url { get; private set; }
@@ -71,6 +76,8 @@ namespace UnityEngine
 		{
 			get
 			{
+				if (Time.time < _downloadedAt)
+					return false;
 				if (!_done && _task != null)
 				{
 					try
@@ -90,7 +97,7 @@ namespace UnityEngine
 			}
 		}
 
-		public float progress { get { return isDone ? 1 : 0; } }
+		public float progress { get { return isDone ? 1 : 1 - (_downloadedAt - Time.time); } }
 		public string error { get { return isDone ? _error : null; } }
 		public byte[] bytes { get { return isDone ? _bytes : null; } }
 		public string text { get { return isDone && _bytes != null ? Encoding.UTF8.GetString(_bytes) : ""; } }

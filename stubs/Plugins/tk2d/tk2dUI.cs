@@ -7,6 +7,10 @@ public class tk2dUIItem : MonoBehaviour
 	bool _pressed;
 	bool _exited;
 
+	// A prefab's wiring of the click to a method of another object (tk2d sends it the message).
+	public GameObject sendMessageTarget;
+	public string SendMessageOnClickMethodName = "";
+
 	public event Action OnDown;
 	public event Action OnUp;
 	public event Action OnClick;
@@ -45,6 +49,8 @@ public class tk2dUIItem : MonoBehaviour
 			OnClick();
 		if (OnClickUIItem != null)
 			OnClickUIItem(this);
+		if (sendMessageTarget != null && SendMessageOnClickMethodName.Length > 0)
+			sendMessageTarget.SendMessage(SendMessageOnClickMethodName, SendMessageOptions.RequireReceiver);
 		return true;
 	}
 

@@ -9,7 +9,7 @@ namespace MelriRia
         public string machineName;
         public GameObject lockedStateObject;
         public GameObject levelLabelObject;
-        public LegendSlotsLobbyStageDownloadProgress stageDownload;
+        public UnicornSlotsLobbyStageDownload stageDownload;
 
         public Action<string> onMachinePress;
 

@@ -1,6 +1,6 @@
 namespace MelriRia
 {
-    public class LobbyChapterDownloadProgressBar : LegendSlotsLobbyStageDownloadProgress
+    public class LobbyChapterDownloadProgressBar : UnicornSlotsLobbyStageDownload
     {
     }
 }
