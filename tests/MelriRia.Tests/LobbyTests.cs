@@ -80,6 +80,10 @@ namespace MelriRia.Tests
 			Assert.Equal("11,520", Text("balance"));
 			Commands.Tap("facebook");
 			Assert.Equal("1,000", Text("reward")); // level 2 x 500 for a Facebook connection
+			int moreGames = World.Server.Reports("MORE_GAMES_OPENED").Count;
+			Commands.Tap("moreGames");
+			Engine.Run(0.5f);
+			Assert.Equal(moreGames + 1, World.Server.Reports("MORE_GAMES_OPENED").Count);
 			Commands.Tap("nextChapter");
 			Engine.Run(0.5f);
 			Assert.NotNull(GameObject.Find("ChapterDownload(Clone)/group/downloading"));
