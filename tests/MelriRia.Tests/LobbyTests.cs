@@ -170,6 +170,8 @@ namespace MelriRia.Tests
 			Assert.Equal("sound-off-button", GameObject.Find("mute").GetComponent<tk2dSprite>().spriteName);
 			Commands.Tap("mute");
 			Assert.Equal(1, AudioListener.volume);
+			Commands.Tap("facebookLogout");
+			Assert.EndsWith("User loged out", LogManager.sharedManager.getRecentLogs().Last().message);
 
 			int sent = Count("send_form_email");
 			Commands.Tap("support");
