@@ -10,8 +10,9 @@ namespace MelriRiaHost
 	{
 		public static readonly string[] Lobbies = { "Lobby", "UnicornLobby", "BrameRenLobby" };
 
-		// Builds the scene with the given first stage (a lobby, or a machine for an app without a lobby).
-		public static void Build(string firstStage)
+		// Builds the scene with the given first stage (a lobby, or a machine for an app without a lobby),
+		// and, given a bonus tag, the object a developer's test scene holds to start that tag's bonus game.
+		public static void Build(string firstStage, string bonusTag = null)
 		{
 			firstStage = firstStage ?? Lobbies[0];
 			bool hasLobby = System.Array.IndexOf(Lobbies, firstStage) >= 0;
@@ -68,6 +69,14 @@ namespace MelriRiaHost
 			foreach (GameObject go in new[] { config, resources, sound, environment })
 			{
 				go.SetActive(true);
+			}
+
+			if (bonusTag != null)
+			{
+				BonusInstantingComponent bonus = new GameObject("BonusInstanting").AddComponent<BonusInstantingComponent>();
+				bonus.machineTag = bonusTag;
+				bonus.win = 250;
+				bonus.LOWEST_BONUS_DENOMINATION = 25;
 			}
 		}
 

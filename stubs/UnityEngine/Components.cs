@@ -299,11 +299,13 @@ namespace UnityEngine
 				if (!body.isKinematic)
 					body.transform.position += (Vector3)(body.velocity * Time.deltaTime);
 			Collider2D[] all = Object.FindObjectsOfType<Collider2D>();
+			HashSet<string> seen = new HashSet<string>();
 			for (int i = 0; i < all.Length; i++)
 				for (int j = i + 1; j < all.Length; j++)
 				{
 					Collider2D a = all[i], b = all[j];
 					string key = a.GetInstanceID() + ":" + b.GetInstanceID();
+					seen.Add(key);
 					bool overlap = Overlap(a.bounds, b.bounds) && (a.attachedRigidbody != null || b.attachedRigidbody != null);
 					if (!overlap)
 					{
@@ -322,6 +324,8 @@ namespace UnityEngine
 					a.gameObject.SendMessage("OnCollisionEnter2D", Contact(b, a, mid), SendMessageOptions.DontRequireReceiver);
 					b.gameObject.SendMessage("OnCollisionEnter2D", Contact(a, b, mid), SendMessageOptions.DontRequireReceiver);
 				}
+			// A disabled, inactive or destroyed collider touches nothing: its next overlap is a new contact.
+			_touching.IntersectWith(seen);
 		}
 
 		static Collision2D Contact(Collider2D other, Collider2D self, Vector3 point)

@@ -34,12 +34,12 @@ namespace MelriRia.Tests
 			UnityEngine.Random.InitState(1);
 		}
 
-		// The host's first scene with the given first stage, after its first second.
-		public static void Start(string firstStage)
+		// The host's first scene with the given first stage (and bonus game), after its first second.
+		public static void Start(string firstStage, string bonusTag = null)
 		{
 			Fresh();
 			Server.ToString();
-			FirstScene.Build(firstStage);
+			FirstScene.Build(firstStage, bonusTag);
 			Engine.Run(1);
 		}
 	}

@@ -101,7 +101,7 @@ namespace MelriRia
             }
 
             bonusWin *= lowestDenominator;
-            for (int i = 0; weightSum > bonusWin && i < itemsShownAmount; i++)
+            for (int i = 0; weightSum > bonusWin; i = (i + 1) % itemsShownAmount)
             {
                 if (weights[i] > lowestDenominator)
                 {

@@ -312,6 +312,7 @@ namespace MelriRia.Bonuses
 			item.Enable();
 			if(isX2on)
 				item.ShowGoldStatic();
+			onItemFinishProcessing();
 				
 		}
 	}

@@ -1,0 +1,9 @@
+namespace MelriRia.Bonuses
+{
+	public enum WeaponTypes
+	{
+		ROCK,
+		PAPER,
+		SCISSORS
+	}
+}

@@ -1,0 +1,9 @@
+namespace MelriRia.Bonuses
+{
+	public enum TreasureType
+	{
+		SCORE,
+		AGAIN,
+		END
+	}
+}

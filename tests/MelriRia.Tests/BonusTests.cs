@@ -1,0 +1,77 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace MelriRia.Tests
+{
+	public class BonusTests
+	{
+		static int Sum(List<BonusResultEntry> picks)
+		{
+			return picks.Where(e => e.EntryType == BonusEntryType.DecimalValue).Sum(e => (int)e.EntryValue);
+		}
+
+		// J40: a machine's bonus score (lowest denomination 25), split by each game's generator call into picks that add up to it.
+		[Fact]
+		public void BonusScoresSplitIntoPicksThatAddUpToTheScore()
+		{
+			World.Fresh();
+			int[] fixedOptions = { 10, 25, 50, 75, 100, 125, 150, 175 };
+			for (int i = 0; i < 300; i++)
+			{
+				int score = new BonusScoreGenerator(25).GenerateBonusScore();
+				Assert.True(score >= 75 && score < 625 && score % 25 == 0, "score " + score);
+				int option = new FixedOptionBonusScoreGenerator(FixedOptionBonusType.FIXED_OPTION_BONUS_TYPE_1).GenerateBonusScore();
+				Assert.Contains(fixedOptions, o => option % o == 0 && option / o <= 4);
+
+				List<int> cards = new List<int> { 25, 50, 75, 125 };
+				UnlimitedLengthWithInventoryBonusResultsGenerator unlimited = new UnlimitedLengthWithInventoryBonusResultsGenerator();
+				Assert.Equal(score, Sum(new LimitedLengthBonusResultsGenerator().GenerateBonusResults(score, 5, 25)));
+				Assert.Equal(score, Sum(new LimitedLengthBonusResultsGeneratorWithCompletionReward().GenerateBonusResults(score, 4, 25)));
+				Assert.Equal(score, Sum(new LimitedLengthWithLevelsBonusResultsGenerator().GenerateBonusResults(score, 11, 25)));
+				Assert.Equal(score, Sum(unlimited.GenerateBonusResult(score, cards)));
+				Assert.Equal(score, Sum(unlimited.GenerateBonusResultWithRepetitions(score, new List<int> { 5, 10, 15, 20, 25 })));
+				Assert.Equal(score, Sum(unlimited.GenerateBonusResultWithX2Item(score, new List<int> { 25, 50, 75, 100 }, 9)));
+				List<BonusResultEntry> coins = new FixedLengthBonusResultGenerator().GenerateBonusResults(score, 5, new List<int> { 25, 50, 100, 200 });
+				Assert.Equal(score, Sum(coins));
+				Assert.True(coins.Count <= 5);
+			}
+		}
+
+		// J41-J51: each game started as `dotnet run --project examples/Host -- Lobby <tag>` starts it (BonusInstantingComponent, win 250),
+		// played by taps on its enabled buttons until it closes (Screen.Close calls the game's callback, then destroys it).
+		[Theory]
+		[InlineData("FrogTreasure", "score_panel/score")]
+		[InlineData("FrogBuckets", "score_panel/score")]
+		[InlineData("CascadeCharms", "score_bar/score")]
+		[InlineData("TreasureHunt", "score")]
+		[InlineData("FortuneCookies", "score")]
+		[InlineData("CatBonus", "score")]
+		[InlineData("Pyramid", "score")]
+		[InlineData("RockPaperScissors", "score")]
+		[InlineData("PandaJungle", "score_board")]
+		[InlineData("Pinata", "score_bar/score")]
+		[InlineData("RobinsonCrusoe", "score_panel/score")]
+		[InlineData("MultiSelection", "score")]
+		public void BonusGameRevealsItsWinByTapsThenCloses(string tag, string scorePath)
+		{
+			World.Start("Lobby", tag);
+			GameObject bonus = GameObject.Find("bonus(Clone)");
+			ITextComponent score = (ITextComponent)bonus.transform.Find(scorePath).GetComponent(typeof(ITextComponent));
+			System.Random player = new System.Random(1);
+			string shown = null;
+			for (int i = 0; i < 600 && bonus; i++)
+			{
+				tk2dUIItem[] buttons = bonus.GetComponentsInChildren<tk2dUIItem>().Where(b => b.enabled).ToArray();
+				if (buttons.Length > 0)
+					buttons[player.Next(buttons.Length)].SimulateClick();
+				Engine.Run(0.5f);
+				shown = bonus ? score.text : shown;
+			}
+			Assert.False(bonus, tag + " still open");
+			Assert.Equal("250", shown);
+		}
+	}
+}
