@@ -40,24 +40,30 @@ namespace MelriRia.Tests
 			}
 		}
 
-		// J41-J51: each game started as `dotnet run --project examples/Host -- Lobby <tag>` starts it (BonusInstantingComponent, win 250),
-		// played by taps on its enabled buttons until it closes (Screen.Close calls the game's callback, then destroys it).
+		// J41-J51: each game started as the host's `-- Lobby <tag>` starts it (BonusInstantingComponent, win 250; Random seeded so that the
+		// results hold AGAIN, VIP, SHUFFLE and x2 picks), played by taps on its enabled buttons until it closes (Screen.Close calls back first).
 		[Theory]
-		[InlineData("FrogTreasure", "score_panel/score")]
-		[InlineData("FrogBuckets", "score_panel/score")]
-		[InlineData("CascadeCharms", "score_bar/score")]
-		[InlineData("TreasureHunt", "score")]
-		[InlineData("FortuneCookies", "score")]
-		[InlineData("CatBonus", "score")]
-		[InlineData("Pyramid", "score")]
-		[InlineData("RockPaperScissors", "score")]
-		[InlineData("PandaJungle", "score_board")]
-		[InlineData("Pinata", "score_bar/score")]
-		[InlineData("RobinsonCrusoe", "score_panel/score")]
-		[InlineData("MultiSelection", "score")]
-		public void BonusGameRevealsItsWinByTapsThenCloses(string tag, string scorePath)
+		[InlineData("FrogTreasure", "score_panel/score", 2)]
+		[InlineData("FrogBuckets", "score_panel/score", 2)]
+		[InlineData("CascadeCharms", "score_bar/score", 2)]
+		[InlineData("TreasureHunt", "score", 2)]
+		[InlineData("FortuneCookies", "score", 2)]
+		[InlineData("CatBonus", "score", 2)]
+		[InlineData("Pyramid", "score", 2)]
+		[InlineData("RockPaperScissors", "score", 2)]
+		[InlineData("PandaJungle", "score_board", 2)]
+		[InlineData("Pinata", "score_bar/score", 2)]
+		[InlineData("RobinsonCrusoe", "score_panel/score", 2)]
+		[InlineData("MultiSelection", "score", 35)]
+		public void BonusGameRevealsItsWinByTapsThenCloses(string tag, string scorePath, int seed)
 		{
-			World.Start("Lobby", tag);
+			World.Start("Lobby");
+			Random.InitState(seed);
+			BonusInstantingComponent harness = new GameObject("BonusInstanting").AddComponent<BonusInstantingComponent>();
+			harness.machineTag = tag;
+			harness.win = 250;
+			harness.LOWEST_BONUS_DENOMINATION = 25;
+			Engine.Step();
 			GameObject bonus = GameObject.Find("bonus(Clone)");
 			ITextComponent score = (ITextComponent)bonus.transform.Find(scorePath).GetComponent(typeof(ITextComponent));
 			System.Random player = new System.Random(1);

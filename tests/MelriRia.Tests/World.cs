@@ -34,12 +34,12 @@ namespace MelriRia.Tests
 			UnityEngine.Random.InitState(1);
 		}
 
-		// The host's first scene with the given first stage (and bonus game), after its first second.
-		public static void Start(string firstStage, string bonusTag = null)
+		// The host's first scene with the given first stage, after its first second.
+		public static void Start(string firstStage)
 		{
 			Fresh();
 			Server.ToString();
-			FirstScene.Build(firstStage, bonusTag);
+			FirstScene.Build(firstStage);
 			Engine.Run(1);
 		}
 	}

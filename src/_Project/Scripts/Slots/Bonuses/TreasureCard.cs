@@ -8,7 +8,6 @@ namespace MelriRia.Bonuses
 		public tk2dUIItem cardButton;
 		public SpriteRenderer spriteRenderer;
 		public Sprite startSprite;
-		public float flipDuration = 0.25f;
 
 		void Start()
 		{
@@ -36,11 +35,11 @@ namespace MelriRia.Bonuses
 		// The chest closes, shows the given sprite and opens again.
 		void flip(Sprite sprite, Action onAnimationEnd)
 		{
-			GoTween closeTween = transform.scaleTo(flipDuration, new Vector3(0, 1, 1));
+			GoTween closeTween = transform.scaleTo(0.25f, new Vector3(0, 1, 1));
 			closeTween.setOnCompleteHandler(tween => spriteRenderer.sprite = sprite);
 			GoTweenChain chain = new GoTweenChain();
 			chain.append(closeTween);
-			chain.append(transform.scaleTo(flipDuration, new Vector3(1, 1, 1)));
+			chain.append(transform.scaleTo(0.25f, new Vector3(1, 1, 1)));
 			chain.setOnCompleteHandler(tween => onAnimationEnd());
 			chain.play();
 		}
