@@ -44,6 +44,8 @@ namespace MelriRia.Tests
 			World.Start("Lobby");
 			Commands.Tap("store");
 			Assert.Contains(FlurryAgent.Logged, e => e.eventName == "Opened Regular Coin Store");
+			Engine.Step();
+			Commands.Tap("CoinStoreScreen(Clone)/close"); // the coin store counts as open until closed
 			Commands.Tap("settings");
 			Assert.NotNull(Object.FindObjectOfType<SettingsScreen>());
 			Commands.Tap("FrogTreasure");

@@ -2,7 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text.RegularExpressions;
+using System.Text.Json;
 using UnityEngine;
 using UnityEngine.StandIn;
 
@@ -53,9 +53,7 @@ public class PurchaseEvent
 
 public static class Unibiller
 {
-	// The inventory: the game's coin packs, com.lanvirel.<app id>.coinpack1 to coinpack6, made as the game names them.
-	static readonly Regex Inventory = new Regex(@"^com\.lanvirel\.[^.]+\.(coinpack[1-6])$");
-	static readonly Dictionary<string, PurchasableItem> _items = new Dictionary<string, PurchasableItem>();
+	static Dictionary<string, PurchasableItem> _items;
 	static readonly UnityEngine.Object _clock = new UnityEngine.Object();
 	static UnibillState _state = UnibillState.UNINITIALISED;
 	static string _paidReceipt;
@@ -74,8 +72,18 @@ public static class Unibiller
 	// The platform reports no errors.
 	public static UnibillError[] Errors { get { return new UnibillError[0]; } }
 
-	// The items of the inventory that the game has named so far.
-	public static PurchasableItem[] AllPurchasableItems { get { return _items.Values.ToArray(); } }
+	public static PurchasableItem[] AllPurchasableItems { get { return Items.Values.ToArray(); } }
+
+	// The inventory, as Unibill reads it from Resources: the game's product ids (src/Resources/unibillInventory.json).
+	static Dictionary<string, PurchasableItem> Items
+	{
+		get
+		{
+			if (_items == null)
+				_items = JsonSerializer.Deserialize<string[]>(Resources.Load<TextAsset>("unibillInventory").text).ToDictionary(id => id, id => new PurchasableItem(id, id.Substring(id.LastIndexOf('.') + 1)));
+			return _items;
+		}
+	}
 
 	// Test only: the next purchase is paid and completes with this receipt. Nothing else pays a purchase.
 	public static void PayNextPurchaseForTest(string receipt)
@@ -107,14 +115,7 @@ public static class Unibiller
 	public static PurchasableItem GetPurchasableItemById(string id)
 	{
 		PurchasableItem item;
-		if (id == null)
-			return null;
-		if (_items.TryGetValue(id, out item))
-			return item;
-		Match m = Inventory.Match(id);
-		if (!m.Success)
-			return null;
-		return _items[id] = new PurchasableItem(id, m.Groups[1].Value);
+		return id != null && Items.TryGetValue(id, out item) ? item : null;
 	}
 
 	public static int GetPurchaseCount(PurchasableItem item)

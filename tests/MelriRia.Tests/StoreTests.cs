@@ -1,0 +1,160 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using GameServerStandIn;
+using MelriRiaHost;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace MelriRia.Tests
+{
+	public class StoreTests
+	{
+		static string Text(string path)
+		{
+			return GameObject.Find(path).GetComponent<ITextComponent>().text;
+		}
+
+		// The lobby after its start (the server's store layout set meanwhile), with the day's sale promo closed.
+		static void Lobby(string storeType = null)
+		{
+			World.Server.StoreType = storeType;
+			try
+			{
+				World.Start("Lobby");
+			}
+			finally
+			{
+				World.Server.StoreType = null;
+			}
+			Commands.Tap("SalePromoScreen(Clone)/close");
+		}
+
+		// Taps a button that opens a screen, whose Start comes with the next frame.
+		static void Open(string button)
+		{
+			Commands.Tap(button);
+			Engine.Step();
+		}
+
+		static void ResumeAfterFiveMinutes()
+		{
+			Commands.Pause(true);
+			// The game measures time away with DateTime.Now: the pause is moved 5 minutes back.
+			typeof(AppEnvironment).GetField("lastAppPauseTime", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(AppEnvironment.instance, DateTime.Now.AddMinutes(-5));
+			Commands.Pause(false);
+			Engine.Run(1);
+		}
+
+		// Taps a buy button: billing answers unpaid (an alert, closed here, and no coins), then, paid by the test, it completes.
+		static void BuyUnpaidThenPaid(string buyButton)
+		{
+			Commands.Tap(buyButton);
+			Engine.Run(0.5f);
+			Assert.Equal("Please check your \ninternet connection", Text("Alert(Clone)/message"));
+			Commands.Tap("Alert(Clone)/button1");
+			Assert.Equal(11000, new Player().getBalance());
+			Unibiller.PayNextPurchaseForTest("receipt");
+			Commands.Tap(buyButton);
+			Engine.Run(1);
+		}
+
+		static string Source()
+		{
+			return World.Server.Reports("PURCHASE").Last().Field("source");
+		}
+
+		[Fact]
+		public void StoreBuysThroughBillingAndAPaidPurchaseAddsCoinsReportsAndValidates()
+		{
+			int validations = World.Server.Requests("validatepurchase").Count;
+			Lobby();
+			Open("store");
+			Assert.Equal("500,000", Text("pack3/total")); // getcoinstore.php's coins and free coins
+			Assert.NotNull(GameObject.Find("pack3/selector")); // its default pack
+			Commands.Tap("pack2");
+			BuyUnpaidThenPaid("CoinStoreScreen(Clone)/buy");
+			Assert.Equal("1,511,000", Text("balance"));
+			Request report = World.Server.Reports("PURCHASE").Last();
+			Assert.Equal(("com.lanvirel.melriria.coinpack2", "1500000", "receipt"), (report.Field("packID"), report.Field("coins"), report.Field("reciept")));
+			Assert.Equal(validations + 1, World.Server.Requests("validatepurchase").Count);
+			Assert.Contains(("In-App-Purchase", "49.99", "USD"), AppsFlyer.Tracked); // validatepurchase.php found it valid
+			Commands.Tap("CoinStoreScreen(Clone)/close");
+			Assert.False(CoinStoreManager.instance.isCoinStoreOpen);
+		}
+
+		[Fact]
+		public void ServerPicksTheHorizontalOffersOrOneClickLayout()
+		{
+			Lobby("HORIZONTAL_OFFERS_STORE_TYPE");
+			Open("store");
+			Assert.Equal("1,250,000", Text("HorizontalOffersCoinStoreScreen(Clone)/pack2/free"));
+			Commands.Tap("pack2");
+			BuyUnpaidThenPaid("HorizontalOffersCoinStoreScreen(Clone)/buy");
+			Assert.Equal(1511000, new Player().getBalance());
+			Assert.Equal("HORIZONTAL_OFFERS_COIN_STORE", Source());
+			Commands.Tap("HorizontalOffersCoinStoreScreen(Clone)/close");
+
+			Lobby("ONE_CLICK_STORE_TYPE");
+			Open("store");
+			BuyUnpaidThenPaid("OneClickCoinStoreScreen(Clone)/pack2"); // one tap buys
+			Assert.Equal(1511000, new Player().getBalance());
+			Assert.Equal("ONE_CLICK_COIN_STORE", Source());
+			Commands.Tap("OneClickCoinStoreScreen(Clone)/close");
+		}
+
+		[Fact]
+		public void NoMoreCoinsOfferFromTheServerBuysItsPacksOrOpensTheStore()
+		{
+			Lobby();
+			DynamicNoMoreCoins offer = new DynamicNoMoreCoins();
+			offer.pollServer(new Player());
+			Engine.Run(1);
+			Assert.True(offer.isReadyToDisplay);
+			// As Machine.openNoMoreCoins shows it.
+			DynamicNoMoreCoinsScreen screen = DynamicNoMoreCoinsScreen.Create(offer.getCoinPacks(), Object.FindObjectOfType<Lobby>().transform, "Lobby");
+			offer.loadDynamicNoMoreCoinsTexture(screen.Construct, screen.Close);
+			CoinPackData bought = null;
+			bool store = false;
+			screen.onPurchase = (pack, receipt) => bought = pack;
+			screen.onOpenCoinStore = () => store = true;
+			Engine.Step();
+			tk2dUIItem[] buttons = screen.GetComponentsInChildren<tk2dUIItem>(); // close, the background, the store strip, 3 packs
+			Assert.Equal(6, buttons.Length);
+			Unibiller.PayNextPurchaseForTest("receipt");
+			buttons[4].SimulateClick();
+			Engine.Run(0.1f);
+			Assert.Equal(("com.lanvirel.melriria.coinpack4", 250000), (bought.coinPackTag, bought.totalCoins));
+			buttons[2].SimulateClick();
+			Assert.True(store);
+		}
+
+		[Fact]
+		public void SinglePackPromotionOnResumeBuysItsPack()
+		{
+			Lobby();
+			ResumeAfterFiveMinutes();
+			BuyUnpaidThenPaid("SinglePackScreen(Clone)/buy");
+			Assert.Equal(311000, new Player().getBalance()); // getpromotionbyplacement.php's pack for "Application UnPause"
+			Assert.Equal("SINGLE_PACK", Source());
+			Engine.Step();
+			Assert.Null(Object.FindObjectOfType<SinglePackScreen>());
+		}
+
+		[Fact]
+		public void SalePromoShowsOnceADayAndItsBuyOpensTheStore()
+		{
+			World.Start("Lobby");
+			Open("SalePromoScreen(Clone)/buy");
+			Commands.Tap("CoinStoreScreen(Clone)/close");
+			Engine.Step();
+			Assert.Null(Object.FindObjectOfType<SalePromoScreen>()); // closed with the store
+			int stores = World.Server.Requests("getcoinstore").Count;
+			ResumeAfterFiveMinutes();
+			Assert.Equal(stores + 1, World.Server.Requests("getcoinstore").Count);
+			Assert.Null(Object.FindObjectOfType<SalePromoScreen>());
+		}
+	}
+}
