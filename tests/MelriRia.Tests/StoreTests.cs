@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using GameServerStandIn;
@@ -129,6 +130,26 @@ namespace MelriRia.Tests
 			Assert.Equal(("com.lanvirel.melriria.coinpack4", 250000), (bought.coinPackTag, bought.totalCoins));
 			buttons[2].SimulateClick();
 			Assert.True(store);
+		}
+
+		[Fact]
+		public void NoMoreCoinsOfferWithAPackNotForSaleIsRefused()
+		{
+			Lobby();
+			string data = World.Server.DataFolder;
+			World.Server.DataFolder = Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "data")).FullName;
+			File.WriteAllText(Path.Combine(World.Server.DataFolder, "store.json"), File.ReadAllText(Path.Combine(data, "store.json")).Replace("\"pack\": \"coinpack3\"", "\"pack\": \"coinpack7\""));
+			DynamicNoMoreCoins offer = new DynamicNoMoreCoins();
+			try
+			{
+				offer.pollServer(new Player());
+				Engine.Run(1);
+			}
+			finally
+			{
+				World.Server.DataFolder = data;
+			}
+			Assert.False(offer.isReadyToDisplay); // so Machine.openNoMoreCoins opens the coin store
 		}
 
 		[Fact]
