@@ -36,7 +36,7 @@ namespace MelriRia.Tests
 		// Taps a button that opens a screen, whose Start comes with the next frame.
 		static void Open(string button)
 		{
-			Commands.Tap(button);
+			Assert.True(Commands.Tap(button));
 			Engine.Step();
 		}
 
@@ -168,8 +168,8 @@ namespace MelriRia.Tests
 		public void SalePromoShowsOnceADayAndItsBuyOpensTheStore()
 		{
 			World.Start("Lobby");
-			Open("SalePromoScreen(Clone)/buy");
-			Commands.Tap("CoinStoreScreen(Clone)/close");
+			Open("SalePromoScreen(Clone)/buy"); // shown at start
+			Assert.True(Commands.Tap("CoinStoreScreen(Clone)/close"));
 			Engine.Step();
 			Assert.Null(Object.FindObjectOfType<SalePromoScreen>()); // closed with the store
 			int stores = World.Server.Requests("getcoinstore").Count;
