@@ -33,7 +33,6 @@ public class MelriRiaAdNetwork : AdNetwork
                 displayAd(successData);
                 AdNetwork.InterstitialDisplayStatus status = interstitialsStatusDictionary[placement];
                 status.interstitialDisplayed = true;
-                onInterstitialShow(adNetworkId, lastInterstitialPlacement);
             }
         }, delegate(InterstitialData failureData)
         {
