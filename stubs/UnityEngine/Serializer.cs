@@ -20,7 +20,7 @@ namespace UnityEngine.StandIn
 			bool engine = type.Assembly == typeof(Object).Assembly;
 			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(Fields))
-					if (!f.IsInitOnly && !f.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(f.FieldType)
+					if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && !typeof(Delegate).IsAssignableFrom(f.FieldType)
 						&& (engine || f.IsPublic || f.IsDefined(typeof(SerializeField), true)))
 						yield return f;
 		}

@@ -61,6 +61,8 @@ namespace MelriRia.Tests
 			Assert.Equal("http://" + World.Server.Host + "/ads/interstitial_unpause", Application.OpenedURLs.Last());
 			Assert.Equal(new[] { "game1" }, Mine("reportevent", "INTERSTITIAL_CLICKED", "to_app_id"));
 			Assert.Null(Object.FindObjectOfType<InterstitialScreen>());
+			Commands.Tap("SalePromoScreen(Clone)/close");
+			Engine.Run(1);
 			Commands.Tap("DownloadMachine");
 			Engine.Run(3);
 			Assert.False(GameObject.Find("ClassicSevens").GetComponent<tk2dUIItem>().enabled); // no window open: the lobby opens the downloaded machine
