@@ -48,7 +48,7 @@ public class MachineView : UnityEngine.MonoBehaviour
         this.reelsSystem.transform.parent = this.transform;
         this.linesAnimator = new LineAnimator(this.reelsSystem, machineSettings);
         if (machineSettings.MACHINE_TYPE == MachineType.BLACK_JACK
-            || machineSettings.MACHINE_TYPE == MachineType.CLASSIC)
+            || machineSettings.MACHINE_TYPE == MachineType.CLASSIC || machineSettings.MACHINE_TYPE == MachineType.NORMAL)
         {
             this.spinAnimator = new SpinAnimator(this.reelsSystem, machineSettings);
             UnityEngine.GameObject spinDirecotrGO = new UnityEngine.GameObject("SpinDirector");

@@ -269,7 +269,7 @@ public class SpinDirector : MonoBehaviour {
 		}
 		else {
 			if (hasSpecialResultToDisplay() ||
-				spinResult.bonusResult.bonusesTriggered.Count > 0 ||
+				spinResult.hasBonus ||
 				spinResult.bigWinType != BIG_WIN_TYPE.NONE ||
 				spinResult.jackpotWin > 0) {
 				yield return new WaitForSeconds(WIN_NOTIFICATION_DURATION);
@@ -280,16 +280,24 @@ public class SpinDirector : MonoBehaviour {
 
 		if (lineIndexInfo < spinResult.lineWinsList.Count && isAutoSpinOn == false) {
 			//check if can do another loop
-			if (StateRunner.hasInstance && StateRunner.instance.isCurrentState<SpinState>()) {
-				reelSystem.stopSpin();
-				EndSpin();
-			}
 			displayWinRoutine = displayWinCoroutine();
 			StartCoroutine(displayWinRoutine);
+			yield break;
 		}
-		else if (spinResult.bigWinType != BIG_WIN_TYPE.NONE) {
+		while (specialIndexInfo < spinResult.specialWins.Count) {
+			m_lineAnimator.clearLine();
+			m_lineAnimator.showLineWithSquares(spinResult.specialWins[specialIndexInfo++], false);
+			yield return new WaitForSeconds(WIN_NOTIFICATION_DURATION);
+			yield return PauseSpot();
+		}
+		if (spinResult.bigWinType != BIG_WIN_TYPE.NONE) {
 			onWinCallBack( new BigWin(spinResult.winAmount, spinResult.bigWinType ) );
 			yield return new WaitForSeconds(LineAnimator.DISPLAY_WIN_TIME);
+			yield return PauseSpot();
+		}
+		if (spinResult.hasLevelUp) {
+			onWinCallBack( new LevelUp(spinResult.levelUpAmount ));
+			yield return new WaitForSeconds(WIN_NOTIFICATION_DURATION);
 			yield return PauseSpot();
 		}
 
@@ -302,18 +310,10 @@ public class SpinDirector : MonoBehaviour {
 
 		if (sideExperienceDirectors.Count > 0) {
 			foreach (ISideExperienceDirector sideExDirector in sideExperienceDirectors) {
-				if (StateRunner.hasInstance && StateRunner.instance.isCurrentState<SpinState>()) {
-					reelSystem.stopSpin();
-					EndSpin();
-				}
-				if (sideExDirector.getHasSideExperience()) {
-					// Special case due to enum mismatches between presentation and execution
-					if (!(sideExDirector is WildDragonSideExperienceDirector) && sideExDirector.getSideExperienceType() != spinResult.sideExperienceType) {
-						sideExDirector.Die();
-					}
-					else {
-						yield return runSideExperienceTotalWinDisplay(sideExDirector);
-					}
+				IWin sideExperienceWin = sideExDirector.getExperienceWin(spinResult);
+				if (sideExperienceWin != null) {
+					onWinCallBack(sideExperienceWin);
+					yield return PauseSpot();
 				}
 			}
 		}
@@ -321,30 +321,6 @@ public class SpinDirector : MonoBehaviour {
 		lineIndexInfo = 0; specialIndexInfo = 0;
 		EndSpin();
 		yield return null;
-	}
-
-	IEnumerator runSideExperienceTotalWinDisplay(ISideExperienceDirector sideExDirector) {
-
-		// Run the total win notification for Puzzle and NextLevel
-		if (sideExDirector is PuzzleSideExperienceDirector) {
-			sideExDirector.StartExperience(spinResult);
-			yield return new WaitForSeconds(2);
-		}
-
-		// Special case due to enum mismatches between presentation and execution
-		else if ((sideExDirector is WildDragonSideExperienceDirector) && ! sideExDirector.getHasSideExperience()) {
-			yield break;
-		}
-
-		else if (sideExDirector.getSideExperienceType() == SIDE_EXPERIENCE.PUZZLE ||
-			sideExDirector.getSideExperienceType() == SIDE_EXPERIENCE.TREASURE_IN_THE_DUNGEON ||
-			sideExDirector.getSideExperienceType() == SIDE_EXPERIENCE.FIGHT_THE_GOBLINS ||
-			(sideExDirector is WildDragonSideExperienceDirector && sideExDirector.getHasSideExperience())) {
-			onWinCallBack(new SideExPuzzleTotalWin(spinResult.winAmount, spinResult.winAmount));
-			yield return new WaitForSeconds(LineAnimator.DISPLAY_WIN_TIME);
-			yield return PauseSpot();
-		}
-		yield break;
 	}
 
 	IEnumerator runSymbolAnimationsOnWinningLineCoroutine(int lineIndex)

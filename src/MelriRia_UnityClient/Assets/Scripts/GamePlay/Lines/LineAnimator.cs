@@ -13,6 +13,7 @@ public class LineAnimator
 {
 	public const float LINE_ANIMATION_DURATION = 0.7f;
 	public const float AUTO_SPIN_LINE_ANIMATION_DURATION = 0.5f;
+	public const float DISPLAY_WIN_TIME = LINE_ANIMATION_DURATION;
 	public static readonly float k_LineWidth = UnityEngine.Screen.width/50;
 	private readonly int k_DefaultOrderInLayer = 2;
 
