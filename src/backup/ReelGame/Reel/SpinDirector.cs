@@ -86,6 +86,7 @@ public class SpinDirector : MonoBehaviour {
 			spinAnimationEnd ();
 		}
 		if(machineSettings.MACHINE_TYPE == MachineType.NORMAL || machineSettings.MACHINE_TYPE == MachineType.CASCADE) {
+			displaySpinResultCallBack(spinResult);
 			displayWinRoutine = displayWinCoroutine();
 			StartCoroutine(displayWinRoutine);
 		}

@@ -479,11 +479,15 @@ namespace MelriRia
 			}
 			if (settings.MACHINE_TYPE == MachineType.CASCADE)
 			{
-				spinService = new CascadingSpinService(settings, machineData);
+				spinService = Debug.isDebugBuild ? new DebugCascadingSpinService(settings, machineData) : new CascadingSpinService(settings, machineData);
 			}
 			else
 			{
-				spinService = new SpinService(settings, machineData);
+				spinService = Debug.isDebugBuild ? new DebugSpinService(settings, machineData) : new SpinService(settings, machineData);
+			}
+			if (Debug.isDebugBuild)
+			{
+				this.debugMenu = DebugMenu.Create((IDebugSpinService)spinService, this.player, this.closeBonusScreen, this.settings.MACHINE_TAG);
 			}
 			this.tableDimensions = this.settings.MACHINE_TABLE_DIMENSIONS;
 			this.machineView = MachineView.Create(this.settings);
