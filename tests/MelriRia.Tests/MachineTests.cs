@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using MelriRiaHost;
 using UnityEngine;
@@ -22,18 +23,26 @@ namespace MelriRia.Tests
 		}
 
 		// Runs frames until the condition holds, closing the ad screens that pop up meanwhile.
-		static bool Run(Func<bool> condition, float seconds = 30)
+		static bool Run(Func<bool> condition, float seconds = 30, params string[] alsoTap)
 		{
 			return Engine.RunUntil(() =>
 			{
-				foreach (string ad in new[] { "SalePromoScreen(Clone)/Close", "InterstitialScreen(Clone)/Close", "SinglePackScreen(Clone)/Close" })
+				foreach (string ad in alsoTap.Concat(new[] { "SalePromoScreen(Clone)/Close", "InterstitialScreen(Clone)/Close", "SinglePackScreen(Clone)/Close", "RateWindow(Clone)/Close" }))
 					Commands.Tap(ad);
 				return condition();
 			}, seconds);
 		}
 
+		// Runs until the condition holds (see Run), else fails showing what is on screen.
+		static void Until(Func<bool> condition, float seconds = 30, params string[] alsoTap)
+		{
+			Assert.True(Run(condition, seconds, alsoTap), Commands.Show());
+		}
+
+		// Taps as the host does, once what has just appeared has started.
 		static void Tap(string name)
 		{
+			Engine.Step();
 			Assert.True(Commands.Tap(name), "nothing to tap at " + name);
 		}
 
@@ -51,7 +60,7 @@ namespace MelriRia.Tests
 		{
 			int ended = spinsEnded;
 			Tap(button);
-			Assert.True(Run(() => spinsEnded > ended));
+			Until(() => spinsEnded > ended);
 		}
 
 		[Fact]
@@ -88,6 +97,130 @@ namespace MelriRia.Tests
 			Assert.Equal(result.lineWinAmount, Number("WinLabel"));
 			Assert.Equal(before - 25 + result.winAmount, new Player().getBalance());
 			Assert.Contains(World.Server.Reports("SPIN"), r => r.Field("device_id") == new Player().getDeviceId() && r.Field("total_bet") == "25" && r.Field("win_amount") == result.winAmount.ToString());
+		}
+		[Fact]
+		public void AClassicWinBlinksThePayTableAndDropsCoins()
+		{
+			MachineView view = Open("ClassicSevens");
+			ISpinResult result = null;
+			view.onDisplayResult += r => result = r;
+			do
+			{
+				Spin();
+			}
+			while (result.lineWinAmount < 3 * result.bet || result.bigWinType != BIG_WIN_TYPE.NONE);
+			Engine.Run(0.7f);
+			Assert.True(GameObject.Find("fg_pay_table").GetComponent<SpriteRenderer>().material.color.a < 1);
+			Assert.True(GameObject.Find("coin_fall").GetComponent<AudioSource>().isPlaying);
+			Assert.Equal(result.lineWinAmount, Number("WinLabel"));
+		}
+
+		[Fact]
+		public void ACascadeCollapsesTheWinnersRefillsAndAddsTheWinsUp()
+		{
+			MachineView view = Open("CascadeCharms");
+			List<ISpinResult> results = new List<ISpinResult>();
+			List<string[][]> grids = new List<string[][]>();
+			view.onDisplayResult += r =>
+			{
+				results.Add(r);
+				grids.Add(r.resultSet.actualSymbols.Select(reel => reel.Select(s => s.itemIdentifier).ToArray()).ToArray());
+			};
+			long before;
+			do
+			{
+				results.Clear();
+				grids.Clear();
+				before = new Player().getBalance();
+				Spin();
+			}
+			while (results.Count < 2);
+			for (int reel = 0; reel < 5; reel++)
+			{
+				List<string> kept = grids[0][reel].Where((s, row) => !results[0].lineWinsList.Any(l => l.winningSymbols.Contains(new Vector2(reel, row)))).ToList();
+				Assert.Equal(kept, grids[1][reel].Skip(grids[1][reel].Length - kept.Count));
+			}
+			Assert.Equal(results.Sum(r => r.lineWinAmount), Number("WinLabel"));
+			Assert.Equal(before - 25 + results.Last().winAmount, new Player().getBalance());
+		}
+		[Fact]
+		public void BetsStayWithinTheLevelsBetsAutoSpinRunsUntilStoppedAndATapStopsTheReels()
+		{
+			MachineView view = Open("FrogTreasure");
+			float started = Time.time;
+			Spin();
+			float spinTime = Time.time - started;
+			started = Time.time;
+			Tap("SpinButton");
+			Engine.Run(0.5f);
+			Tap("SpinButton");
+			Until(() => spinsEnded == 2);
+			Assert.True(Time.time - started < spinTime);
+
+			Assert.Equal(2, new Player().getLevel());
+			Tap("BetUpButton");
+			Tap("BetUpButton");
+			Assert.Equal("5", Text("BetLabel"));
+			Assert.Equal("125", Text("TotalBetLabel"));
+			Tap("BetDownButton");
+			Assert.Equal("1", Text("BetLabel"));
+			Tap("MaxBetButton");
+			Assert.Equal(1, new Player().getLastBetIndex());
+
+			tk2dUIItem spinButton = GameObject.Find("SpinButton").GetComponent<tk2dUIItem>();
+			spinButton.SimulateDown();
+			Engine.Run(1.1f);
+			spinButton.SimulateUp();
+			Until(() => spinsEnded >= 5);
+			Tap("SpinButton");
+			int ended = spinsEnded;
+			Run(() => false, 10);
+			Assert.InRange(spinsEnded, ended, ended + 1);
+		}
+		[Fact]
+		public void AScatterWinsFreeSpinsThatAreNotCharged()
+		{
+			MachineView view = Open("FrogTreasure");
+			List<ISpinResult> results = new List<ISpinResult>();
+			view.onDisplayResult += r => results.Add(r);
+			Tap("ScatterToggle");
+			Tap("SpinButton");
+			Until(() => GameObject.Find("WinScatterScreen(Clone)") != null);
+			Tap("ScatterToggle");
+			Assert.Equal(results[0].freeSpins.ToString(), Text("WinScatterScreen(Clone)/FreeSpins"));
+			Assert.Equal(results[0].freeSpins.ToString(), Text("FreeSpins/Amount"));
+			Assert.False(GameObject.Find("SpinButton"));
+			long balance = new Player().getBalance();
+			Tap("WinScatterScreen(Clone)/Close");
+			Until(() => results.Count == 3, 60, "WinBigScreen(Clone)/Close");
+			Assert.Equal(balance + results[1].winAmount + results[2].winAmount, new Player().getBalance());
+			Assert.Equal(2, World.Server.Reports("SPIN").Count(r => r.Field("device_id") == new Player().getDeviceId() && r.Field("total_bet") == "0"));
+		}
+
+		[Fact]
+		public void WildsStickDuringFreeSpins()
+		{
+			MachineView view = Open("FrogTreasure");
+			Machine machine = UnityEngine.Object.FindObjectOfType<Machine>();
+			List<ISpinResult> results = new List<ISpinResult>();
+			int stuck = 0;
+			view.onDisplayResult += r =>
+			{
+				results.Add(r);
+				stuck = Math.Max(stuck, machine.StickyWildSymbols.Count);
+			};
+			Tap("ScatterToggle");
+			Tap("WildToggle");
+			Tap("SpinButton");
+			Until(() => GameObject.Find("WinScatterScreen(Clone)") != null);
+			Tap("ScatterToggle");
+			Tap("WildToggle");
+			Tap("WinScatterScreen(Clone)/Close");
+			Until(() => results.Count == 4, 120, "WinBigScreen(Clone)/Close");
+			Func<ISpinResult, IEnumerable<Vector2>> wilds = r => r.resultSet.actualSymbols.SelectMany((reel, x) => reel.Take(3).Select((s, y) => s.symbolIdentifier == 10 ? new Vector2(x, y) : new Vector2(-1, -1))).Where(v => v.x >= 0);
+			for (int i = 1; i + 1 < results.Count; i++)
+				Assert.Empty(wilds(results[i]).Except(wilds(results[i + 1])));
+			Assert.True(stuck > 0);
 		}
 	}
 }
