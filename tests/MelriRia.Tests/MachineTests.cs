@@ -22,13 +22,18 @@ namespace MelriRia.Tests
 			return view;
 		}
 
-		// Runs frames until the condition holds, closing the ad screens that pop up meanwhile.
+		// Runs frames until the condition holds, tapping (once they have started) the close buttons of the ad screens that pop up meanwhile.
 		static bool Run(Func<bool> condition, float seconds = 30, params string[] alsoTap)
 		{
+			HashSet<GameObject> started = new HashSet<GameObject>();
 			return Engine.RunUntil(() =>
 			{
-				foreach (string ad in alsoTap.Concat(new[] { "SalePromoScreen(Clone)/Close", "InterstitialScreen(Clone)/Close", "SinglePackScreen(Clone)/Close", "RateWindow(Clone)/Close" }))
-					Commands.Tap(ad);
+				foreach (string name in alsoTap.Concat(new[] { "SalePromoScreen(Clone)/Close", "InterstitialScreen(Clone)/Close", "SinglePackScreen(Clone)/Close", "RateWindow(Clone)/Close" }))
+				{
+					GameObject button = GameObject.Find(name);
+					if (button != null && !started.Add(button))
+						Commands.Tap(name);
+				}
 				return condition();
 			}, seconds);
 		}
@@ -221,6 +226,65 @@ namespace MelriRia.Tests
 			for (int i = 1; i + 1 < results.Count; i++)
 				Assert.Empty(wilds(results[i]).Except(wilds(results[i + 1])));
 			Assert.True(stuck > 0);
+		}
+		[Fact]
+		public void ABigWinShowsThePandaScreenOfItsSizeThenTheReelsGoOn()
+		{
+			MachineView view = Open("PandaJungle");
+			ISpinResult result = null;
+			view.onDisplayResult += r => result = r;
+			Tap("WildToggle");
+			Until(() => result != null && result.bigWinType != BIG_WIN_TYPE.NONE, 120, "SpinButton");
+			WinScreensDefinitions screens = UnityEngine.Object.FindObjectOfType<MachineSettings>().WIN_SCREENS_DEFINITIONS;
+			string screen = (result.bigWinType == BIG_WIN_TYPE.BIG_WIN ? screens.bigWinScreen : result.bigWinType == BIG_WIN_TYPE.MEGA_WIN ? screens.megaWinScreen : screens.ultraWinScreen).mainPrefab + "(Clone)";
+			Assert.StartsWith("Panda", screen);
+			Until(() => GameObject.Find(screen) != null);
+			Engine.Run(7.5f);
+			Assert.Equal(Tools.getNumericFormatString(result.winAmount), GameObject.Find(screen + "/WinAmount").GetComponent<TMPro.TextMeshPro>().text);
+			Tap(screen + "/Collect");
+			Until(() => spinsEnded > 0);
+		}
+		[Fact]
+		public void TheJackpotRisesIsKeptAndAJackpotWinPaysItAndResetsIt()
+		{
+			MachineView view = Open("FrogTreasure");
+			ISpinResult result = null;
+			view.onDisplayResult += r => result = r;
+			long jackpot = Number("JackpotLabel");
+			Engine.Run(3);
+			Assert.True(Number("JackpotLabel") > jackpot);
+			Assert.Equal(Number("JackpotLabel"), new MachineData("FrogTreasure").Jackpot);
+			long balance = new Player().getBalance();
+			Tap("JackpotToggle");
+			Tap("SpinButton");
+			Until(() => GameObject.Find("JackpotWinScreen(Clone)") != null);
+			Assert.Equal(50000, new MachineData("FrogTreasure").Jackpot);
+			Engine.Run(1);
+			Assert.Equal(Tools.getNumericFormatString(result.jackpotWin), Text("JackpotWinScreen(Clone)/WinAmount"));
+			Until(() => spinsEnded == 1, 60, "JackpotWinScreen(Clone)/Close", "WinBigScreen(Clone)/Close");
+			Assert.Equal(balance - 25 + result.winAmount, new Player().getBalance());
+			Assert.True(result.winAmount >= result.jackpotWin && result.jackpotWin > jackpot);
+		}
+		[Fact]
+		public void ALevelUpFliesXpStarsShowsItsScreenPaysTheBonusAndUnlocksABet()
+		{
+			Open("FrogTreasure");
+			int level = new Player().getLevel();
+			Tap("LevelUp");
+			Tap("SpinButton");
+			Assert.NotNull(GameObject.Find("ExperienceGainStar(Clone)"));
+			Until(() => GameObject.Find("LevelUpScreen(Clone)") != null);
+			long balance = new Player().getBalance();
+			Tap("LevelUpScreen(Clone)");
+			Assert.Equal(Tools.getNumericFormatString(LevelComponent.getLevelUpBonus(level)), Text("LevelUpScreen(Clone)/Bonus"));
+			Tap("LevelUpScreen(Clone)/Close");
+			Until(() => spinsEnded == 1);
+			Assert.Equal(level + 1, new Player().getLevel());
+			Assert.Equal(balance + LevelComponent.getLevelUpBonus(level), new Player().getBalance());
+			Assert.Equal((level + 1).ToString(), Text("LevelLabel"));
+			Assert.NotNull(GameObject.Find("SparkelsOnBetUp(Clone)"));
+			Tap("MaxBetButton");
+			Assert.Equal(LevelComponent.getMaxBetForLevel(level + 1).ToString(), Text("BetLabel"));
 		}
 	}
 }
