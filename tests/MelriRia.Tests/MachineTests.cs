@@ -286,5 +286,90 @@ namespace MelriRia.Tests
 			Tap("MaxBetButton");
 			Assert.Equal(LevelComponent.getMaxBetForLevel(level + 1).ToString(), Text("BetLabel"));
 		}
+		[Fact]
+		public void AFlyingSackIsCaughtAndItsWinAdded()
+		{
+			MachineView view = Open("FrogTreasure");
+			ISpinResult result = null;
+			view.onDisplayResult += r => result = r;
+			long balance = new Player().getBalance();
+			Tap("SackToggle");
+			Tap("SpinButton");
+			Until(() => GameObject.Find("flyingSackScreen(Clone)") != null);
+			Tap("SackToggle");
+			Engine.Run(2);
+			Tap("flyingSackScreen(Clone)/Sack");
+			Until(() => spinsEnded == 1, 30, "WinBigScreen(Clone)/Close");
+			Assert.True(result.flyingSackWinAmount > 0);
+			Assert.Equal(result.lineWinAmount + result.flyingSackWinAmount, Number("WinLabel"));
+			Assert.Equal(balance - 25 + result.winAmount, new Player().getBalance());
+		}
+
+		[Fact]
+		public void TheDebugMenuGivesAndTakesCoinsFillsTheLevelAndForcesABonus()
+		{
+			MachineView view = Open("FrogTreasure");
+			ISpinResult result = null;
+			view.onDisplayResult += r => result = r;
+			long balance = new Player().getBalance();
+			Tap("MoreCoins");
+			Assert.Equal(balance + balance / 4, new Player().getBalance());
+			balance = new Player().getBalance();
+			Tap("LoseCoins");
+			Assert.Equal(balance - balance / 10, new Player().getBalance());
+			Tap("LevelUp");
+			Assert.True(LevelComponent.shouldLevelUp(new Player()));
+			Tap("BonusToggle");
+			Tap("SpinButton");
+			Until(() => result != null);
+			Assert.True(result.hasBonus);
+			Assert.Equal(result.bonusResult.bonusScore * result.bonusResult.bonusMultiplier * result.bet, result.bonusResult.bonusWin);
+			Until(() => World.Server.Reports("BONUS").Any(r => r.Field("device_id") == new Player().getDeviceId()));
+		}
+
+		[Fact]
+		public void TheBonusWinScreenShowsTheWinAndClosesBackToTheMachine()
+		{
+			Open("FrogTreasure");
+			bool closed = false;
+			WinBonusScreen screen = WinBonusScreen.Create("FrogTreasure", GameObject.Find("stage(Clone)"));
+			screen.BonusWin = 12500;
+			screen.onClosePressed += () => closed = true;
+			Assert.Equal("12,500", Text("WinBonusScreen(Clone)/BonusWin"));
+			Tap("WinBonusScreen(Clone)/Close");
+			Assert.True(closed);
+		}
+		[Fact]
+		public void OddsStayBuiltInWhenTheServerFailsAndComeFromItsGameConstantsOtherwise()
+		{
+			World.Start("FrogTreasure");
+			OddService odds = new OddService(true, MachineTableType.TABLE_3X5, MachineType.VIDEO, false, false, UnityEngine.Object.FindObjectOfType<MachineSettings>().HEIGHT_CONFIGURATION);
+			SpinCounters freeSpins = new SpinCounters { CurrentFreeSpins = 1 };
+			Func<int> freeSpinWildOdds = () => odds.getCurrentOdds(freeSpins).Odds[0].odds.Find(o => o.symbolType == OddsData.SYMBOLS.WILD).probability;
+			string dataFolder = World.Server.DataFolder;
+			World.Server.DataFolder = "/nonexistent";
+			odds.pollOdds(new Player(), 25);
+			Engine.Run(1);
+			World.Server.DataFolder = dataFolder;
+			Assert.Equal("DEFAULT", odds.getOddsId());
+			Assert.Equal(16, freeSpinWildOdds());
+			odds.pollOdds(new Player(), 25);
+			Engine.Run(1);
+			Assert.Equal("standin_VIDEO_TABLE_3X5", odds.getOddsId());
+			Assert.Equal(24, freeSpinWildOdds());
+			Assert.Contains(World.Server.Requests("getgameconstants"), r => r.Field("machineTableType") == "TABLE_3X5" && r.Field("lines") == "25");
+		}
+		[Theory]
+		[InlineData("FrogTreasure", "WinBigScreen(Clone)/Close", 12)]
+		[InlineData("PandaJungle", "PandaUltraWinScreen(Clone)/Collect", 7.5f)]
+		public void AMegaOrUltraWinScreenGoesOnThroughItsAnimationEventsAndCloses(string tag, string close, float seconds)
+		{
+			Open(tag);
+			bool closed = false;
+			BigWinScreenFactory.Create(UnityEngine.Object.FindObjectOfType<MachineSettings>(), BIG_WIN_TYPE.ULTRA_WIN, 5000, GameObject.Find("stage(Clone)")).Show(() => closed = true);
+			Engine.Run(seconds);
+			Tap(close);
+			Assert.True(closed);
+		}
 	}
 }
