@@ -61,10 +61,10 @@ namespace MelriRia.Tests
 			return long.Parse(Text(name).Replace(",", ""));
 		}
 
-		void Spin(string button = "SpinButton")
+		void Spin()
 		{
 			int ended = spinsEnded;
-			Tap(button);
+			Tap("SpinButton");
 			Until(() => spinsEnded > ended);
 		}
 
