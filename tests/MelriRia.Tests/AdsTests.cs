@@ -65,7 +65,7 @@ namespace MelriRia.Tests
 			Engine.Run(1);
 			Commands.Tap("DownloadMachine");
 			Engine.Run(3);
-			Assert.False(GameObject.Find("ClassicSevens").GetComponent<tk2dUIItem>().enabled); // no window open: the lobby opens the downloaded machine
+			Assert.Equal("DownloadMachine", Object.FindObjectOfType<Machine>().getStageName()); // no window open: the lobby opens the downloaded machine
 		}
 
 		[Fact]
