@@ -15,7 +15,7 @@ namespace MelriRiaHost
 		{
 			GameServer server = GameServer.Start();
 			Environment.SetEnvironmentVariable("MELRIRIA_SERVER_HOST", server.Host);
-			Application.persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "MelriRia");
+			Application.persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "MelriRia");
 			FirstScene.Build(args.Length > 0 ? args[0] : null, args.Length > 1 ? args[1] : null);
 			Engine.Run(1);
 			Console.WriteLine("MelriRia is running (game server on " + server.Host + "). Commands: tap <object>, type <input> <text>, wait <seconds>, key <KeyCode>, language <culture>, pause, resume, show, quit");
