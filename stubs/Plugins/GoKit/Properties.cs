@@ -138,115 +138,65 @@ public class RotationTweenProperty : AbstractVector3TweenProperty
 	static float wrap(float angle) { return angle > 180 ? angle - 360 : angle; }
 }
 
-// Tweens a Color field or property by name ("color" of sprites, texts, materials).
-public class ColorTweenProperty : AbstractTweenProperty, IGenericProperty
+// Tweens a field or property by name: a Color ("color" of sprites, texts, materials), a float, or an int rounded each step.
+public abstract class NamedTweenProperty<T> : AbstractTweenProperty, IGenericProperty
 {
-	readonly Color _originalEndValue;
-	Action<Color> _setter;
-	Color _startValue;
-	Color _diffValue;
+	readonly T _originalEndValue;
+	Action<T> _setter;
+	T _startValue;
+	T _endValue;
 
 	public string propertyName { get; private set; }
 
-	public ColorTweenProperty(string propertyName, Color endValue, bool isRelative = false) : base(isRelative)
+	protected NamedTweenProperty(string propertyName, T endValue, bool isRelative) : base(isRelative)
 	{
 		this.propertyName = propertyName;
 		_originalEndValue = endValue;
 	}
 
+	protected abstract T add(T a, T b);
+	protected abstract T lerp(T from, T to, float t);
+
 	public override bool validateTarget(object target)
 	{
-		_setter = GoTweenUtils.setterForProperty<Action<Color>>(target, propertyName);
+		_setter = GoTweenUtils.setterForProperty<Action<T>>(target, propertyName);
 		return _setter != null;
 	}
 
 	public override void prepareForUse()
 	{
-		_setter = GoTweenUtils.setterForProperty<Action<Color>>(_ownerTween.target, propertyName);
-		Color current = GoTweenUtils.getterForProperty<Func<Color>>(_ownerTween.target, propertyName)();
-		Color other = _isRelative ? current + _originalEndValue : _originalEndValue;
+		_setter = GoTweenUtils.setterForProperty<Action<T>>(_ownerTween.target, propertyName);
+		T current = GoTweenUtils.getterForProperty<Func<T>>(_ownerTween.target, propertyName)();
+		T other = _isRelative ? add(current, _originalEndValue) : _originalEndValue;
 		_startValue = _ownerTween.isFrom ? other : current;
-		_diffValue = (_ownerTween.isFrom ? current : other) - _startValue;
+		_endValue = _ownerTween.isFrom ? current : other;
 	}
 
 	public override void tick(float totalElapsedTime)
 	{
-		_setter(_startValue + _diffValue * easedTime(totalElapsedTime));
+		_setter(lerp(_startValue, _endValue, easedTime(totalElapsedTime)));
 	}
 }
 
-// Tweens a float field or property by name.
-public class FloatTweenProperty : AbstractTweenProperty, IGenericProperty
+public class ColorTweenProperty : NamedTweenProperty<Color>
 {
-	readonly float _originalEndValue;
-	Action<float> _setter;
-	float _startValue;
-	float _diffValue;
-
-	public string propertyName { get; private set; }
-
-	public FloatTweenProperty(string propertyName, float endValue, bool isRelative = false) : base(isRelative)
-	{
-		this.propertyName = propertyName;
-		_originalEndValue = endValue;
-	}
-
-	public override bool validateTarget(object target)
-	{
-		_setter = GoTweenUtils.setterForProperty<Action<float>>(target, propertyName);
-		return _setter != null;
-	}
-
-	public override void prepareForUse()
-	{
-		_setter = GoTweenUtils.setterForProperty<Action<float>>(_ownerTween.target, propertyName);
-		float current = GoTweenUtils.getterForProperty<Func<float>>(_ownerTween.target, propertyName)();
-		float other = _isRelative ? current + _originalEndValue : _originalEndValue;
-		_startValue = _ownerTween.isFrom ? other : current;
-		_diffValue = (_ownerTween.isFrom ? current : other) - _startValue;
-	}
-
-	public override void tick(float totalElapsedTime)
-	{
-		_setter(_startValue + _diffValue * easedTime(totalElapsedTime));
-	}
+	public ColorTweenProperty(string propertyName, Color endValue, bool isRelative = false) : base(propertyName, endValue, isRelative) { }
+	protected override Color add(Color a, Color b) { return a + b; }
+	protected override Color lerp(Color from, Color to, float t) { return from + (to - from) * t; }
 }
 
-// Tweens an int field or property by name, rounding each step.
-public class IntTweenProperty : AbstractTweenProperty, IGenericProperty
+public class FloatTweenProperty : NamedTweenProperty<float>
 {
-	readonly int _originalEndValue;
-	Action<int> _setter;
-	int _startValue;
-	int _diffValue;
+	public FloatTweenProperty(string propertyName, float endValue, bool isRelative = false) : base(propertyName, endValue, isRelative) { }
+	protected override float add(float a, float b) { return a + b; }
+	protected override float lerp(float from, float to, float t) { return from + (to - from) * t; }
+}
 
-	public string propertyName { get; private set; }
-
-	public IntTweenProperty(string propertyName, int endValue, bool isRelative = false) : base(isRelative)
-	{
-		this.propertyName = propertyName;
-		_originalEndValue = endValue;
-	}
-
-	public override bool validateTarget(object target)
-	{
-		_setter = GoTweenUtils.setterForProperty<Action<int>>(target, propertyName);
-		return _setter != null;
-	}
-
-	public override void prepareForUse()
-	{
-		_setter = GoTweenUtils.setterForProperty<Action<int>>(_ownerTween.target, propertyName);
-		int current = GoTweenUtils.getterForProperty<Func<int>>(_ownerTween.target, propertyName)();
-		int other = _isRelative ? current + _originalEndValue : _originalEndValue;
-		_startValue = _ownerTween.isFrom ? other : current;
-		_diffValue = (_ownerTween.isFrom ? current : other) - _startValue;
-	}
-
-	public override void tick(float totalElapsedTime)
-	{
-		_setter((int)Math.Round(_startValue + _diffValue * (double)easedTime(totalElapsedTime)));
-	}
+public class IntTweenProperty : NamedTweenProperty<int>
+{
+	public IntTweenProperty(string propertyName, int endValue, bool isRelative = false) : base(propertyName, endValue, isRelative) { }
+	protected override int add(int a, int b) { return a + b; }
+	protected override int lerp(int from, int to, float t) { return (int)Math.Round(from + (to - from) * (double)t); }
 }
 
 // Shakes a transform around its start value, dying down to it by the end.
