@@ -8,10 +8,11 @@ namespace MelriRiaHost
 {
 	public static class Commands
 	{
-		// Taps the active object at a path or with a name: its tk2d button, or its toggle (an exception in the game's handler is logged, as Unity does).
+		// Taps the active object at a path or with a name (`name#i`: the i-th active match, as `show` lists them): its tk2d button, or its toggle (an exception in the game's handler is logged, as Unity does).
 		public static bool Tap(string pathOrName)
 		{
-			GameObject go = GameObject.Find(pathOrName);
+			string[] at = pathOrName.Split('#');
+			GameObject go = at.Length < 2 ? GameObject.Find(pathOrName) : Engine.Objects.Where(g => g.activeInHierarchy && (g.name == at[0] || Engine.PathOf(g).EndsWith("/" + at[0]))).ElementAtOrDefault(int.Parse(at[1]));
 			tk2dUIItem item = go == null ? null : go.GetComponent<tk2dUIItem>();
 			if (item == null)
 				return false;

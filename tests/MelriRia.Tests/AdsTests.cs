@@ -33,7 +33,7 @@ namespace MelriRia.Tests
 		}
 
 		// Starts the world while the server's ads.json has a text replaced.
-		static void StartWithAds(string stage, string text, string replacement)
+		internal static void StartWithAds(string stage, string text, string replacement)
 		{
 			string data = World.Server.DataFolder, copy = Directory.CreateTempSubdirectory().FullName;
 			foreach (string file in Directory.GetFiles(data))

@@ -23,7 +23,7 @@ namespace MelriRia.Tests
 		}
 
 		// Runs frames until the condition holds, tapping (once they have started) the close buttons of the ad screens that pop up meanwhile.
-		static bool Run(Func<bool> condition, float seconds = 30, params string[] alsoTap)
+		internal static bool Run(Func<bool> condition, float seconds = 30, params string[] alsoTap)
 		{
 			HashSet<GameObject> started = new HashSet<GameObject>();
 			return Engine.RunUntil(() =>
@@ -39,7 +39,7 @@ namespace MelriRia.Tests
 		}
 
 		// Runs until the condition holds (see Run), else fails showing what is on screen.
-		static void Until(Func<bool> condition, float seconds = 30, params string[] alsoTap)
+		internal static void Until(Func<bool> condition, float seconds = 30, params string[] alsoTap)
 		{
 			Assert.True(Run(condition, seconds, alsoTap), Commands.Show());
 		}
@@ -200,6 +200,7 @@ namespace MelriRia.Tests
 			Until(() => results.Count == 3, 60, "WinBigScreen(Clone)/Close");
 			Assert.Equal(balance + results[1].winAmount + results[2].winAmount, new Player().getBalance());
 			Assert.Equal(2, World.Server.Reports("SPIN").Count(r => r.Field("device_id") == new Player().getDeviceId() && r.Field("total_bet") == "0"));
+			Assert.Contains(World.Server.Reports("SCATTER"), r => r.Field("device_id") == new Player().getDeviceId() && r.Field("free_spins") == results[0].freeSpins.ToString());
 		}
 
 		[Fact]
@@ -279,6 +280,9 @@ namespace MelriRia.Tests
 			Assert.Equal(Tools.getNumericFormatString(LevelComponent.getLevelUpBonus(level)), Text("LevelUpScreen(Clone)/Bonus"));
 			Tap("LevelUpScreen(Clone)/Close");
 			Until(() => spinsEnded == 1);
+			Assert.Contains(World.Server.Reports("LEVEL_UP"), r => r.Field("device_id") == new Player().getDeviceId() && r.Field("level") == level.ToString());
+			Until(() => World.Server.Reports("INTERSTITIAL_SHOWN").Any(r => r.Field("device_id") == new Player().getDeviceId() && r.Field("placement") == "Level Up"));
+			Assert.Contains(World.Server.Requests("getpromotionbyplacement"), r => r.Field("deviceId") == new Player().getDeviceId() && r.Field("placement") == "Level Up");
 			Assert.Equal(level + 1, new Player().getLevel());
 			Assert.Equal(balance + LevelComponent.getLevelUpBonus(level), new Player().getBalance());
 			Assert.Equal((level + 1).ToString(), Text("LevelLabel"));
@@ -302,6 +306,7 @@ namespace MelriRia.Tests
 			Until(() => spinsEnded == 1, 30, "WinBigScreen(Clone)/Close");
 			Assert.True(result.flyingSackWinAmount > 0);
 			Assert.Equal(result.lineWinAmount + result.flyingSackWinAmount, Number("WinLabel"));
+			Assert.Contains(World.Server.Reports("FLYING_SACK"), r => r.Field("device_id") == new Player().getDeviceId() && r.Field("win") == result.flyingSackWinAmount.ToString());
 			Assert.Equal(balance - 25 + result.winAmount, new Player().getBalance());
 		}
 
@@ -325,6 +330,9 @@ namespace MelriRia.Tests
 			Assert.True(result.hasBonus);
 			Assert.Equal(result.bonusResult.bonusScore * result.bonusResult.bonusMultiplier * result.bet, result.bonusResult.bonusWin);
 			Until(() => World.Server.Reports("BONUS").Any(r => r.Field("device_id") == new Player().getDeviceId()));
+			Until(() => GameObject.Find("SkipBonus") != null);
+			Tap("SkipBonus");
+			Assert.Equal(Tools.getNumericFormatString(result.bonusResult.bonusWin), Text("WinBonusScreen(Clone)/BonusWin"));
 		}
 
 		[Fact]

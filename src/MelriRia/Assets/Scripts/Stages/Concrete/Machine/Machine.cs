@@ -488,6 +488,7 @@ namespace MelriRia
 			if (Debug.isDebugBuild)
 			{
 				this.debugMenu = DebugMenu.Create((IDebugSpinService)spinService, this.player, this.closeBonusScreen, this.settings.MACHINE_TAG);
+				this.debugMenu.transform.parent = base.transform;
 			}
 			this.tableDimensions = this.settings.MACHINE_TABLE_DIMENSIONS;
 			this.machineView = MachineView.Create(this.settings);
