@@ -32,7 +32,7 @@ namespace MelriRia.Tests
 			return LogManager.sharedManager.getRecentLogs().Any(l => l.message.EndsWith(text));
 		}
 
-		// Starts the world while the server's ads.json has a text replaced.
+		// Starts the world while the server's data files have a text replaced.
 		internal static void StartWithAds(string stage, string text, string replacement)
 		{
 			string data = World.Server.DataFolder, copy = Directory.CreateTempSubdirectory().FullName;
