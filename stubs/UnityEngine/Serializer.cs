@@ -226,6 +226,8 @@ namespace UnityEngine.StandIn
 			if (typeof(Object).IsAssignableFrom(type) || type.IsInterface)
 			{
 				string s = e.GetString();
+				if (s.StartsWith("res:") && typeof(Component).IsAssignableFrom(type))
+					return ((GameObject)Resources.Load(s.Substring(4), typeof(GameObject))).GetComponent(type);
 				if (s.StartsWith("res:"))
 					return Resources.Load(s.Substring(4), type.IsInterface ? typeof(GameObject) : type);
 				Transform t = s == "" ? root._transform : root._transform.Find(s);

@@ -18,7 +18,7 @@ namespace MelriRia.Tests
 			World.Start(tag);
 			MachineView view = UnityEngine.Object.FindObjectOfType<MachineView>();
 			view.onSpinEnd += () => spinsEnded++;
-			Run(() => false, 2);
+			Run(() => false, 2, "PuzzleBag(Clone)/ScreenButton");
 			return view;
 		}
 
@@ -189,9 +189,9 @@ namespace MelriRia.Tests
 			List<ISpinResult> results = new List<ISpinResult>();
 			view.onDisplayResult += r => results.Add(r);
 			Tap("ScatterToggle");
-			Tap("SpinButton");
-			Until(() => GameObject.Find("WinScatterScreen(Clone)") != null);
+			Until(() => GameObject.Find("WinScatterScreen(Clone)") != null, 60, "SpinButton");
 			Tap("ScatterToggle");
+			results.RemoveRange(0, results.Count - 1);
 			Assert.Equal(results[0].freeSpins.ToString(), Text("WinScatterScreen(Clone)/FreeSpins"));
 			Assert.Equal(results[0].freeSpins.ToString(), Text("FreeSpins/Amount"));
 			Assert.False(GameObject.Find("SpinButton"));

@@ -114,14 +114,14 @@ public class PuzzleSideExperience : ISideExperience {
 	}
 
 	public void Reset () {
-		totalBetsHitCount = 0;
-		getSpritesFromAtlas ();
-		selectedPuzzleAtlas = generateNewPuzzleAtlas ();
 		AnalyticsManager.instance.reportEventWithParameters("PUZZLE", new Dictionary<string, string> {
 			{ "eventType", "COMPLETE" },
 			{ "piecesLeft", puzzleSpriteNames.Count.ToString() },
 			{ "reward", getReward().ToString() }
 		});
+		totalBetsHitCount = 0;
+		getSpritesFromAtlas ();
+		selectedPuzzleAtlas = generateNewPuzzleAtlas ();
 	}
 
     public void addSideExperienceInitialData(ResultSet resultSet) {
