@@ -128,7 +128,7 @@ namespace MelriRia.Tests
 				Until(() => spinsEnded > ended || GameObject.Find("SymbolSideBarWinScreen(Clone)") != null);
 			}
 			long reward = results.Last().sideExperincesWins;
-			Assert.True(reward >= 750);
+			Assert.Equal(748 + results.Sum(r => r.resultSet.actualSymbols.SelectMany(reel => reel).Count(s => s.sideExperiences.OfType<SymbolSideBarSideExperienceData>().Any())), reward); // ceil(1% of the bet) a symbol
 			Assert.Equal(Tools.getNumericFormatString(reward), GameObject.Find("SymbolSideBarWinScreen(Clone)/Score").GetComponent<tk2dTextMesh>().text);
 			Engine.Step();
 			Commands.Tap("SymbolSideBarWinScreen(Clone)/Collect");
