@@ -33,7 +33,7 @@ namespace MelriRia.Tests
 		{
 			World.Start(stage);
 			Watch();
-			MachineTests.Run(() => false, 2);
+			MachineTests.Run(() => false, 2, "PuzzleBag(Clone)/ScreenButton");
 		}
 
 		// Keeps the machine's spin results and counts its spin ends.
@@ -44,8 +44,8 @@ namespace MelriRia.Tests
 			view.onSpinEnd += () => spins++;
 		}
 
-		// J06: LobbyGUI swaps stage prefabs; the Unicorn lobby goes through the StageLoader, into PandaJungle's scene and back
-		// to its prefab (a special gift of 2 levels unlocks PandaJungle at level 3). The machine's BACK button returns.
+		// J06, J55: LobbyGUI swaps stage prefabs; the Unicorn lobby goes through the StageLoader, into PandaJungle's scene and back
+		// to its prefab (a special gift of 2 levels unlocks PandaJungle at level 3). The machine's BACK button returns, after asking when puzzle pieces would be lost.
 		[Theory]
 		[InlineData("Lobby", "FrogTreasure")]
 		[InlineData("UnicornLobby", "PandaJungle")]
@@ -59,11 +59,13 @@ namespace MelriRia.Tests
 			Assert.Equal(machine, AppEnvironment.instance.getStageName());
 			Watch();
 			long balance = new Player().getBalance();
-			MachineTests.Run(() => false, 2);
+			MachineTests.Run(() => false, 2, "PuzzleBag(Clone)/ScreenButton");
 			Commands.Tap("SpinButton");
 			MachineTests.Until(() => spins == 1);
 			Assert.Equal(balance - 25 + result.winAmount, new Player().getBalance());
 			Commands.Tap("MoreGamesButton");
+			Engine.Run(1);
+			Assert.Equal(machine == "FrogTreasure", Commands.Tap("Dialog(Clone)/button1")); // leaving with puzzle pieces asks first
 			MachineTests.Until(() => Object.FindObjectOfType<Lobby>() != null && Object.FindObjectOfType<Machine>() == null);
 			Assert.Equal(lobby, AppEnvironment.instance.getStageName());
 			Assert.Equal(Tools.getNumericFormatString(new Player().getBalance()), Text("balance"));
