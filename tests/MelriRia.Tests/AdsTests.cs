@@ -18,15 +18,6 @@ namespace MelriRia.Tests
 			return World.Server.Requests(endpoint).Where(r => (tag == null || r.Field("event_tag") == tag) && (r.Field("device_id") ?? r.Field("deviceId")) == me).Select(r => r.Field(field)).ToList();
 		}
 
-		static void ResumeAfterFiveMinutes()
-		{
-			Commands.Pause(true);
-			typeof(AppEnvironment).GetField("lastAppPauseTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-				.SetValue(AppEnvironment.instance, System.DateTime.Now.AddMinutes(-5));
-			Commands.Pause(false);
-			Engine.Run(1);
-		}
-
 		static bool Logged(string text)
 		{
 			return LogManager.sharedManager.getRecentLogs().Any(l => l.message.EndsWith(text));
@@ -73,7 +64,7 @@ namespace MelriRia.Tests
 		{
 			StartWithAds("Lobby", "\"shouldDisplayAds\": true", "\"shouldDisplayAds\": false");
 			Assert.Single(Mine("getAdNetworksPriority", null)); // asked at start, before the answer came
-			ResumeAfterFiveMinutes();
+			World.ResumeAfterFiveMinutes();
 			Assert.Single(Mine("getAdNetworksPriority", null));
 			Assert.Equal(2, Mine("getmoregames", null).Count);
 		}

@@ -10,11 +10,6 @@ namespace MelriRia.Tests
 	// Parts that cross areas, run together: stages, machines, bonus games, store and ads.
 	public class IntegrationTests
 	{
-		static string Text(string path)
-		{
-			return GameObject.Find(path).GetComponent<ITextComponent>().text;
-		}
-
 		static bool Reported(string tag)
 		{
 			return World.Server.Reports(tag).Any(r => r.Field("device_id") == new Player().getDeviceId());
@@ -68,7 +63,7 @@ namespace MelriRia.Tests
 			Assert.Equal(machine == "FrogTreasure", Commands.Tap("Dialog(Clone)/button1")); // leaving with puzzle pieces asks first
 			MachineTests.Until(() => Object.FindObjectOfType<Lobby>() != null && Object.FindObjectOfType<Machine>() == null);
 			Assert.Equal(lobby, AppEnvironment.instance.getStageName());
-			Assert.Equal(Tools.getNumericFormatString(new Player().getBalance()), Text("balance"));
+			Assert.Equal(Tools.getNumericFormatString(new Player().getBalance()), World.Text("balance"));
 			Assert.Null(Object.FindObjectOfType<DebugMenu>()); // gone with its machine
 		}
 
@@ -92,7 +87,7 @@ namespace MelriRia.Tests
 				Engine.Run(0.5f);
 			}
 			MachineTests.Until(() => GameObject.Find("WinBonusScreen(Clone)") != null);
-			Assert.Equal(Tools.getNumericFormatString(result.bonusResult.bonusWin), Text("WinBonusScreen(Clone)/BonusWin"));
+			Assert.Equal(Tools.getNumericFormatString(result.bonusResult.bonusWin), World.Text("WinBonusScreen(Clone)/BonusWin"));
 			Commands.Tap("WinBonusScreen(Clone)/Close");
 			MachineTests.Until(() => spins == 1, 60, "WinBigScreen(Clone)/Close");
 			Assert.Equal(balance - 25 + result.winAmount, new Player().getBalance());
@@ -137,7 +132,7 @@ namespace MelriRia.Tests
 			Commands.Tap("CoinStoreScreen(Clone)/buy"); // its default pack: 100,000 coins and 400,000 free
 			Engine.Run(1);
 			Assert.Equal(balance + 500000, new Player().getBalance());
-			Assert.Equal(Tools.getNumericFormatString(balance + 500000), Text("BalanceLabel"));
+			Assert.Equal(Tools.getNumericFormatString(balance + 500000), World.Text("BalanceLabel"));
 			Commands.Tap("CoinStoreScreen(Clone)/close");
 			Engine.Run(1);
 			Assert.Null(Object.FindObjectOfType<SalePromoScreen>());
@@ -148,7 +143,7 @@ namespace MelriRia.Tests
 		public void WithoutALobbyTheMachineShowsMoreGames()
 		{
 			Start("FrogTreasure");
-			Assert.Equal("MORE GAMES", Text("MoreGamesButton/Label"));
+			Assert.Equal("MORE GAMES", World.Text("MoreGamesButton/Label"));
 			Commands.Tap("MoreGamesButton");
 			MachineTests.Until(() => Object.FindObjectOfType<MoreGamesTile>() != null);
 			Assert.Equal(3, Object.FindObjectsOfType<MoreGamesTile>().Length);

@@ -12,11 +12,6 @@ namespace MelriRia.Tests
 {
 	public class LobbyTests
 	{
-		static string Text(string path)
-		{
-			return GameObject.Find(path).GetComponent<ITextComponent>().text;
-		}
-
 		static int Count(string endpoint)
 		{
 			return World.Server.Requests(endpoint).Count;
@@ -31,8 +26,8 @@ namespace MelriRia.Tests
 			World.Start("Lobby");
 			Engine.Run(1);
 			Assert.Equal("Lobby", AppEnvironment.instance.getStageName());
-			Assert.Equal("11,000", Text("balance")); // 1,000 to start with and the special gift's 10,000 coins and 1 level
-			Assert.Equal("2", Text("level"));
+			Assert.Equal("11,000", World.Text("balance")); // 1,000 to start with and the special gift's 10,000 coins and 1 level
+			Assert.Equal("2", World.Text("level"));
 			Assert.Equal(endpoints.Select(e => 1).ToArray(), endpoints.Select((e, i) => Count(e) - before[i]).ToArray());
 			Assert.Equal(sessions + 1, World.Server.Reports("SESSION_START").Count);
 			Assert.NotNull(GameObject.Find("collectComponent"));
@@ -63,7 +58,7 @@ namespace MelriRia.Tests
 			Commands.Tap("PandaJungle");
 			Engine.Run(2);
 			Assert.Null(GameObject.Find("play"));
-			Assert.Equal("THIS MACHINE UNLOCKS AT LEVEL 3", Text("lockedText"));
+			Assert.Equal("THIS MACHINE UNLOCKS AT LEVEL 3", World.Text("lockedText"));
 			Commands.Tap("DownloadMachine");
 			Engine.Run(2);
 			Commands.Tap("play");
@@ -79,9 +74,9 @@ namespace MelriRia.Tests
 			Engine.Run(0.85f);
 			Assert.Contains(Engine.Objects, o => o.name == "coin_to_shoot_at_balance_object(Clone)");
 			Engine.Run(2);
-			Assert.Equal("11,520", Text("balance"));
+			Assert.Equal("11,520", World.Text("balance"));
 			Commands.Tap("facebook");
-			Assert.Equal("1,000", Text("reward")); // level 2 x 500 for a Facebook connection
+			Assert.Equal("1,000", World.Text("reward")); // level 2 x 500 for a Facebook connection
 			int moreGames = World.Server.Reports("MORE_GAMES_OPENED").Count;
 			Commands.Tap("moreGames");
 			Engine.Run(0.5f);
@@ -113,7 +108,7 @@ namespace MelriRia.Tests
 			{
 				World.Server.DataFolder = data;
 			}
-			Assert.Equal("Download failed", Text("title")); // getupdates.php answered 404
+			Assert.Equal("Download failed", World.Text("title")); // getupdates.php answered 404
 			Commands.Tap("ok");
 			Engine.Run(0.1f);
 			Assert.Null(Object.FindObjectOfType<LobbyDownloadFailedPopup>());
@@ -152,11 +147,11 @@ namespace MelriRia.Tests
 			Commands.Pause(false);
 			Commands.Tap("collect");
 			Engine.Run(2.5f);
-			Assert.Equal("11,520", Text("balance")); // 500 + 20 x (level 2 - 1)
-			Assert.Matches("^2:59:5[0-9]$", Text("collect/time"));
+			Assert.Equal("11,520", World.Text("balance")); // 500 + 20 x (level 2 - 1)
+			Assert.Matches("^2:59:5[0-9]$", World.Text("collect/time"));
 			Commands.Tap("collect");
 			Engine.Run(2.5f);
-			Assert.Equal("11,520", Text("balance"));
+			Assert.Equal("11,520", World.Text("balance"));
 		}
 
 		[Fact]
@@ -165,7 +160,7 @@ namespace MelriRia.Tests
 			World.Start("Lobby");
 			Commands.Tap("settings");
 			Engine.Run(1);
-			Assert.Equal("Version 1.319", Text("version"));
+			Assert.Equal("Version 1.319", World.Text("version"));
 			Commands.Tap("mute");
 			Assert.Equal(0, AudioListener.volume);
 			Assert.True(new GameSettingsManager().getMuteSetting()); // kept
@@ -211,7 +206,7 @@ namespace MelriRia.Tests
 			Assert.Equal(0, settings.position.y, 1);
 			Input.PressKey(KeyCode.Escape);
 			Engine.Run(0.1f);
-			Assert.Equal("Are you sure you want to exit?", Text("Dialog(Clone)/message"));
+			Assert.Equal("Are you sure you want to exit?", World.Text("Dialog(Clone)/message"));
 			Assert.Equal(0, Time.timeScale);
 			Assert.True(AudioListener.pause);
 			Commands.Tap("button2");
@@ -240,7 +235,7 @@ namespace MelriRia.Tests
 				CultureInfo.CurrentUICulture = culture;
 			}
 			Assert.Equal("de", LocalizationManager.sharedManager.LoadedLanguage);
-			Assert.Equal("Einsammeln", Text("collectText"));
+			Assert.Equal("Einsammeln", World.Text("collectText"));
 			Assert.Equal("german", GameObject.Find("collectText").GetComponent<TMPro.TextMeshPro>().font.name);
 		}
 
@@ -286,12 +281,7 @@ namespace MelriRia.Tests
 			Commands.Pause(false);
 			Engine.Run(1);
 			Assert.Equal(new[] { 0, 0, 0, 0, 1 }, endpoints.Select((e, i) => Count(e) - before[i]).ToArray());
-			Commands.Pause(true);
-			// The game measures time away with DateTime.Now: the pause is moved 5 minutes back to stand for the time away.
-			typeof(AppEnvironment).GetField("lastAppPauseTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-				.SetValue(AppEnvironment.instance, DateTime.Now.AddMinutes(-5));
-			Commands.Pause(false);
-			Engine.Run(1);
+			World.ResumeAfterFiveMinutes();
 			Assert.Equal(new[] { 1, 1, 1, 1, 2 }, endpoints.Select((e, i) => Count(e) - before[i]).ToArray());
 			Assert.Equal(sessions + 2, World.Server.Reports("SESSION_START").Count);
 		}

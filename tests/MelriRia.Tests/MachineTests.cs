@@ -51,14 +51,9 @@ namespace MelriRia.Tests
 			Assert.True(Commands.Tap(name), "nothing to tap at " + name);
 		}
 
-		static string Text(string name)
-		{
-			return GameObject.Find(name).GetComponent<tk2dTextMesh>().text;
-		}
-
 		static long Number(string name)
 		{
-			return long.Parse(Text(name).Replace(",", ""));
+			return long.Parse(World.Text(name).Replace(",", ""));
 		}
 
 		void Spin()
@@ -165,10 +160,10 @@ namespace MelriRia.Tests
 			Assert.Equal(2, new Player().getLevel());
 			Tap("BetUpButton");
 			Tap("BetUpButton");
-			Assert.Equal("5", Text("BetLabel"));
-			Assert.Equal("125", Text("TotalBetLabel"));
+			Assert.Equal("5", World.Text("BetLabel"));
+			Assert.Equal("125", World.Text("TotalBetLabel"));
 			Tap("BetDownButton");
-			Assert.Equal("1", Text("BetLabel"));
+			Assert.Equal("1", World.Text("BetLabel"));
 			Tap("MaxBetButton");
 			Assert.Equal(1, new Player().getLastBetIndex());
 
@@ -192,8 +187,8 @@ namespace MelriRia.Tests
 			Until(() => GameObject.Find("WinScatterScreen(Clone)") != null, 60, "SpinButton");
 			Tap("ScatterToggle");
 			results.RemoveRange(0, results.Count - 1);
-			Assert.Equal(results[0].freeSpins.ToString(), Text("WinScatterScreen(Clone)/FreeSpins"));
-			Assert.Equal(results[0].freeSpins.ToString(), Text("FreeSpins/Amount"));
+			Assert.Equal(results[0].freeSpins.ToString(), World.Text("WinScatterScreen(Clone)/FreeSpins"));
+			Assert.Equal(results[0].freeSpins.ToString(), World.Text("FreeSpins/Amount"));
 			Assert.False(GameObject.Find("SpinButton"));
 			long balance = new Player().getBalance();
 			Tap("WinScatterScreen(Clone)/Close");
@@ -261,7 +256,7 @@ namespace MelriRia.Tests
 			Until(() => GameObject.Find("JackpotWinScreen(Clone)") != null);
 			Assert.Equal(50000, new MachineData("FrogTreasure").Jackpot);
 			Engine.Run(1);
-			Assert.Equal(Tools.getNumericFormatString(result.jackpotWin), Text("JackpotWinScreen(Clone)/WinAmount"));
+			Assert.Equal(Tools.getNumericFormatString(result.jackpotWin), World.Text("JackpotWinScreen(Clone)/WinAmount"));
 			Until(() => spinsEnded == 1, 60, "JackpotWinScreen(Clone)/Close", "WinBigScreen(Clone)/Close");
 			Assert.Equal(balance - 25 + result.winAmount, new Player().getBalance());
 			Assert.True(result.winAmount >= result.jackpotWin && result.jackpotWin > jackpot);
@@ -277,7 +272,7 @@ namespace MelriRia.Tests
 			Until(() => GameObject.Find("LevelUpScreen(Clone)") != null);
 			long balance = new Player().getBalance();
 			Tap("LevelUpScreen(Clone)");
-			Assert.Equal(Tools.getNumericFormatString(LevelComponent.getLevelUpBonus(level)), Text("LevelUpScreen(Clone)/Bonus"));
+			Assert.Equal(Tools.getNumericFormatString(LevelComponent.getLevelUpBonus(level)), World.Text("LevelUpScreen(Clone)/Bonus"));
 			Tap("LevelUpScreen(Clone)/Close");
 			Until(() => spinsEnded == 1);
 			Assert.Contains(World.Server.Reports("LEVEL_UP"), r => r.Field("device_id") == new Player().getDeviceId() && r.Field("level") == level.ToString());
@@ -285,10 +280,10 @@ namespace MelriRia.Tests
 			Assert.Contains(World.Server.Requests("getpromotionbyplacement"), r => r.Field("deviceId") == new Player().getDeviceId() && r.Field("placement") == "Level Up");
 			Assert.Equal(level + 1, new Player().getLevel());
 			Assert.Equal(balance + LevelComponent.getLevelUpBonus(level), new Player().getBalance());
-			Assert.Equal((level + 1).ToString(), Text("LevelLabel"));
+			Assert.Equal((level + 1).ToString(), World.Text("LevelLabel"));
 			Assert.NotNull(GameObject.Find("SparkelsOnBetUp(Clone)"));
 			Tap("MaxBetButton");
-			Assert.Equal(LevelComponent.getMaxBetForLevel(level + 1).ToString(), Text("BetLabel"));
+			Assert.Equal(LevelComponent.getMaxBetForLevel(level + 1).ToString(), World.Text("BetLabel"));
 		}
 		[Fact]
 		public void AFlyingSackIsCaughtAndItsWinAdded()
@@ -332,7 +327,7 @@ namespace MelriRia.Tests
 			Until(() => World.Server.Reports("BONUS").Any(r => r.Field("device_id") == new Player().getDeviceId()));
 			Until(() => GameObject.Find("SkipBonus") != null);
 			Tap("SkipBonus");
-			Assert.Equal(Tools.getNumericFormatString(result.bonusResult.bonusWin), Text("WinBonusScreen(Clone)/BonusWin"));
+			Assert.Equal(Tools.getNumericFormatString(result.bonusResult.bonusWin), World.Text("WinBonusScreen(Clone)/BonusWin"));
 		}
 
 		[Fact]
@@ -343,7 +338,7 @@ namespace MelriRia.Tests
 			WinBonusScreen screen = WinBonusScreen.Create("FrogTreasure", GameObject.Find("stage(Clone)"));
 			screen.BonusWin = 12500;
 			screen.onClosePressed += () => closed = true;
-			Assert.Equal("12,500", Text("WinBonusScreen(Clone)/BonusWin"));
+			Assert.Equal("12,500", World.Text("WinBonusScreen(Clone)/BonusWin"));
 			Tap("WinBonusScreen(Clone)/Close");
 			Assert.True(closed);
 		}

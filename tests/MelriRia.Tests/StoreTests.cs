@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using GameServerStandIn;
 using MelriRiaHost;
 using UnityEngine;
@@ -13,11 +12,6 @@ namespace MelriRia.Tests
 {
 	public class StoreTests
 	{
-		static string Text(string path)
-		{
-			return GameObject.Find(path).GetComponent<ITextComponent>().text;
-		}
-
 		// The lobby after its start (the server's store layout set meanwhile), with the day's sale promo closed.
 		static void Lobby(string storeType = null)
 		{
@@ -40,21 +34,12 @@ namespace MelriRia.Tests
 			Engine.Step();
 		}
 
-		static void ResumeAfterFiveMinutes()
-		{
-			Commands.Pause(true);
-			// The game measures time away with DateTime.Now: the pause is moved 5 minutes back.
-			typeof(AppEnvironment).GetField("lastAppPauseTime", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(AppEnvironment.instance, DateTime.Now.AddMinutes(-5));
-			Commands.Pause(false);
-			Engine.Run(1);
-		}
-
 		// Taps a buy button: billing answers unpaid (an alert, closed here, and no coins), then, paid by the test, it completes.
 		static void BuyUnpaidThenPaid(string buyButton)
 		{
 			Commands.Tap(buyButton);
 			Engine.Run(0.5f);
-			Assert.Equal("Please check your \ninternet connection", Text("Alert(Clone)/message"));
+			Assert.Equal("Please check your \ninternet connection", World.Text("Alert(Clone)/message"));
 			Commands.Tap("Alert(Clone)/button1");
 			Assert.Equal(11000, new Player().getBalance());
 			Unibiller.PayNextPurchaseForTest("receipt");
@@ -73,11 +58,11 @@ namespace MelriRia.Tests
 			int validations = World.Server.Requests("validatepurchase").Count;
 			Lobby();
 			Open("store");
-			Assert.Equal("500,000", Text("pack3/total")); // getcoinstore.php's coins and free coins
+			Assert.Equal("500,000", World.Text("pack3/total")); // getcoinstore.php's coins and free coins
 			Assert.NotNull(GameObject.Find("pack3/selector")); // its default pack
 			Commands.Tap("pack2");
 			BuyUnpaidThenPaid("CoinStoreScreen(Clone)/buy");
-			Assert.Equal("1,511,000", Text("balance"));
+			Assert.Equal("1,511,000", World.Text("balance"));
 			Request report = World.Server.Reports("PURCHASE").Last();
 			Assert.Equal(("com.lanvirel.melriria.coinpack2", "1500000", "receipt"), (report.Field("packID"), report.Field("coins"), report.Field("reciept")));
 			Assert.Equal(validations + 1, World.Server.Requests("validatepurchase").Count);
@@ -91,7 +76,7 @@ namespace MelriRia.Tests
 		{
 			Lobby("HORIZONTAL_OFFERS_STORE_TYPE");
 			Open("store");
-			Assert.Equal("1,250,000", Text("HorizontalOffersCoinStoreScreen(Clone)/pack2/free"));
+			Assert.Equal("1,250,000", World.Text("HorizontalOffersCoinStoreScreen(Clone)/pack2/free"));
 			Commands.Tap("pack2");
 			BuyUnpaidThenPaid("HorizontalOffersCoinStoreScreen(Clone)/buy");
 			Assert.Equal(1511000, new Player().getBalance());
@@ -156,7 +141,7 @@ namespace MelriRia.Tests
 		public void SinglePackPromotionOnResumeBuysItsPack()
 		{
 			Lobby();
-			ResumeAfterFiveMinutes();
+			World.ResumeAfterFiveMinutes();
 			BuyUnpaidThenPaid("SinglePackScreen(Clone)/buy");
 			Assert.Equal(311000, new Player().getBalance()); // getpromotionbyplacement.php's pack for "Application UnPause"
 			Assert.Equal("SINGLE_PACK", Source());
@@ -173,7 +158,7 @@ namespace MelriRia.Tests
 			Engine.Step();
 			Assert.Null(Object.FindObjectOfType<SalePromoScreen>()); // closed with the store
 			int stores = World.Server.Requests("getcoinstore").Count;
-			ResumeAfterFiveMinutes();
+			World.ResumeAfterFiveMinutes();
 			Assert.Equal(stores + 1, World.Server.Requests("getcoinstore").Count);
 			Assert.Null(Object.FindObjectOfType<SalePromoScreen>());
 		}

@@ -34,6 +34,22 @@ namespace MelriRia.Tests
 			UnityEngine.Random.InitState(1);
 		}
 
+		public static string Text(string path)
+		{
+			return UnityEngine.GameObject.Find(path).GetComponent<ITextComponent>().text;
+		}
+
+		// The app goes to the background and comes back 5 minutes later: the game measures time away with DateTime.Now,
+		// so the pause time is moved 5 minutes back.
+		public static void ResumeAfterFiveMinutes()
+		{
+			Commands.Pause(true);
+			typeof(AppEnvironment).GetField("lastAppPauseTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+				.SetValue(AppEnvironment.instance, DateTime.Now.AddMinutes(-5));
+			Commands.Pause(false);
+			Engine.Run(1);
+		}
+
 		// The host's first scene with the given first stage, after its first second.
 		public static void Start(string firstStage)
 		{
