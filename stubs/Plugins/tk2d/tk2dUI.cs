@@ -157,16 +157,6 @@ public class tk2dUIScrollableArea : MonoBehaviour
 	public void StopSwipeScrolling()
 	{
 	}
-
-	// The host's swipe: drags the area to the given value and lets go.
-	public void SimulateSwipe(float toValue)
-	{
-		if (OnSwipeScrollStart != null)
-			OnSwipeScrollStart(this);
-		Value = toValue;
-		if (OnSwipeScrollEnd != null)
-			OnSwipeScrollEnd(this);
-	}
 }
 
 public class tk2dUITextInput : MonoBehaviour
