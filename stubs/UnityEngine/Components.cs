@@ -152,7 +152,6 @@ namespace UnityEngine
 
 		public bool GetBool(string name) { object v; return _parameters.TryGetValue(name, out v) && (bool)v; }
 		public void SetFloat(string name, float value) { _parameters[name] = value; }
-		public void SetInteger(string name, int value) { _parameters[name] = value; }
 		public void Play(string state) { Fire(state); }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return _state; }
 
@@ -230,11 +229,6 @@ namespace UnityEngine
 	{
 	}
 
-	public class CircleCollider2D : Collider2D
-	{
-		public float radius = 0.5f;
-	}
-
 	public enum ForceMode2D
 	{
 		Force,
@@ -248,8 +242,7 @@ namespace UnityEngine
 		public float gravityScale = 1;
 		public bool isKinematic;
 
-		public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) { velocity += force / mass * (mode == ForceMode2D.Impulse ? 1 : Time.fixedDeltaTime); }
-		public void AddForceAtPosition(Vector2 force, Vector2 position, ForceMode2D mode = ForceMode2D.Force) { AddForce(force, mode); }
+		public void AddForceAtPosition(Vector2 force, Vector2 position, ForceMode2D mode = ForceMode2D.Force) { velocity += force / mass * (mode == ForceMode2D.Impulse ? 1 : 0.02f); }
 	}
 
 	public struct ContactPoint2D

@@ -38,10 +38,9 @@ namespace UnityEngine.StandIn
 				CallMessage(b, "Update", null, false);
 			RunInvokes();
 			Timers.Run();
-			ResumeCoroutines(y => !(y is WaitForFixedUpdate) && !(y is WaitForEndOfFrame));
+			ResumeCoroutines(y => !(y is WaitForFixedUpdate));
 			foreach (MonoBehaviour b in Live())
 				CallMessage(b, "LateUpdate", null, false);
-			ResumeCoroutines(y => y is WaitForEndOfFrame);
 			foreach (KeyValuePair<Object, float> d in _toDestroy.ToList())
 			{
 				if (d.Value <= Time.time)
@@ -335,22 +334,11 @@ namespace UnityEngine.StandIn
 			public MonoBehaviour Owner;
 			public string Method;
 			public float Due;
-			public float Repeat;
 		}
 
-		internal static void AddInvoke(MonoBehaviour b, string method, float time, float repeat)
+		internal static void AddInvoke(MonoBehaviour b, string method, float time)
 		{
-			_invokes.Add(new Invocation { Owner = b, Method = method, Due = Time.time + time, Repeat = repeat });
-		}
-
-		internal static void CancelInvoke(MonoBehaviour b, string method)
-		{
-			_invokes.RemoveAll(i => i.Owner == b && (method == null || i.Method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour b, string method)
-		{
-			return _invokes.Any(i => i.Owner == b && i.Method == method);
+			_invokes.Add(new Invocation { Owner = b, Method = method, Due = Time.time + time });
 		}
 
 		static void RunInvokes()
@@ -359,10 +347,7 @@ namespace UnityEngine.StandIn
 			{
 				if (!_invokes.Contains(i))
 					continue;
-				if (i.Repeat > 0)
-					i.Due += i.Repeat;
-				else
-					_invokes.Remove(i);
+				_invokes.Remove(i);
 				if (!i.Owner._destroyed)
 					CallMessage(i.Owner, i.Method, null, false);
 			}
@@ -410,8 +395,6 @@ namespace UnityEngine.StandIn
 		static bool Ready(Coroutine c)
 		{
 			object y = c.Waiting;
-			if (y is WaitForEndOfFrame)
-				return true;
 			if (Frame <= c.YieldFrame)
 				return false;
 			if (y is WaitForSeconds)
@@ -422,8 +405,6 @@ namespace UnityEngine.StandIn
 				return ((AsyncOperation)y).isDone;
 			if (y is WWW)
 				return ((WWW)y).isDone;
-			if (y is CustomYieldInstruction)
-				return !((CustomYieldInstruction)y).keepWaiting;
 			return true;
 		}
 

@@ -124,7 +124,6 @@ namespace UnityEngine
 		}
 
 		public void SetActive(bool value) { Engine.SetActive(this, value); }
-		public bool CompareTag(string t) { return tag == t; }
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type type) { return Engine.AddComponent(this, type); }
 
@@ -182,13 +181,6 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-			foreach (Transform child in _transform._children.ToList())
-				child.gameObject.BroadcastMessage(methodName, value, options);
-		}
-
 		public static GameObject Find(string name)
 		{
 			string path = name.TrimStart('/');
@@ -199,7 +191,6 @@ namespace UnityEngine
 		}
 
 		public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
@@ -245,7 +236,6 @@ namespace UnityEngine
 			set { _gameObject.name = value; }
 		}
 
-		public bool CompareTag(string t) { return tag == t; }
 		public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
 		public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
 		public Component GetComponent(string type) { return _gameObject.GetComponent(type); }
@@ -259,7 +249,6 @@ namespace UnityEngine
 		public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(); }
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { _gameObject.SendMessage(methodName, value, options); }
 		public void SendMessage(string methodName, SendMessageOptions options) { _gameObject.SendMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { _gameObject.BroadcastMessage(methodName, value, options); }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -361,7 +350,6 @@ namespace UnityEngine
 			return t;
 		}
 
-		public Transform FindChild(string path) { return Find(path); }
 	}
 
 	public class Behaviour : Component
@@ -397,12 +385,6 @@ namespace UnityEngine
 		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.Root == routine); }
 		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
 		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.MethodName == methodName); }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
-		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-		public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
-		public static void print(object message) { Debug.Log(message); }
+		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
 	}
 }

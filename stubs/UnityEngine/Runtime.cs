@@ -15,24 +15,18 @@ namespace UnityEngine
 		public static float deltaTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
 		public static float time { get; private set; }
-		public static float unscaledTime { get; private set; }
-		public static float realtimeSinceStartup { get; private set; }
-		public static float fixedDeltaTime = 0.02f;
-		public static int frameCount { get { return Engine.Frame; } }
 
 		internal static void Advance(float dt)
 		{
 			unscaledDeltaTime = dt;
 			deltaTime = dt * timeScale;
 			time += deltaTime;
-			unscaledTime += dt;
-			realtimeSinceStartup += dt;
 		}
 
 		internal static void Reset()
 		{
 			timeScale = 1;
-			deltaTime = unscaledDeltaTime = time = unscaledTime = 0;
+			deltaTime = unscaledDeltaTime = time = 0;
 		}
 	}
 
@@ -49,18 +43,6 @@ namespace UnityEngine
 
 	public sealed class WaitForFixedUpdate : YieldInstruction
 	{
-	}
-
-	public sealed class WaitForEndOfFrame : YieldInstruction
-	{
-	}
-
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current { get { return null; } }
-		public bool MoveNext() { return keepWaiting; }
-		public void Reset() { }
 	}
 
 	public sealed class Coroutine : YieldInstruction
@@ -104,7 +86,6 @@ namespace UnityEngine
 		}
 
 		public float progress { get { return isDone ? 1 : 0; } }
-		public bool allowSceneActivation = true;
 	}
 
 	public class ResourceRequest : AsyncOperation
@@ -168,7 +149,6 @@ namespace UnityEngine
 		public static void LogError(object message) { Write(message, LogType.Error); }
 		public static void LogError(object message, Object context) { Write(message, LogType.Error); }
 		public static void LogException(Exception e) { Write(e, LogType.Exception); }
-		public static void LogFormat(string format, params object[] args) { Write(string.Format(format, args), LogType.Log); }
 
 		static void Write(object message, LogType type)
 		{
@@ -189,9 +169,7 @@ namespace UnityEngine
 		public static RuntimePlatform platform = RuntimePlatform.Android;
 		public static int targetFrameRate;
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
 		public static string version = "1.0";
-		public static bool runInBackground;
 
 		// What the game asked to open, in order.
 		public static readonly List<string> OpenedURLs = new List<string>();
@@ -225,16 +203,8 @@ namespace UnityEngine
 			Debug.Received += handler;
 		}
 
-		public static event LogCallback logMessageReceived
-		{
-			add { Debug.Received += value; }
-			remove { Debug.Received -= value; }
-		}
-
 		public static void LoadLevel(string name) { SceneLoader.Load(name, false); }
-		public static AsyncOperation LoadLevelAsync(string name) { return SceneLoader.Load(name, false); }
 		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return SceneLoader.Load(name, true); }
-		public static void LoadLevelAdditive(string name) { SceneLoader.Load(name, true); }
 
 		static string FindDataPath()
 		{
@@ -275,8 +245,6 @@ namespace UnityEngine
 		public static float GetFloat(string key, float defaultValue = 0) { JsonElement v; return Values.TryGetValue(key, out v) && v.ValueKind == JsonValueKind.Number ? v.GetSingle() : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { JsonElement v; return Values.TryGetValue(key, out v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue; }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
 		public static void Save() { System.IO.File.WriteAllText(File, JsonSerializer.Serialize(Values)); }
 	}
 
@@ -307,9 +275,7 @@ namespace UnityEngine
 		}
 
 		public static bool GetKeyDown(KeyCode key) { return _down.Contains(key); }
-		public static bool GetKey(KeyCode key) { return _down.Contains(key); }
 		public static bool GetMouseButtonDown(int button) { return _mouseDown.Contains(button); }
-		public static bool GetMouseButton(int button) { return _mouseDown.Contains(button); }
 
 		internal static void EndFrame()
 		{

@@ -190,7 +190,7 @@ namespace UnityEngine.StandIn
 				return e.ValueKind == JsonValueKind.String ? Enum.Parse(type, e.GetString()) : Enum.ToObject(type, e.GetInt64());
 			if (type.IsPrimitive || type == typeof(decimal))
 				return System.Convert.ChangeType(e.GetDouble(), type);
-			if (type == typeof(Vector2) || type == typeof(Vector3) || type == typeof(Color) || type == typeof(Rect) || type == typeof(Quaternion) || type == typeof(Vector4))
+			if (type == typeof(Vector2) || type == typeof(Vector3) || type == typeof(Color) || type == typeof(Rect) || type == typeof(Quaternion))
 			{
 				float[] f = e.ValueKind == JsonValueKind.Array ? e.EnumerateArray().Select(x => x.GetSingle()).ToArray()
 					: e.EnumerateObject().Select(x => x.Value.GetSingle()).ToArray();
@@ -199,8 +199,6 @@ namespace UnityEngine.StandIn
 					return new Vector2(at(0), at(1));
 				if (type == typeof(Vector3))
 					return new Vector3(at(0), at(1), at(2));
-				if (type == typeof(Vector4))
-					return new Vector4(at(0), at(1), at(2), at(3));
 				if (type == typeof(Quaternion))
 					return Quaternion.Euler(at(0), at(1), at(2));
 				if (type == typeof(Rect))

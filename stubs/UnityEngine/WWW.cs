@@ -143,7 +143,6 @@ namespace UnityEngine
 		static string PathOf(string name, int version) { return Path.Combine(Dir, Path.GetFileName(name) + "." + version); }
 
 		public static bool IsVersionCached(string url, int version) { return File.Exists(PathOf(url, version)); }
-		public static bool CleanCache() { foreach (string f in Directory.GetFiles(Dir)) File.Delete(f); return true; }
 		internal static byte[] Read(string name, int version) { return IsVersionCached(name, version) ? File.ReadAllBytes(PathOf(name, version)) : null; }
 		internal static void Write(string name, int version, byte[] data) { File.WriteAllBytes(PathOf(name, version), data); }
 	}
