@@ -8,7 +8,7 @@ namespace MelriRiaHost
 {
 	public static class Commands
 	{
-		// Taps the active object at a path or with a name (`name#i`: the i-th active match, as `show` lists them): its tk2d button, or its toggle (an exception in the game's handler is logged, as Unity does).
+		// Taps the active object at a path or with a name (`name#i`: the i-th active match, as `show` lists them): its tk2d button, or its toggle; false when there is none or it ignores the tap (an exception in the game's handler is logged, as Unity does).
 		public static bool Tap(string pathOrName)
 		{
 			string[] at = pathOrName.Split('#');
@@ -18,7 +18,7 @@ namespace MelriRiaHost
 				return false;
 			try
 			{
-				item.SimulateClick();
+				return item.SimulateClick();
 			}
 			catch (System.Exception e)
 			{

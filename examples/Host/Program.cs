@@ -1,5 +1,6 @@
 // The host example: plays Unity's part. It starts the game server stand-in, builds the first scene,
 // then runs frames and reads commands, one a line (see README): tap, type, wait, key, language, pause, resume, show, quit.
+// The option --development, anywhere among the arguments, makes a development build (Debug.isDebugBuild) instead of a player's.
 using System;
 using System.IO;
 using System.Linq;
@@ -11,11 +12,17 @@ namespace MelriRiaHost
 {
 	public static class Program
 	{
+		// The game server stand-in's port at each launch, while it is free, so that the images it hands out keep their addresses.
+		const int Port = 48620;
+
 		public static int Main(string[] args)
 		{
-			GameServer server = GameServer.Start();
+			Debug.isDebugBuild = args.Contains("--development");
+			args = args.Where(a => a != "--development").ToArray();
+			GameServer server = GameServer.Start(Port);
 			Environment.SetEnvironmentVariable("MELRIRIA_SERVER_HOST", server.Host);
 			Application.persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "MelriRia");
+			server.GiftedFile = Path.Combine(Application.persistentDataPath, "GameServerGifted.txt");
 			FirstScene.Build(args.Length > 0 ? args[0] : null, args.Length > 1 ? args[1] : null);
 			Engine.Run(1);
 			Console.WriteLine("MelriRia is running (game server on " + server.Host + "). Commands: tap <object>, type <input> <text>, wait <seconds>, key <KeyCode>, language <culture>, pause, resume, show, quit");

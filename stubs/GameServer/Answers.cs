@@ -8,7 +8,7 @@ namespace GameServerStandIn
 {
 	public partial class GameServer
 	{
-		readonly HashSet<string> gifted = new HashSet<string>();
+		readonly object gifted = new object();
 
 		JsonNode Answer(string endpoint, Dictionary<string, string> f)
 		{
@@ -192,10 +192,13 @@ namespace GameServerStandIn
 		{
 			lock (gifted)
 			{
-				if (!gifted.Add(Field(f, "deviceId") ?? ""))
+				string device = Field(f, "deviceId") ?? "";
+				if (File.Exists(GiftedFile) && Array.IndexOf(File.ReadAllLines(GiftedFile), device) >= 0)
 				{
 					return new JsonObject { ["isgift"] = false };
 				}
+				Directory.CreateDirectory(Path.GetDirectoryName(GiftedFile));
+				File.AppendAllLines(GiftedFile, new[] { device });
 			}
 			JsonObject gift = Data("gift");
 			gift["isgift"] = true;

@@ -3,7 +3,8 @@
 // odds.json (getgameconstants; weights by "<machineType>_<machineTableType>", machineType or "default"),
 // store.json (coin store, pack catalogue, no-more-coins packs), ads.json (ad answers; per placement: networks,
 // interstitial, promotion), gift.json (specialgift), bundles/<stage>.unity3d (getupdates). "{self}" in a data
-// file becomes Host. Knobs: StoreType (null = store.json's) and DataFolder. Every request is recorded.
+// file becomes Host. Knobs: StoreType (null = store.json's), DataFolder, and GiftedFile (the devices given the special gift,
+// one a line, kept across launches). Start(port) takes that port when it is free, another otherwise. Every request is recorded.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -36,13 +37,14 @@ namespace GameServerStandIn
 		public string Host { get { return "127.0.0.1:" + Port; } }
 		public string StoreType { get; set; }
 		public string DataFolder { get; set; } = Path.Combine(Path.GetDirectoryName(typeof(GameServer).Assembly.Location), "data");
+		public string GiftedFile { get; set; }
 
 		public static GameServer Start(int port = 0)
 		{
 			GameServer server = new GameServer();
 			for (int attempt = 0; server.listener == null; attempt++)
 			{
-				int p = port != 0 ? port : FreePort();
+				int p = port != 0 && attempt == 0 ? port : FreePort();
 				HttpListener l = new HttpListener();
 				l.Prefixes.Add("http://127.0.0.1:" + p + "/");
 				try
@@ -51,7 +53,7 @@ namespace GameServerStandIn
 					server.listener = l;
 					server.Port = p;
 				}
-				catch (HttpListenerException) when (port == 0 && attempt < 5)
+				catch (HttpListenerException) when (attempt < 5)
 				{
 					l.Close();
 				}

@@ -275,7 +275,8 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		static System.Random _rng = new System.Random(0);
+		// Seeded differently at each launch, as Unity does; InitState fixes the sequence.
+		static System.Random _rng = new System.Random();
 
 		public static void InitState(int seed) { _rng = new System.Random(seed); }
 

@@ -135,7 +135,7 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild = true;
+		public static bool isDebugBuild;
 
 		// Prints log lines to the console when set (errors and exceptions always print).
 		public static bool verbose;

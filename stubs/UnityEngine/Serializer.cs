@@ -37,7 +37,7 @@ namespace UnityEngine.StandIn
 
 		static object CopyValue(object v, Dictionary<Object, Object> map, int depth)
 		{
-			if (v == null || v is string || v.GetType().IsPrimitive || v.GetType().IsEnum || v.GetType().IsValueType)
+			if (v == null || v is string || v.GetType().IsPrimitive || v.GetType().IsEnum || v.GetType().IsValueType && !v.GetType().IsDefined(typeof(SerializableAttribute), false))
 				return v;
 			Object o = v as Object;
 			if (o != null)

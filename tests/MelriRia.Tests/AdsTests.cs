@@ -138,6 +138,16 @@ namespace MelriRia.Tests
 			Engine.Run(1);
 			Assert.Equal(2, Mine("specialgift", null).Count);
 			Assert.Equal((11000L, 2), (new Player().getBalance(), new Player().getLevel()));
+
+			// A second launch with the same data: no gift again, and the sale image from the cache.
+			int saleImages = World.Server.Requests("images/sale_promo.png").Count;
+			Engine.Reset();
+			FirstScene.Build("Lobby");
+			Engine.Run(1);
+			Assert.Equal(3, Mine("specialgift", null).Count);
+			Assert.Equal((11000L, 2), (new Player().getBalance(), new Player().getLevel()));
+			Assert.NotNull(Object.FindObjectOfType<SalePromoScreen>());
+			Assert.Equal(saleImages, World.Server.Requests("images/sale_promo.png").Count);
 		}
 
 		[Fact]

@@ -65,6 +65,8 @@ namespace MelriRia.Tests
 			harness.LOWEST_BONUS_DENOMINATION = 25;
 			Engine.Step();
 			GameObject bonus = GameObject.Find("bonus(Clone)");
+			if (tag == "PandaJungle") // stop to match: the bird to match is shown
+				Assert.StartsWith("bird_", bonus.transform.Find("image_panel/image1").GetComponent<tk2dSprite>().spriteName);
 			ITextComponent score = (ITextComponent)bonus.transform.Find(scorePath).GetComponent(typeof(ITextComponent));
 			System.Random player = new System.Random(1);
 			string shown = null;

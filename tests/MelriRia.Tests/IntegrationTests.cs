@@ -24,9 +24,9 @@ namespace MelriRia.Tests
 		int spins;
 
 		// The first stage after its start, with the ad screens it shows at start closed.
-		void Start(string stage)
+		void Start(string stage, bool development = false)
 		{
-			World.Start(stage);
+			World.Start(stage, development);
 			Watch();
 			MachineTests.Run(() => false, 2, "PuzzleBag(Clone)/ScreenButton");
 		}
@@ -47,6 +47,7 @@ namespace MelriRia.Tests
 		public void ALobbyOpensAMachineThatSpinsAndGoesBack(string lobby, string machine)
 		{
 			AdsTests.StartWithAds(lobby, "\"levelsgift\": \"1\"", "\"levelsgift\": \"2\"");
+			Debug.isDebugBuild = true; // a development build, for the debug menu
 			Commands.Tap(machine);
 			Engine.Run(2);
 			Commands.Tap("play"); // the Unicorn lobby's
@@ -72,7 +73,7 @@ namespace MelriRia.Tests
 		[Fact]
 		public void BonusSymbolsStartTheBonusGameWhoseWinIsShownAndAdded()
 		{
-			Start("FrogTreasure");
+			Start("FrogTreasure", true);
 			long balance = new Player().getBalance();
 			int slides = Slides();
 			Commands.Tap("BonusToggle");
@@ -100,7 +101,7 @@ namespace MelriRia.Tests
 		[Fact]
 		public void ASpinThatCannotBePaidOffersTheServersPacks()
 		{
-			Start("FrogTreasure");
+			Start("FrogTreasure", true);
 			for (int i = 0; i < 70; i++)
 				Commands.Tap("LoseCoins");
 			long balance = new Player().getBalance();
@@ -153,7 +154,7 @@ namespace MelriRia.Tests
 		[Fact]
 		public void ABigWinAfterFourRateEventsBringsTheRateWindow()
 		{
-			Start("FrogTreasure");
+			Start("FrogTreasure", true);
 			int bigWins = 0;
 			Object.FindObjectOfType<MachineView>().onWin += w => bigWins += w.getWinType() == WIN_TYPE.BIG_WIN ? 1 : 0;
 			for (int i = 0; i < 4; i++)

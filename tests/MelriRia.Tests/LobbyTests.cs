@@ -268,6 +268,8 @@ namespace MelriRia.Tests
 			Assert.NotNull(image);
 			Assert.Equal(downloads, Count("images/more_game_1.png")); // from the file under persistentDataPath
 			Assert.NotEmpty(Directory.GetFiles(Application.persistentDataPath, "asset*"));
+			File.WriteAllBytes(Path.Combine(Application.persistentDataPath, "asset-1702409387"), new byte[0]);
+			Assert.True(CachingManager.instance.hasImageInCache("http://127.0.0.1/images/sale.png")); // its file's name is the same in every launch
 		}
 
 		[Fact]

@@ -12,10 +12,11 @@ namespace MelriRia.Tests
 	{
 		int spinsEnded;
 
-		// Opens the machine as the first stage (no lobby) and closes the sale promo and interstitial the game shows at start.
-		MachineView Open(string tag)
+		// Opens the machine as the first stage (no lobby), in a player's build or a development build (with the debug menu),
+		// and closes the sale promo and interstitial the game shows at start.
+		MachineView Open(string tag, bool development = false)
 		{
-			World.Start(tag);
+			World.Start(tag, development);
 			MachineView view = UnityEngine.Object.FindObjectOfType<MachineView>();
 			view.onSpinEnd += () => spinsEnded++;
 			Run(() => false, 2, "PuzzleBag(Clone)/ScreenButton");
@@ -72,7 +73,7 @@ namespace MelriRia.Tests
 			Assert.Equal(LineQuantity.TWENTY_FIVE, settings.NUMBER_OF_LINES);
 			Assert.All(UnityEngine.Object.FindObjectsOfType<Reel>().SelectMany(r => r.symbolList), s => Assert.StartsWith("frog_", s.sprite.spriteName));
 			Assert.Equal(new MachineData("FrogTreasure").Jackpot, Number("JackpotLabel"));
-			Assert.NotNull(GameObject.Find("DebugMenu(Clone)"));
+			Assert.Null(GameObject.Find("DebugMenu(Clone)")); // a player's build
 		}
 
 		[Fact]
@@ -159,7 +160,7 @@ namespace MelriRia.Tests
 
 			Assert.Equal(2, new Player().getLevel());
 			Tap("BetUpButton");
-			Tap("BetUpButton");
+			Assert.False(Commands.Tap("BetUpButton")); // level 2's top bet: the button ignores the tap
 			Assert.Equal("5", World.Text("BetLabel"));
 			Assert.Equal("125", World.Text("TotalBetLabel"));
 			Tap("BetDownButton");
@@ -180,7 +181,7 @@ namespace MelriRia.Tests
 		[Fact]
 		public void AScatterWinsFreeSpinsThatAreNotCharged()
 		{
-			MachineView view = Open("FrogTreasure");
+			MachineView view = Open("FrogTreasure", true);
 			List<ISpinResult> results = new List<ISpinResult>();
 			view.onDisplayResult += r => results.Add(r);
 			Tap("ScatterToggle");
@@ -201,7 +202,7 @@ namespace MelriRia.Tests
 		[Fact]
 		public void WildsStickDuringFreeSpins()
 		{
-			MachineView view = Open("FrogTreasure");
+			MachineView view = Open("FrogTreasure", true);
 			Machine machine = UnityEngine.Object.FindObjectOfType<Machine>();
 			List<ISpinResult> results = new List<ISpinResult>();
 			int stuck = 0;
@@ -226,7 +227,7 @@ namespace MelriRia.Tests
 		[Fact]
 		public void ABigWinShowsThePandaScreenOfItsSizeThenTheReelsGoOn()
 		{
-			MachineView view = Open("PandaJungle");
+			MachineView view = Open("PandaJungle", true);
 			ISpinResult result = null;
 			view.onDisplayResult += r => result = r;
 			Tap("WildToggle");
@@ -243,7 +244,7 @@ namespace MelriRia.Tests
 		[Fact]
 		public void TheJackpotRisesIsKeptAndAJackpotWinPaysItAndResetsIt()
 		{
-			MachineView view = Open("FrogTreasure");
+			MachineView view = Open("FrogTreasure", true);
 			ISpinResult result = null;
 			view.onDisplayResult += r => result = r;
 			long jackpot = Number("JackpotLabel");
@@ -264,7 +265,7 @@ namespace MelriRia.Tests
 		[Fact]
 		public void ALevelUpFliesXpStarsShowsItsScreenPaysTheBonusAndUnlocksABet()
 		{
-			Open("FrogTreasure");
+			Open("FrogTreasure", true);
 			int level = new Player().getLevel();
 			Tap("LevelUp");
 			Tap("SpinButton");
@@ -288,7 +289,7 @@ namespace MelriRia.Tests
 		[Fact]
 		public void AFlyingSackIsCaughtAndItsWinAdded()
 		{
-			MachineView view = Open("FrogTreasure");
+			MachineView view = Open("FrogTreasure", true);
 			ISpinResult result = null;
 			view.onDisplayResult += r => result = r;
 			long balance = new Player().getBalance();
@@ -308,7 +309,7 @@ namespace MelriRia.Tests
 		[Fact]
 		public void TheDebugMenuGivesAndTakesCoinsFillsTheLevelAndForcesABonus()
 		{
-			MachineView view = Open("FrogTreasure");
+			MachineView view = Open("FrogTreasure", true);
 			ISpinResult result = null;
 			view.onDisplayResult += r => result = r;
 			long balance = new Player().getBalance();

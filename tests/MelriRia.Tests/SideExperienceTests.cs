@@ -23,7 +23,6 @@ namespace MelriRia.Tests
 			World.Fresh();
 			foreach ((string key, string value) in kept)
 				PlayerPrefs.SetString(key, value);
-			World.Server.ToString();
 			FirstScene.Build(tag);
 			Engine.Run(1);
 			MachineView view = UnityEngine.Object.FindObjectOfType<MachineView>();

@@ -1,4 +1,5 @@
-// Test helper: each test gets a fresh world (engine reset, its own empty PlayerPrefs); the game server stand-in runs once for all.
+// Test helper: each test gets a fresh world (engine reset, a player's build unless asked for a development build, its own empty
+// PlayerPrefs and its own record of the devices given the special gift); the game server stand-in runs once for all.
 using System;
 using System.IO;
 using GameServerStandIn;
@@ -27,10 +28,12 @@ namespace MelriRia.Tests
 			}
 		}
 
-		public static void Fresh()
+		public static void Fresh(bool development = false)
 		{
 			Engine.Reset();
+			UnityEngine.Debug.isDebugBuild = development;
 			UnityEngine.Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "MelriRiaTests", Guid.NewGuid().ToString("N"));
+			Server.GiftedFile = Path.Combine(UnityEngine.Application.persistentDataPath, "GameServerGifted.txt");
 			UnityEngine.Random.InitState(1);
 		}
 
@@ -51,10 +54,9 @@ namespace MelriRia.Tests
 		}
 
 		// The host's first scene with the given first stage, after its first second.
-		public static void Start(string firstStage)
+		public static void Start(string firstStage, bool development = false)
 		{
-			Fresh();
-			Server.ToString();
+			Fresh(development);
 			FirstScene.Build(firstStage);
 			Engine.Run(1);
 		}

@@ -73,7 +73,7 @@ public class CachingManager : MonoBehaviour
 		bool didLoadFromCache = false;
 		if (hasImageInCache(imageURL))
 		{
-			Texture2D cachedImage = LoadImageFromCache(Application.persistentDataPath + "/asset" + imageURL.GetHashCode());
+			Texture2D cachedImage = LoadImageFromCache(Application.persistentDataPath + "/asset" + urlHash(imageURL));
 			if (isValidTexture(cachedImage))
 			{
 				didLoadFromCache = true;
@@ -82,15 +82,15 @@ public class CachingManager : MonoBehaviour
 			}
 			else
 			{
-				LogManager.instance.LogError("Found invalid image in cache file nmae ="+imageURL.GetHashCode());
+				LogManager.instance.LogError("Found invalid image in cache file nmae ="+urlHash(imageURL));
 				didLoadFromCache = false;
-				System.IO.File.Delete(Application.persistentDataPath + "/asset" + imageURL.GetHashCode());
+				System.IO.File.Delete(Application.persistentDataPath + "/asset" + urlHash(imageURL));
 			}
 		}
 
 		if (!didLoadFromCache)
 		{
-			string fileName = "asset" + imageURL.GetHashCode();
+			string fileName = "asset" + urlHash(imageURL);
 			string path = Application.persistentDataPath + "/" + fileName;
 			using (WWW download = new WWW(imageURL))
 			{
@@ -152,11 +152,22 @@ public class CachingManager : MonoBehaviour
 
 	public bool hasImageInCache(string imageURL)
 	{
-		if (File.Exists(Application.persistentDataPath + "/asset" + imageURL.GetHashCode()) == true)
+		if (File.Exists(Application.persistentDataPath + "/asset" + urlHash(imageURL)) == true)
 		{
 			return true;
 		}
 		return false;
+	}
+
+	// The cache file's number for an address, the same in every launch (string.GetHashCode is not on .NET).
+	private static int urlHash(string imageURL)
+	{
+		int hash = 0;
+		foreach (char c in imageURL)
+		{
+			hash = hash * 31 + c;
+		}
+		return hash;
 	}
 
 	private Texture2D LoadImageFromCache(string path)
