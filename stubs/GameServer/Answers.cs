@@ -41,7 +41,6 @@ namespace GameServerStandIn
 				case "reportevent":
 				case "send_form_email":
 				case "getfacebookdetails":
-				case "sendfbnotification":
 					return new JsonObject { ["success"] = true };
 			}
 			return null;

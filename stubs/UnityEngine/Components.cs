@@ -8,10 +8,8 @@ namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 3.84f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000;
 
 		public static Camera main
 		{
@@ -49,14 +47,6 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		public Material material = new Material();
-		public int sortingOrder;
-		public string sortingLayerName = "Default";
-
-		public Material sharedMaterial
-		{
-			get { return material; }
-			set { material = value; }
-		}
 
 		public virtual Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 	}
@@ -93,7 +83,6 @@ namespace UnityEngine
 		public float volume = 1;
 		public float pitch = 1;
 		public bool mute;
-		public bool playOnAwake;
 		bool _playing;
 		float _startedAt;
 
@@ -106,22 +95,18 @@ namespace UnityEngine
 		}
 
 		public void PlayOneShot(AudioClip shot) { }
-		public void PlayOneShot(AudioClip shot, float volumeScale) { }
 		public void Stop() { _playing = false; }
 		public void Pause() { _playing = false; }
 		public void UnPause() { _playing = true; }
 
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
 	}
 
 	public struct AnimatorStateInfo
 	{
 		internal string State;
-		internal float Started;
 
 		public bool IsName(string name) { return State == name; }
-		public float normalizedTime { get { return Time.time - Started; } }
 	}
 
 	public class Animator : Behaviour
@@ -161,7 +146,7 @@ namespace UnityEngine
 			{
 				Event ev = e;
 				if (ev.state != null)
-					_state = new AnimatorStateInfo { State = ev.state, Started = Time.time };
+					_state = new AnimatorStateInfo { State = ev.state };
 				if (ev.message != null)
 					Timers.Add(this, ev.after / Math.Max(speed, 0.0001f), () =>
 					{
@@ -176,9 +161,7 @@ namespace UnityEngine
 	{
 		public float startSize = 1;
 		public float startLifetime = 1;
-		public float startSpeed = 1;
 		public Color startColor = Color.white;
-		public float emissionRate = 10;
 		public bool enableEmission = true;
 		public bool loop = true;
 		public float duration = 1;
@@ -197,7 +180,6 @@ namespace UnityEngine
 		}
 
 		public void Stop() { _playing = false; }
-		public void Stop(bool withChildren) { Stop(); }
 		public void Pause() { _playing = false; }
 		public void Clear() { }
 	}
@@ -239,7 +221,6 @@ namespace UnityEngine
 	{
 		public Vector2 velocity;
 		public float mass = 1;
-		public float gravityScale = 1;
 		public bool isKinematic;
 
 		public void AddForceAtPosition(Vector2 force, Vector2 position, ForceMode2D mode = ForceMode2D.Force) { velocity += force / mass * (mode == ForceMode2D.Impulse ? 1 : 0.02f); }
@@ -260,7 +241,6 @@ namespace UnityEngine
 		public ContactPoint2D[] contacts;
 		public GameObject gameObject { get { return collider.gameObject; } }
 		public Transform transform { get { return collider.transform; } }
-		public Rigidbody2D rigidbody { get { return collider.attachedRigidbody; } }
 	}
 
 	public struct RaycastHit2D

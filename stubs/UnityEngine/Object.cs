@@ -268,8 +268,6 @@ namespace UnityEngine
 		}
 
 		public Transform root { get { return _parent == null ? this : _parent.root; } }
-		public int childCount { get { return _children.Count; } }
-		public Transform GetChild(int index) { return _children[index]; }
 		public IEnumerator GetEnumerator() { return _children.ToList().GetEnumerator(); }
 
 		public void SetParent(Transform p) { SetParent(p, true); }

@@ -99,7 +99,6 @@ namespace UnityEngine
 		public TextAsset() { }
 		public TextAsset(string text) { _text = text; }
 		public string text { get { return _text; } }
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(_text ?? ""); } }
 	}
 
 	public class Texture : Object
@@ -144,11 +143,6 @@ namespace UnityEngine
 
 	public class RenderTexture : Texture
 	{
-		public RenderTexture(int width, int height, int depth)
-		{
-			this.width = width;
-			this.height = height;
-		}
 	}
 
 	public class Sprite : Object
@@ -182,10 +176,7 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, object> _properties = new Dictionary<string, object>();
 		public Color color = Color.white;
-		public Texture mainTexture;
 
-		public Material() { }
-		public Material(Material source) { color = source.color; mainTexture = source.mainTexture; name = source.name; }
 		public void SetFloat(string name, float value) { _properties[name] = value; }
 		public float GetFloat(string name) { object v; return _properties.TryGetValue(name, out v) ? (float)v : 0; }
 		public void SetTexture(string name, Texture value) { _properties[name] = value; }

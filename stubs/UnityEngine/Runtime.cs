@@ -112,33 +112,18 @@ namespace UnityEngine
 
 	public enum RuntimePlatform
 	{
-		OSXEditor,
-		OSXPlayer,
-		WindowsPlayer,
-		WindowsEditor,
 		IPhonePlayer,
-		Android,
-		LinuxPlayer
-	}
-
-	public enum HideFlags
-	{
-		None,
-		HideAndDontSave = 61
+		Android
 	}
 
 	public static class SleepTimeout
 	{
 		public const int NeverSleep = -1;
-		public const int SystemSetting = -2;
 	}
 
 	public static class Debug
 	{
 		public static bool isDebugBuild;
-
-		// Prints log lines to the console when set (errors and exceptions always print).
-		public static bool verbose;
 
 		internal static event Application.LogCallback Received;
 
@@ -154,7 +139,7 @@ namespace UnityEngine
 		{
 			string text = message == null ? "Null" : message.ToString();
 			string trace = message is Exception ? ((Exception)message).StackTrace : "";
-			if (verbose || type == LogType.Error || type == LogType.Exception)
+			if (type == LogType.Error || type == LogType.Exception)
 				Console.Error.WriteLine("[" + type + "] " + text);
 			if (Received != null)
 				Received(text, trace, type);
@@ -250,12 +235,7 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None,
-		Escape = 27,
-		Space = 32,
-		Return = 13,
-		Menu = 319,
-		Mouse0 = 323
+		Escape = 27
 	}
 
 	public static class Input
@@ -288,7 +268,6 @@ namespace UnityEngine
 	{
 		public static int width = 1024;
 		public static int height = 768;
-		public static float dpi = 132;
 		public static int sleepTimeout;
 	}
 

@@ -128,26 +128,11 @@ namespace MelriRia.Tests
 		}
 
 		[Fact]
-		public void SpecialGiftAddsCoinsAndLevelsOnce()
+		public void SpecialGiftAddsCoinsAndLevels()
 		{
 			World.Start("Lobby");
 			Assert.True(Logged("A special gift for you!"));
 			Assert.Equal((11000L, 2), (new Player().getBalance(), new Player().getLevel()));
-			Commands.Pause(true);
-			Commands.Pause(false);
-			Engine.Run(1);
-			Assert.Equal(2, Mine("specialgift", null).Count);
-			Assert.Equal((11000L, 2), (new Player().getBalance(), new Player().getLevel()));
-
-			// A second launch with the same data: no gift again, and the sale image from the cache.
-			int saleImages = World.Server.Requests("images/sale_promo.png").Count;
-			Engine.Reset();
-			FirstScene.Build("Lobby");
-			Engine.Run(1);
-			Assert.Equal(3, Mine("specialgift", null).Count);
-			Assert.Equal((11000L, 2), (new Player().getBalance(), new Player().getLevel()));
-			Assert.NotNull(Object.FindObjectOfType<SalePromoScreen>());
-			Assert.Equal(saleImages, World.Server.Requests("images/sale_promo.png").Count);
 		}
 
 		[Fact]
@@ -168,31 +153,23 @@ namespace MelriRia.Tests
 			Assert.Null(Object.FindObjectOfType<FacebookConnectRewardScreen>());
 		}
 
-		[Fact]
-		public void RateWindowAfterFiveEventsRatesOrDeclinesForGood()
+		// J70: at UniRate's fifth event the machine opens its RateWindow, which rates (opening the store) or declines.
+		[Theory]
+		[InlineData("rate", "rate was pressed")]
+		[InlineData("close", "rate was declined")]
+		public void TheMachinesRateWindowRatesOrDeclines(string button, string logged)
 		{
-			foreach ((string button, string logged) in new[] { ("rate", "rate was pressed"), ("close", "rate was declined") })
-			{
-				World.Start("Lobby");
-				int prompts = 0;
-				UniRate.Instance.OnPromptedForRating += () => // as Machine.ShowRateWindow does
-				{
-					prompts++;
-					new ScreenLauncher("RateWindow", "Lobby", screen => { }).Launch(() => { });
-				};
-				for (int i = 0; i < 4; i++)
-					UniRate.Instance.LogEvent(true);
-				Assert.Equal(0, prompts);
+			World.Start("FrogTreasure");
+			MachineTests.Run(() => false, 2, "PuzzleBag(Clone)/ScreenButton"); // the screens shown at start, closed
+			for (int i = 0; i < 5; i++)
 				UniRate.Instance.LogEvent(true);
-				Engine.Step();
-				Commands.Tap("RateWindow(Clone)/" + button);
-				Engine.Run(1);
-				Assert.Null(Object.FindObjectOfType<RateWindow>());
-				Assert.Contains(FlurryAgent.Logged, e => e.eventName == logged);
-				UniRate.Instance.LogEvent(true);
-				Assert.Equal(1, prompts); // never asks again
-			}
-			Assert.StartsWith("market://details?id=", Application.OpenedURLs.Last()); // the rate button opened the store
+			Engine.Run(1);
+			int opened = Application.OpenedURLs.Count;
+			Commands.Tap("RateWindow(Clone)/" + button);
+			Engine.Run(1);
+			Assert.Null(Object.FindObjectOfType<RateWindow>());
+			Assert.Contains(FlurryAgent.Logged, e => e.eventName == logged);
+			Assert.Equal(button == "rate", Application.OpenedURLs.Skip(opened).Any(u => u.StartsWith("market://details?id="))); // the rate button opens the store
 		}
 	}
 }

@@ -51,6 +51,7 @@ namespace MelriRia.Tests
 			Commands.Tap(machine);
 			Engine.Run(2);
 			Commands.Tap("play"); // the Unicorn lobby's
+			Assert.Equal(lobby == "UnicornLobby", Engine.RunUntil(() => Object.FindObjectOfType<LoadingScreen>() != null, 2)); // the StageLoader's
 			MachineTests.Until(() => Object.FindObjectOfType<MachineView>() != null);
 			Assert.Equal(machine, AppEnvironment.instance.getStageName());
 			Watch();
@@ -66,6 +67,8 @@ namespace MelriRia.Tests
 			Assert.Equal(lobby, AppEnvironment.instance.getStageName());
 			Assert.Equal(Tools.getNumericFormatString(new Player().getBalance()), World.Text("balance"));
 			Assert.Null(Object.FindObjectOfType<DebugMenu>()); // gone with its machine
+			Assert.Null(Object.FindObjectOfType<LoadingScreen>());
+			Assert.Null(Object.FindObjectOfType<StageLoader>());
 		}
 
 		// J27, J65: BONUS symbols start FrogTreasure's bonus game, during which the sliding ad waits; its end shows WinBonusScreen
@@ -97,7 +100,7 @@ namespace MelriRia.Tests
 		}
 
 		// J61, J62: a spin that cannot be paid reports NO_MORE_COINS and shows getdynamicnomorecoins.php's offer and the "NoMoreCoins"
-		// promotion; their packs (paid by the test) are added.
+		// promotion; their packs (paid by the test) are added, and the offer's store strip opens the coin store.
 		[Fact]
 		public void ASpinThatCannotBePaidOffersTheServersPacks()
 		{
@@ -118,6 +121,10 @@ namespace MelriRia.Tests
 			Engine.Run(1);
 			Assert.Equal(balance + 225000, new Player().getBalance()); // 25,000 coins and 100,000 free
 			Assert.Equal("SINGLE_PACK", World.Server.Reports("PURCHASE").Last().Field("source"));
+			Commands.Tap("UIItem(Clone)#1"); // the offer's store strip
+			Engine.Run(1);
+			Assert.True(CoinStoreManager.instance.isCoinStoreOpen);
+			Commands.Tap("CoinStoreScreen(Clone)/close");
 		}
 
 		// J63, J60: the machine's sale promo (shown at start) opens the coin store, whose purchase (paid by the test) is added;

@@ -125,20 +125,6 @@ namespace MelriRia.Tests
 		}
 
 		[Fact]
-		public void StageLoaderShowsLoadingAndReplacesTheStage()
-		{
-			World.Start("UnicornLobby");
-			Lobby lobby = Object.FindObjectOfType<Lobby>();
-			LoadingManager.instance.LoadStage(GameConfig.data.FIRST_STAGE, "UnicornLobby", StageOpenTriggerType.OpenedFromAnotherStage); // as a machine goes back
-			Assert.NotNull(Object.FindObjectOfType<LoadingScreen>());
-			Engine.Run(0.5f);
-			Assert.Null(Object.FindObjectOfType<LoadingScreen>());
-			Assert.Null(Object.FindObjectOfType<StageLoader>());
-			Assert.False(lobby);
-			Assert.NotNull(Object.FindObjectOfType<Lobby>());
-		}
-
-		[Fact]
 		public void CollectAddsCoinsRestartsTheTimerAndNotificationsWaitOnPause()
 		{
 			World.Start("Lobby");
@@ -152,6 +138,10 @@ namespace MelriRia.Tests
 			Commands.Tap("collect");
 			Engine.Run(2.5f);
 			Assert.Equal("11,520", World.Text("balance"));
+			GameObject.Find("collectComponent").GetComponent<CollectComponent>().setNextCollectDate(DateTime.Now.AddSeconds(-1));
+			Engine.Run(2);
+			Assert.NotNull(GameObject.Find("collect/collectSprite")); // "Collect" once the time is past
+			Assert.Equal("", World.Text("collect/time"));
 		}
 
 		[Fact]

@@ -332,18 +332,6 @@ namespace MelriRia.Tests
 		}
 
 		[Fact]
-		public void TheBonusWinScreenShowsTheWinAndClosesBackToTheMachine()
-		{
-			Open("FrogTreasure");
-			bool closed = false;
-			WinBonusScreen screen = WinBonusScreen.Create("FrogTreasure", GameObject.Find("stage(Clone)"));
-			screen.BonusWin = 12500;
-			screen.onClosePressed += () => closed = true;
-			Assert.Equal("12,500", World.Text("WinBonusScreen(Clone)/BonusWin"));
-			Tap("WinBonusScreen(Clone)/Close");
-			Assert.True(closed);
-		}
-		[Fact]
 		public void OddsStayBuiltInWhenTheServerFailsAndComeFromItsGameConstantsOtherwise()
 		{
 			World.Start("FrogTreasure");

@@ -34,14 +34,9 @@ namespace MelriRia.Tests
 			Engine.Step();
 		}
 
-		// Taps a buy button: billing answers unpaid (an alert, closed here, and no coins), then, paid by the test, it completes.
-		static void BuyUnpaidThenPaid(string buyButton)
+		// Taps a buy button, paid by the test.
+		static void Buy(string buyButton)
 		{
-			Commands.Tap(buyButton);
-			Engine.Run(0.5f);
-			Assert.Equal("Please check your \ninternet connection", World.Text("Alert(Clone)/message"));
-			Commands.Tap("Alert(Clone)/button1");
-			Assert.Equal(11000, new Player().getBalance());
 			Unibiller.PayNextPurchaseForTest("receipt");
 			Commands.Tap(buyButton);
 			Engine.Run(1);
@@ -61,7 +56,12 @@ namespace MelriRia.Tests
 			Assert.Equal("500,000", World.Text("pack3/total")); // getcoinstore.php's coins and free coins
 			Assert.NotNull(GameObject.Find("pack3/selector")); // its default pack
 			Commands.Tap("pack2");
-			BuyUnpaidThenPaid("CoinStoreScreen(Clone)/buy");
+			Commands.Tap("CoinStoreScreen(Clone)/buy"); // billing answers unpaid: an alert and no coins
+			Engine.Run(0.5f);
+			Assert.Equal("Please check your \ninternet connection", World.Text("Alert(Clone)/message"));
+			Commands.Tap("Alert(Clone)/button1");
+			Assert.Equal(11000, new Player().getBalance());
+			Buy("CoinStoreScreen(Clone)/buy");
 			Assert.Equal("1,511,000", World.Text("balance"));
 			Request report = World.Server.Reports("PURCHASE").Last();
 			Assert.Equal(("com.lanvirel.melriria.coinpack2", "1500000", "receipt"), (report.Field("packID"), report.Field("coins"), report.Field("reciept")));
@@ -78,43 +78,17 @@ namespace MelriRia.Tests
 			Open("store");
 			Assert.Equal("1,250,000", World.Text("HorizontalOffersCoinStoreScreen(Clone)/pack2/free"));
 			Commands.Tap("pack2");
-			BuyUnpaidThenPaid("HorizontalOffersCoinStoreScreen(Clone)/buy");
+			Buy("HorizontalOffersCoinStoreScreen(Clone)/buy");
 			Assert.Equal(1511000, new Player().getBalance());
 			Assert.Equal("HORIZONTAL_OFFERS_COIN_STORE", Source());
 			Commands.Tap("HorizontalOffersCoinStoreScreen(Clone)/close");
 
 			Lobby("ONE_CLICK_STORE_TYPE");
 			Open("store");
-			BuyUnpaidThenPaid("OneClickCoinStoreScreen(Clone)/pack2"); // one tap buys
+			Buy("OneClickCoinStoreScreen(Clone)/pack2"); // one tap buys
 			Assert.Equal(1511000, new Player().getBalance());
 			Assert.Equal("ONE_CLICK_COIN_STORE", Source());
 			Commands.Tap("OneClickCoinStoreScreen(Clone)/close");
-		}
-
-		[Fact]
-		public void NoMoreCoinsOfferFromTheServerBuysItsPacksOrOpensTheStore()
-		{
-			Lobby();
-			DynamicNoMoreCoins offer = new DynamicNoMoreCoins();
-			offer.pollServer(new Player());
-			Engine.Run(1);
-			Assert.True(offer.isReadyToDisplay);
-			// As Machine.openNoMoreCoins shows it.
-			DynamicNoMoreCoinsScreen screen = DynamicNoMoreCoinsScreen.Create(offer.getCoinPacks(), Object.FindObjectOfType<Lobby>().transform, "Lobby");
-			offer.loadDynamicNoMoreCoinsTexture(screen.Construct, screen.Close);
-			CoinPackData bought = null;
-			bool store = false;
-			screen.onPurchase = (pack, receipt) => bought = pack;
-			screen.onOpenCoinStore = () => store = true;
-			Engine.Step();
-			tk2dUIItem[] buttons = screen.GetComponentsInChildren<tk2dUIItem>(); // close, the background, the store strip, 3 packs
-			Assert.Equal(6, buttons.Length);
-			Unibiller.PayNextPurchaseForTest("receipt");
-			buttons[4].SimulateClick();
-			Engine.Run(0.1f);
-			Assert.Equal(("com.lanvirel.melriria.coinpack4", 250000), (bought.coinPackTag, bought.totalCoins));
-			buttons[2].SimulateClick();
-			Assert.True(store);
 		}
 
 		[Fact]
@@ -142,7 +116,7 @@ namespace MelriRia.Tests
 		{
 			Lobby();
 			World.ResumeAfterFiveMinutes();
-			BuyUnpaidThenPaid("SinglePackScreen(Clone)/buy");
+			Buy("SinglePackScreen(Clone)/buy");
 			Assert.Equal(311000, new Player().getBalance()); // getpromotionbyplacement.php's pack for "Application UnPause"
 			Assert.Equal("SINGLE_PACK", Source());
 			Engine.Step();

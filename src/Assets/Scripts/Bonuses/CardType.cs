@@ -1,9 +1,9 @@
 namespace MelriRia.Bonuses
 {
-	public enum CardType
-	{
-		SCORE,
-		AGAIN,
-		END
-	}
+    public enum CardType
+    {
+        SCORE,
+        AGAIN,
+        END
+    }
 }

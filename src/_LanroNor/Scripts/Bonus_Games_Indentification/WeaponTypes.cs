@@ -1,9 +1,9 @@
 namespace MelriRia.Bonuses
 {
-	public enum WeaponTypes
-	{
-		ROCK,
-		PAPER,
-		SCISSORS
-	}
+    public enum WeaponTypes
+    {
+        ROCK,
+        PAPER,
+        SCISSORS
+    }
 }

@@ -1,26 +1,21 @@
-public class BonusWin : IWin
-{
+public class BonusWin : IWin {
 	private long winAmount;
 	private int bonusScore;
 
-	public BonusWin(long winAmount, int bonusScore, int bonusMultiplier)
-	{
+	public BonusWin(long winAmount, int bonusScore, int bonusMultiplier) {
 		this.winAmount = winAmount;
 		this.bonusScore = bonusScore;
 	}
 
-	public WIN_TYPE getWinType()
-	{
+	public WIN_TYPE getWinType() {
 		return WIN_TYPE.BONUS;
 	}
 
-	public long getWinAmount()
-	{
+	public long getWinAmount() {
 		return winAmount;
 	}
 
-	public int getBonusScore()
-	{
+	public int getBonusScore() {
 		return bonusScore;
 	}
 }

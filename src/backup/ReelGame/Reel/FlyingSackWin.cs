@@ -1,19 +1,15 @@
-public class FlyingSackWin : IWin
-{
+public class FlyingSackWin : IWin {
 	private long winAmount;
 
-	public FlyingSackWin(long winAmount)
-	{
+	public FlyingSackWin(long winAmount) {
 		this.winAmount = winAmount;
 	}
 
-	public WIN_TYPE getWinType()
-	{
+	public WIN_TYPE getWinType() {
 		return WIN_TYPE.FLYING_SACK;
 	}
 
-	public long getWinAmount()
-	{
+	public long getWinAmount() {
 		return winAmount;
 	}
 }

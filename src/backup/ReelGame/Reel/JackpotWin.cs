@@ -1,19 +1,15 @@
-public class JackpotWin : IWin
-{
+public class JackpotWin : IWin {
 	private long winAmount;
 
-	public JackpotWin(int winAmount)
-	{
+	public JackpotWin(int winAmount) {
 		this.winAmount = winAmount;
 	}
 
-	public WIN_TYPE getWinType()
-	{
+	public WIN_TYPE getWinType() {
 		return WIN_TYPE.JACKPOT;
 	}
 
-	public long getWinAmount()
-	{
+	public long getWinAmount() {
 		return winAmount;
 	}
 }

@@ -1,19 +1,15 @@
-public class LevelUp : IWin
-{
+public class LevelUp : IWin {
 	private long winAmount;
 
-	public LevelUp(int levelUpAmount)
-	{
+	public LevelUp(int levelUpAmount) {
 		winAmount = levelUpAmount;
 	}
 
-	public WIN_TYPE getWinType()
-	{
+	public WIN_TYPE getWinType() {
 		return WIN_TYPE.LEVEL_UP;
 	}
 
-	public long getWinAmount()
-	{
+	public long getWinAmount() {
 		return winAmount;
 	}
 }

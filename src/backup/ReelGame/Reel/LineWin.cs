@@ -1,19 +1,15 @@
-public class LineWin : IWin
-{
+public class LineWin : IWin {
 	private long winAmount;
 
-	public LineWin(long winAmount)
-	{
+	public LineWin(long winAmount) {
 		this.winAmount = winAmount;
 	}
 
-	public WIN_TYPE getWinType()
-	{
+	public WIN_TYPE getWinType() {
 		return WIN_TYPE.LINE;
 	}
 
-	public long getWinAmount()
-	{
+	public long getWinAmount() {
 		return winAmount;
 	}
 }

@@ -1,19 +1,15 @@
-public class ScatterWin : IWin
-{
+public class ScatterWin : IWin {
 	private long winAmount;
 
-	public ScatterWin(long freeSpins)
-	{
+	public ScatterWin(long freeSpins) {
 		winAmount = freeSpins;
 	}
 
-	public WIN_TYPE getWinType()
-	{
+	public WIN_TYPE getWinType() {
 		return WIN_TYPE.SCATTER;
 	}
 
-	public long getWinAmount()
-	{
+	public long getWinAmount() {
 		return winAmount;
 	}
 }

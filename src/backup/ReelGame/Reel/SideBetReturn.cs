@@ -1,19 +1,15 @@
-public class SideBetReturn : IWin
-{
+public class SideBetReturn : IWin {
 	private long winAmount;
 
-	public SideBetReturn(long winAmount, long sideBetReturn)
-	{
+	public SideBetReturn(long winAmount, long sideBetReturn) {
 		winAmount = sideBetReturn;
 	}
 
-	public WIN_TYPE getWinType()
-	{
+	public WIN_TYPE getWinType() {
 		return WIN_TYPE.LINE;
 	}
 
-	public long getWinAmount()
-	{
+	public long getWinAmount() {
 		return winAmount;
 	}
 }

@@ -3,7 +3,6 @@ namespace MelriRia
 	public enum LineQuantity
 	{
 		ONE = 1,
-		FIVE = 5,
 		TWENTY_FIVE = 25
 	}
 }

@@ -1,8 +1,8 @@
 namespace MelriRia
 {
-	public enum UnlimitedLengthEnum
-	{
-		AGAIN = 0,
-		X2 = 1
-	}
+    public enum UnlimitedLengthEnum
+    {
+        AGAIN = 0,
+        X2 = 1
+    }
 }

@@ -1,9 +1,7 @@
-namespace MelriRia.Bonuses
-{
-	public enum CookieType
-	{
-		SCORE,
-		VIP,
-		END
-	}
+namespace MelriRia.Bonuses {
+    public enum CookieType {
+        SCORE,
+        VIP,
+        END
+    }
 }

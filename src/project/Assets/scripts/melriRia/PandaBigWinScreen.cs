@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using TMPro;
+using Vectrosity;
 
 namespace MelriRia
 {

@@ -94,10 +94,6 @@ namespace MelriRia
             onComplete();
         }
 
-        public override void runStageLockedAnimationSequence(string stageName, System.Action onComplete)
-        {
-        }
-
         public override void SetUIStatus(bool enabled)
         {
             openStoreButton.enabled = enabled;
