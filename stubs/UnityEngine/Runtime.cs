@@ -13,12 +13,10 @@ namespace UnityEngine
 	{
 		public static float timeScale = 1;
 		public static float deltaTime { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
 		public static float time { get; private set; }
 
 		internal static void Advance(float dt)
 		{
-			unscaledDeltaTime = dt;
 			deltaTime = dt * timeScale;
 			time += deltaTime;
 		}
@@ -26,7 +24,7 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			timeScale = 1;
-			deltaTime = unscaledDeltaTime = time = 0;
+			deltaTime = time = 0;
 		}
 	}
 
