@@ -45,7 +45,7 @@ namespace MelriRiaHost
 				go.SendMessage("OnApplicationPause", paused, SendMessageOptions.DontRequireReceiver);
 		}
 
-		// The active objects that show a text or a named sprite or can be tapped, with their paths.
+		// The active objects that show a text or a named sprite (whose renderer is on) or can be tapped, with their paths.
 		public static string Show()
 		{
 			StringBuilder sb = new StringBuilder();
@@ -53,7 +53,7 @@ namespace MelriRiaHost
 			{
 				string texts = string.Join(" | ", go.GetComponents<ITextComponent>().Select(t => t.text).Where(t => !string.IsNullOrEmpty(t)));
 				bool button = go.GetComponent<tk2dUIItem>() != null && go.GetComponent<tk2dUIItem>().enabled;
-				string sprite = go.GetComponent<tk2dBaseSprite>() == null ? null : go.GetComponent<tk2dBaseSprite>().spriteName;
+				string sprite = go.GetComponent<tk2dBaseSprite>() == null || (go.GetComponent<Renderer>() != null && !go.GetComponent<Renderer>().enabled) ? null : go.GetComponent<tk2dBaseSprite>().spriteName;
 				if (texts.Length > 0 || button || !string.IsNullOrEmpty(sprite))
 					sb.AppendLine(Engine.PathOf(go) + (button ? " [tap]" : "") + (string.IsNullOrEmpty(sprite) ? "" : " <" + sprite + ">") + (texts.Length > 0 ? ": " + texts : ""));
 			}

@@ -16,10 +16,13 @@ public class tk2dUIItem : MonoBehaviour
 	public event Action OnClick;
 	public event Action<tk2dUIItem> OnClickUIItem;
 
-	// The host's tap: press then release; true when OnClick was raised (a disabled or inactive item ignores the tap).
+	// The host's tap: press then release; true when the item took the press (a disabled or inactive item ignores the tap).
 	public bool SimulateClick()
 	{
-		return SimulateDown() && SimulateUp();
+		if (!SimulateDown())
+			return false;
+		SimulateUp();
+		return true;
 	}
 
 	// The host's touch going down on the item; true when the item took it.
