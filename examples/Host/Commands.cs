@@ -12,7 +12,8 @@ namespace MelriRiaHost
 		public static bool Tap(string pathOrName)
 		{
 			string[] at = pathOrName.Split('#');
-			GameObject go = at.Length < 2 ? GameObject.Find(pathOrName) : Engine.Objects.Where(g => g.activeInHierarchy && (g.name == at[0] || Engine.PathOf(g).EndsWith("/" + at[0]))).ElementAtOrDefault(int.Parse(at[1]));
+			int index;
+			GameObject go = at.Length < 2 ? GameObject.Find(pathOrName) : Engine.Objects.Where(g => g.activeInHierarchy && (g.name == at[0] || Engine.PathOf(g).EndsWith("/" + at[0]))).ElementAtOrDefault(int.TryParse(at[1], out index) ? index : -1);
 			tk2dUIItem item = go == null ? null : go.GetComponent<tk2dUIItem>();
 			if (item == null)
 				return false;

@@ -39,7 +39,13 @@ namespace MelriRiaHost
 						server.Stop();
 						return 0;
 					case "wait":
-						Engine.Run(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture));
+						float seconds;
+						if (!float.TryParse(arg, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds))
+						{
+							Console.WriteLine("wait takes a number of seconds");
+							continue;
+						}
+						Engine.Run(seconds);
 						break;
 					case "tap":
 						Console.WriteLine(Commands.Tap(arg) ? "tapped " + arg : "nothing to tap at " + arg);
@@ -49,10 +55,24 @@ namespace MelriRiaHost
 						Console.WriteLine(Commands.Type(input[0], input.Length > 1 ? input[1] : "") ? "typed into " + input[0] : "no text input at " + input[0]);
 						break;
 					case "language":
-						System.Globalization.CultureInfo.CurrentUICulture = new System.Globalization.CultureInfo(arg);
+						try
+						{
+							System.Globalization.CultureInfo.CurrentUICulture = new System.Globalization.CultureInfo(arg);
+						}
+						catch (System.Globalization.CultureNotFoundException)
+						{
+							Console.WriteLine("unknown culture: " + arg);
+							continue;
+						}
 						break;
 					case "key":
-						Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg));
+						KeyCode key;
+						if (!Enum.TryParse(arg, out key))
+						{
+							Console.WriteLine("unknown key: " + arg);
+							continue;
+						}
+						Input.PressKey(key);
 						break;
 					case "pause":
 					case "resume":
