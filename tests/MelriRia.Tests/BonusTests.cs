@@ -37,6 +37,7 @@ namespace MelriRia.Tests
 				List<BonusResultEntry> coins = new FixedLengthBonusResultGenerator().GenerateBonusResults(score, 5, new List<int> { 25, 50, 100, 200 });
 				Assert.Equal(score, Sum(coins));
 				Assert.True(coins.Count <= 5);
+				Assert.Equal(score, Sum(new FixedLengthBonusResultGenerator().GenerateBonusResults(score, 3, new List<int> { 25, 50, 100, 200 }))); // too few coins for some scores
 			}
 		}
 

@@ -119,7 +119,8 @@ namespace MelriRia.Tests
 		[Fact]
 		public void ACascadeCollapsesTheWinnersRefillsAndAddsTheWinsUp()
 		{
-			MachineView view = Open("CascadeCharms");
+			MachineView view = Open("CascadeCharms", true);
+			Tap("SackToggle"); // each first spin holds a sack, paid when the cascade ends
 			List<ISpinResult> results = new List<ISpinResult>();
 			List<string[][]> grids = new List<string[][]>();
 			view.onDisplayResult += r =>
@@ -133,7 +134,9 @@ namespace MelriRia.Tests
 				results.Clear();
 				grids.Clear();
 				before = new Player().getBalance();
-				Spin();
+				int ended = spinsEnded;
+				Tap("SpinButton");
+				Until(() => spinsEnded > ended, 30, "WinBigScreen(Clone)/Close");
 			}
 			while (results.Count < 2);
 			for (int reel = 0; reel < 5; reel++)
@@ -142,6 +145,7 @@ namespace MelriRia.Tests
 				Assert.Equal(kept, grids[1][reel].Skip(grids[1][reel].Length - kept.Count));
 			}
 			Assert.Equal(results.Sum(r => r.lineWinAmount), Number("WinLabel"));
+			Assert.True(results.Last().flyingSackWinAmount > 0);
 			Assert.Equal(before - 25 + results.Last().winAmount, new Player().getBalance());
 		}
 		[Fact]
@@ -244,7 +248,13 @@ namespace MelriRia.Tests
 		[Fact]
 		public void TheJackpotRisesIsKeptAndAJackpotWinPaysItAndResetsIt()
 		{
-			MachineView view = Open("FrogTreasure", true);
+			World.Fresh(true);
+			new MachineData("FrogTreasure").Jackpot = 3000000000; // kept from earlier play, past int's range
+			FirstScene.Build("FrogTreasure");
+			Engine.Run(1);
+			MachineView view = UnityEngine.Object.FindObjectOfType<MachineView>();
+			view.onSpinEnd += () => spinsEnded++;
+			Run(() => false, 2, "PuzzleBag(Clone)/ScreenButton");
 			ISpinResult result = null;
 			view.onDisplayResult += r => result = r;
 			long jackpot = Number("JackpotLabel");

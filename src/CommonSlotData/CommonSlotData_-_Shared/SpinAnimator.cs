@@ -466,7 +466,6 @@ public class SpinAnimator : MonoBehaviour, ISpinAnimator
     private void stopCurrentReel(int reelIndex)
     {
         m_reelContinuousMotionTween[reelIndex].pause();
-        m_reelContinuousMotionTween[reelIndex].destroy();
     }
 
     private Symbol[] captureCurrentSymbolsVisibleOnReel(int reelIndex, int currentFirstVisibleSymbolOnReel)
@@ -482,6 +481,7 @@ public class SpinAnimator : MonoBehaviour, ISpinAnimator
     private void moveReelToEndOfContinuousMovement(int reelIndex)
     {
         m_reelContinuousMotionTween[reelIndex].complete();
+        m_reelContinuousMotionTween[reelIndex].destroy();
     }
 
     private void insertVisibleSymbolsInProperPosition(int reelIndex, Symbol[] currentVisibleSymbols)

@@ -98,7 +98,7 @@ public class SpinResultsCalcualtor
 						{
 							//SpinResult definition
 							result.hasJackpot = true;
-							int jackpotWin = (int)((float)jackpot * ((float)amountToWin/2));
+							long jackpotWin = jackpot * amountToWin / 2;
 							result.jackpotWin = jackpotWin;
 							result.winAmount += jackpotWin;
 						}

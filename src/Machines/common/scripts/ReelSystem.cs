@@ -517,7 +517,7 @@ namespace MelriRia
 
 				if (heightLeftForPopulatingStrip == 0)
 				{
-					int symbolRemainingSpace = i;
+					int symbolRemainingSpace = extraSymbolsTopToAdd - i;
 
 					// Protection against an infinite loop.
 					if (0 == symbolRemainingSpace)

@@ -1,7 +1,7 @@
 public class JackpotWin : IWin {
 	private long winAmount;
 
-	public JackpotWin(int winAmount) {
+	public JackpotWin(long winAmount) {
 		this.winAmount = winAmount;
 	}
 

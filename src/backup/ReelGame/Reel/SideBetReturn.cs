@@ -2,7 +2,7 @@ public class SideBetReturn : IWin {
 	private long winAmount;
 
 	public SideBetReturn(long winAmount, long sideBetReturn) {
-		winAmount = sideBetReturn;
+		this.winAmount = sideBetReturn;
 	}
 
 	public WIN_TYPE getWinType() {

@@ -67,7 +67,7 @@ namespace MelriRia
 		{
 			SymbolSpriteNames entry =
 				symbolsList.Find(x => x.symbol == symbol);
-			return entry.tallSpriteNames;
+			return entry != null ? entry.tallSpriteNames : null;
 		}
 		public bool SymbolHasSpriteAnimation(OddsData.SYMBOLS symbol)
 		{

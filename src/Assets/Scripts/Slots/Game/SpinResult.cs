@@ -26,7 +26,7 @@ public class SpinResult : ISpinResult
     public BonusResult bonusResult { get; set; }
     public bool hasBonus { get; set; }
     public bool hasJackpot { get; set; }
-    public int jackpotWin { get; set; }
+    public long jackpotWin { get; set; }
     public bool shouldDisplayFlyingSack { get; set; }
     public int lowPayoutThreshold { get; set; }
     public int highPayoutThreshold { get; set; }

@@ -164,10 +164,10 @@ namespace MelriRia
         private List<T> shuffleList<T>(List<T> list, int a, int b)
         {
 
-            for (int i = a; i < b; i++)
+            for (int i = a; i <= b; i++)
             {
                 T temp = list[i];
-                int rnd = UnityEngine.Random.Range(i, b);
+                int rnd = UnityEngine.Random.Range(i, b + 1);
                 list[i] = list[rnd];
                 list[rnd] = temp;
             }

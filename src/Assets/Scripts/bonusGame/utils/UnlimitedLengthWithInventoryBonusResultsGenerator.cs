@@ -60,7 +60,7 @@ namespace MelriRia
 
             while (bonusLeft != 0)
             {
-                int rnd = UnityEngine.Random.Range(0, items.Count - 1);
+                int rnd = UnityEngine.Random.Range(0, items.Count);
                 int randItem = (int)items[rnd];
 
                 if (randItem <= bonusLeft)

@@ -340,6 +340,7 @@ public class Reel : MonoBehaviour
 
 				symbolGraphicObject = new GameObject("GeneratedSymbolGraphic");
 
+				animatedSymbol = null;
 				if (AnimatedSymbolFactory.hasSymbolAnimation(dimensions, machineConfiguration))
 				{
 					// Create a graphics node with animation for the tall symbol.
@@ -531,7 +532,7 @@ public class Reel : MonoBehaviour
 			{
 				if (symbol.tag != "resultSymbol")
 				{
-					if (transform.TransformPoint(transform.position).y < 0 ||
+					if (transform.position.y < 0 ||
 						transform.position.y > symbolList[0].transform.position.y)
 					{
 						reelSymbolsPool.DestroySymbol(transform.gameObject);

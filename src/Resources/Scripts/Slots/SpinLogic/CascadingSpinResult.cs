@@ -152,8 +152,8 @@ public class CascadingSpinResult : ISpinResult
         set { _hasJackpot = value; }
     }
 
-    private int _jackpotWin;
-    public int jackpotWin
+    private long _jackpotWin;
+    public long jackpotWin
     {
         get { return _jackpotWin; }
         set { _jackpotWin = value; }
@@ -221,6 +221,11 @@ public class CascadingSpinResult : ISpinResult
         this.lowPayoutThreshold = spinResult.lowPayoutThreshold;
         this.highPayoutThreshold = spinResult.highPayoutThreshold;
         this.score = spinResult.score;
+        this.bet = spinResult.bet;
+        this.levelUpAmount = spinResult.levelUpAmount;
+        this.odds_id = spinResult.odds_id;
+        this.sideExperincesWins = spinResult.sideExperincesWins;
+        this.sideBetReturn = spinResult.sideBetReturn;
     }
 
     public void addLineWin(LineWinData lineWin)

@@ -221,6 +221,7 @@ public class CascadingSpinService : ISpinService
 
             results = new ResultSet(machineSettings.HEIGHT_CONFIGURATION, machineSettings.GetMachineTableDimensions());
             results.setResultSymbols(resultsArray);
+            results.flyingSackWinAmountBeforeMult = previousResult.flyingSackWinAmountBeforeMult;
         }
 
         ISpinResult spinresult;
@@ -238,7 +239,7 @@ public class CascadingSpinService : ISpinService
             player.addBalance(result.winAmount);
             GetSessionWinnings += result.winAmount;
 
-            result.winAmount = (int)GetSessionWinnings;
+            result.winAmount = GetSessionWinnings;
 
             //Calculate Winning Type
             float totalbet = betForOneLine * lines;

@@ -27,7 +27,7 @@ public interface  ISpinResult
     BonusResult bonusResult { get; set; }
     bool hasBonus { get; set; }
     bool hasJackpot { get; set; }
-    int jackpotWin  { get; set; }
+    long jackpotWin  { get; set; }
 
     int lowPayoutThreshold { get; set; }
     int highPayoutThreshold { get; set; }

@@ -50,7 +50,7 @@ namespace MelriRia
         }
         private void joinRewards(List<int> result, int stripLength)
         {
-            while (result.Count > stripLength)
+            while (result.Count > stripLength && Enumerable.Range(0, result.Count).Any(first => result.Skip(first + 1).Any(second => rewardCanBeJoined(result[first], second))))
             {
                 int firstRandom = UnityEngine.Random.Range(0, result.Count);
                 int secondRandom = UnityEngine.Random.Range(0, result.Count);

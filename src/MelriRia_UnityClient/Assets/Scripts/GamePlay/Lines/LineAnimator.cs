@@ -92,6 +92,7 @@ public class LineAnimator
 			}
 		}
 		this.m_CurrentWinningLines.Clear();
+		m_FinishedLines = 0;
 		
 		// Destroy the objects
 		VectorLine.Destroy(m_MachineLines);

@@ -362,7 +362,7 @@ namespace MelriRia
 		{
 			if (this.isStopSpinEnabled)
 			{
-				if (!this.isAutoSpinOn && this.settings.MACHINE_TYPE == MachineType.VIDEO || this.settings.MACHINE_TYPE == MachineType.CLASSIC)
+				if (!this.isAutoSpinOn && (this.settings.MACHINE_TYPE == MachineType.VIDEO || this.settings.MACHINE_TYPE == MachineType.CLASSIC))
 				{
 					this.machineGUI.EnableSpinButton();
 					this.machineGUI.spinButton.SetButtonText("SPIN");

@@ -77,7 +77,10 @@ public class FireLineMovement : MonoBehaviour
     public void FinishMovementNow()
     {
         if (!m_FinishMoving)
-            startMovementChain(m_currentPoint);
+        {
+            m_FinishMoving = true;
+            startMovementChain(Segments.Count - 2);
+        }
     }	
 	#endregion	[[METHOD CALLS]]
 
@@ -118,6 +121,7 @@ public class FireLineMovement : MonoBehaviour
         if (startSegment == Segments.Count-1)
         {
             MelriRia.LogManager.sharedManager.LogWarnning("tried to draw a segment past the end");
+            Destroy(ParticleObject);
             return;
         }
         // This is to stop the forever move
@@ -135,7 +139,8 @@ public class FireLineMovement : MonoBehaviour
             goTween.setOnCompleteHandler((c) =>
             {
                 m_currentPoint++;
-                ParticleObjects[c.id].GetComponent<ParticleSystem>().Stop();
+                m_FinishMoving = true;
+                ParticleObject.GetComponent<ParticleSystem>().Stop();
 
                 //Notify the system that the animation is complete
                 onAnimationCompletion();
@@ -164,7 +169,8 @@ public class FireLineMovement : MonoBehaviour
                 ParticleSystem PS = ParticleObjects[cw.id].GetComponent<ParticleSystem>();
                 StartCoroutine(delayStopCoroutine(PS, 0.2f));
                 m_currentPoint++;
-                moveToNextPosition(startSegment + 1);
+                if (!m_FinishMoving)
+                    moveToNextPosition(startSegment + 1);
             });
 
         }
