@@ -16,6 +16,8 @@ namespace UnityEngine
 
 		public void AddField(string fieldName, string value) { Fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
 		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
+		public byte[] data { get { return new FormUrlEncodedContent(Fields).ReadAsByteArrayAsync().Result; } }
+		public Dictionary<string, string> headers { get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; } }
 	}
 
 	public class WWW : IDisposable
@@ -39,6 +41,12 @@ namespace UnityEngine
 			_task = Send(url, form == null ? null : new FormUrlEncodedContent(form.Fields));
 		}
 
+		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+		{
+			this.url = url;
+			_task = Send(url, postData == null ? null : new ByteArrayContent(postData), headers);
+		}
+
 		WWW(string url, int version)
 		{
 			this.url = url;
@@ -57,13 +65,17 @@ namespace UnityEngine
 		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url, version); }
 		public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) { return new WWW(url, version); }
 
-		static Task<byte[]> Send(string url, HttpContent content)
+		static Task<byte[]> Send(string url, HttpContent content, Dictionary<string, string> headers = null)
 		{
 			if (!url.Contains("://"))
 				return Task.FromException<byte[]>(new IOException("Couldn't open file " + url));
 			return Task.Run(async () =>
 			{
-				HttpResponseMessage response = content == null ? await Client.GetAsync(url) : await Client.PostAsync(url, content);
+				HttpRequestMessage request = new HttpRequestMessage(content == null ? HttpMethod.Get : HttpMethod.Post, url) { Content = content };
+				foreach (KeyValuePair<string, string> header in headers ?? new Dictionary<string, string>())
+					if (!request.Headers.TryAddWithoutValidation(header.Key, header.Value))
+						content?.Headers.TryAddWithoutValidation(header.Key, header.Value);
+				HttpResponseMessage response = await Client.SendAsync(request);
 				byte[] body = await response.Content.ReadAsByteArrayAsync();
 				if (!response.IsSuccessStatusCode)
 					throw new HttpRequestException((int)response.StatusCode + " " + response.ReasonPhrase);

@@ -83,6 +83,14 @@ namespace MelriRia.Tests
 			AdManager.instance.PauseShowingSlidingOffers(); // as a machine's bonus does
 			Engine.Run(120);
 			Assert.Single(Mine("getSlidingAd", null));
+			string data = World.Server.DataFolder;
+			World.Server.DataFolder = Directory.CreateTempSubdirectory().FullName; // an answer without its ads
+			File.WriteAllText(Path.Combine(World.Server.DataFolder, "ads.json"), File.ReadAllText(Path.Combine(data, "ads.json")).Replace("\"ads\": [", "\"none\": ["));
+			AdData slid = null;
+			AdManager.instance.fetchSlidingAd(new Player(), d => slid = d);
+			Engine.Run(1);
+			World.Server.DataFolder = data;
+			Assert.Equal("", slid?.ImageURL); // completes with no ad
 		}
 
 		[Fact]

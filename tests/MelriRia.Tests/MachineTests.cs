@@ -359,6 +359,13 @@ namespace MelriRia.Tests
 			Engine.Run(1);
 			Assert.Equal("standin_VIDEO_TABLE_3X5", odds.getOddsId());
 			Assert.Equal(24, freeSpinWildOdds());
+			World.Server.DataFolder = System.IO.Directory.CreateTempSubdirectory().FullName; // an answer whose free spins' weights are cut short
+			System.IO.File.WriteAllText(System.IO.Path.Combine(World.Server.DataFolder, "odds.json"), System.IO.File.ReadAllText(System.IO.Path.Combine(dataFolder, "odds.json")).Replace("15, 15, 24, 5]", "15]"));
+			odds.pollOdds(new Player(), 25);
+			Engine.Run(1);
+			World.Server.DataFolder = dataFolder;
+			Assert.Equal("DEFAULT", odds.getOddsId());
+			Assert.Equal(16, freeSpinWildOdds());
 			Assert.Contains(World.Server.Requests("getgameconstants"), r => r.Field("machineTableType") == "TABLE_3X5" && r.Field("lines") == "25");
 		}
 		[Theory]

@@ -32,6 +32,7 @@ namespace MelriRia
 			"Tick tock, don’t have a shock… But you’re ready for another BONUS. Get it now!", "Collect your free coins now.", "Collect your bonus coins now!", "Your BONUS coins are waiting. Act now!"};
 		string[] CollectionHeadersLabel = new string[]{"Your bonus is ready!", "READY FOR A BONUS?",
 			"BOOST YOUR BALANCE.", "BONUS TIME!", "Take a bonus break.", "KACHING", "Psst…"};
+		private System.Random randomIndexGenerator = new System.Random();
 		
 		public string PreviousStageName
 		{
@@ -381,7 +382,6 @@ namespace MelriRia
 				}
 			}
 			int maxNotificationCount = randomPool.Count;
-			System.Random randomIndexGenerator = new System.Random();
 			int pickedUpIndex = randomIndexGenerator.Next (0, maxNotificationCount);
 			return randomPool[pickedUpIndex];
 		}
@@ -389,7 +389,6 @@ namespace MelriRia
 		private string getRandomCollectionNotificationHeader()
 		{
 			int maxNotificationCount = CollectionHeadersLabel.Length;
-			System.Random randomIndexGenerator = new System.Random();
 			int pickedUpIndex = randomIndexGenerator.Next (0, maxNotificationCount);
 			return CollectionHeadersLabel[pickedUpIndex];
 		}

@@ -60,7 +60,7 @@ public class MelriRiaAdNetwork : AdNetwork
             if (dataObject != null)
             {
                 JSONObject interstitialList = dataObject.GetField("interstitials");
-                if (interstitialList.Count > 0)
+                if (interstitialList && interstitialList.Count > 0)
                 {
                     JSONObject interstitial = interstitialList[0];
                     JSONObject imageURL = interstitial.GetField("interstitial_image_url");

@@ -44,7 +44,7 @@ namespace MelriRia
 		}
 
 		void GlobalExceptionHandler(System.Object sender, UnhandledExceptionEventArgs eventArgs) {
-			if (eventArgs != null && eventArgs.ExceptionObject != null && eventArgs.ExceptionObject.GetType () == typeof(System.Exception)) {
+			if (eventArgs != null && eventArgs.ExceptionObject != null && eventArgs.ExceptionObject is System.Exception) {
 				try {
 					Exception ex = (Exception)eventArgs.ExceptionObject;
 					reportError (ex, eventArgs.IsTerminating);

@@ -51,6 +51,7 @@ public class OddService : IOddsService
 
 	public void loadDefaultOdds()
 	{
+		oddsTypeToOddsTypeData.Clear();
 		regularSpinsOdds = new OddsTypeData();
 
 		switch (this.m_tableType)

@@ -122,7 +122,7 @@ public class AdManager : MonoBehaviour {
 
     public int getNumberOfSubscribers()
     {
-        return onSalePromoDisplay.GetInvocationList().Length;
+        return onSalePromoDisplay == null ? 0 : onSalePromoDisplay.GetInvocationList().Length;
     }
 
     public void setResourceRequestTag(string resourceRequestTag)
@@ -256,18 +256,21 @@ public class AdManager : MonoBehaviour {
                 {
                     adNetworksPriorities.Add(placement,new List<AdNetworkId>());
                 }
-                adNetworksPriorities[placement].Clear();
                 JSONObject adNetworksJson = response.GetField("adNetworks");
-                foreach (JSONObject adNetorkJson in adNetworksJson.list)
+                if (adNetworksJson)
                 {
-                    try
+                    adNetworksPriorities[placement].Clear();
+                    foreach (JSONObject adNetorkJson in adNetworksJson.list)
                     {
-                        AdNetworkId adNetworkId = (AdNetworkId)Enum.Parse(typeof(AdNetworkId), adNetorkJson.str);
-                        adNetworksPriorities[placement].Add(adNetworkId);
-                    }
-                    catch (ArgumentException)
-                    {
-                        LogManager.sharedManager.LogError(String.Format("Failed converting the '{0}' string to AdNetworkId enum",adNetorkJson.str));
+                        try
+                        {
+                            AdNetworkId adNetworkId = (AdNetworkId)Enum.Parse(typeof(AdNetworkId), adNetorkJson.str);
+                            adNetworksPriorities[placement].Add(adNetworkId);
+                        }
+                        catch (ArgumentException)
+                        {
+                            LogManager.sharedManager.LogError(String.Format("Failed converting the '{0}' string to AdNetworkId enum",adNetorkJson.str));
+                        }
                     }
                 }
 
@@ -483,7 +486,7 @@ public class AdManager : MonoBehaviour {
             if (fullResponse != null)
             {
                 JSONObject adsJson = fullResponse.GetField("ads");
-                if (adsJson.Count > 0)
+                if (adsJson && adsJson.Count > 0)
                 {
                     JSONObject adJson = adsJson[0];
                     JSONObject adImageUrlJson = adJson.GetField("ad_image_url");

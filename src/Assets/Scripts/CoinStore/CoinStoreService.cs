@@ -111,8 +111,8 @@ public class CoinStoreService
 							}
 						}
 					}
-					onCompletion();
 				}
+				onCompletion();
 			}
 		});
 	}

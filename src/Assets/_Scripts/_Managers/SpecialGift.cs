@@ -27,7 +27,7 @@ namespace MelriRia
                            levelsgiftField = json.GetField("levelsgift"),
                            gifttextField = json.GetField("gifttext"),
                            isgiftField = json.GetField("isgift");
-                    if (isgiftField.b)
+                    if (isgiftField && isgiftField.b)
                     {
                         int coins = 0;
                         int levels = 0;

@@ -57,8 +57,7 @@ namespace MelriRia
 
         private void OnDebugLog(string message, string stack, LogType type)
         {
-            StackTrace trace = new StackTrace();
-            onLogReceived(message, trace.ToString(), type);
+            onLogReceived(message, stack, type);
         }
 
         private void addLogToQueue(string message, string stack, LogType type)

@@ -186,7 +186,7 @@ using MelriRia;
                         
                             JSONObject completedData = new JSONObject(completedRequest.text);
                             
-                            if(completedData)
+                            if(completedData.hasFieldOfType("url", JSONObject.Type.STRING))
                             {
                                 
                                 String downloadURL = completedData.GetField("url").str;
@@ -199,6 +199,13 @@ using MelriRia;
                             }
                             else{
                                 currentlyDownloadingStages.Remove(stageName);
+                                DownloadCompletionInfo info = new DownloadCompletionInfo ();
+                                info.stageName = stageName;
+                                info.result = DownloadCompletionResult.DownloadFailed;
+                                if(onDownloadCompleted!=null)
+                                {
+                                    onDownloadCompleted (stageName, info);
+                                }
                             }
                         },
                                                delegate(WWW completedRequest) {
@@ -322,6 +329,7 @@ using MelriRia;
                 info.result = DownloadCompletionResult.DownloadFailed;
                 
             }
+            wwwRequest.Dispose();
             Debug.Log (info.result);
 
             if(onDownloadCompleted!=null)

@@ -79,9 +79,11 @@ using MelriRia;
 		public void sendSessionRequest(string requestUrl,string sessionId, OnCompletion onCompletion)
 		{
 			
-			string url = string.Format("http://{0}/{1}?PHPSESSID={2}",HOST_MELRIRIA,requestUrl, sessionId);
+			string url = string.Format("http://{0}/{1}",HOST_MELRIRIA,requestUrl);
 			
-			WWW www = new WWW(url,form); 
+			Dictionary<string,string> headers = form.headers;
+			headers["Cookie"] = "PHPSESSID=" + sessionId;
+			WWW www = new WWW(url,form.data,headers); 
 			
 			completionDelegate = onCompletion;
 			
@@ -109,6 +111,8 @@ using MelriRia;
 
 				Debug.LogError("error www: " + www.error + " --- " + www.url );
 			}
+			
+			www.Dispose();
 			
 			yield return null;
 

@@ -74,6 +74,7 @@ namespace MelriRia
 			
 			InterstitialDisplayStatus status = interstitialsStatusDictionary[placement];
 			status.interstitialLoadFailed = true;
+			this.interstitial.Destroy();
 			
 			onInterstitialLoadFailed(adNetworkId, placement);
 		}
@@ -92,6 +93,8 @@ namespace MelriRia
 			if(this.interstitial != null) {
 				this.interstitial.Destroy();
 			}
+
+			onInterstitialClosed(adNetworkId, placement);
 		}
 		
 		private void HandleInterstitialLeftApplication(object sender, EventArgs args) {

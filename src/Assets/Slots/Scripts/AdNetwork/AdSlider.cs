@@ -80,6 +80,7 @@ public class AdSlider : MonoBehaviour
 		if (!isShown)
 		{
 			isShown = true;
+			this.btn_icon.gameObject.SetActive(true);
 			Vector3 target = new Vector3(mMapping.x - mBounds.extents.x, transform.position.y, transform.position.z);
 			var config = new GoTweenConfig();
 			config.addTweenProperty(new PositionTweenProperty(target, false, false));

@@ -79,8 +79,8 @@ namespace MelriRia
 
 			for (int i = 0; i < gameObjects.Count; i ++) {
 
-				//Delete tile if more than allowed number of lines are filled
-				if (line > MAX_LINES) {
+				//Delete tile if the allowed number of lines are filled
+				if (line >= MAX_LINES) {
 					Destroy(gameObjects[i]);
 				}
 
@@ -95,7 +95,7 @@ namespace MelriRia
 					}
 
 					//Exclude placing wides on more lines than allowed
-					if (line <= MAX_LINES) {
+					if (line < MAX_LINES) {
 						isPasted = false;
 						gameObjects[i].transform.localPosition = new Vector3(0f, startPosition.y + line * lineOffset, startPosition.z);
 						data.index = i;
