@@ -41,7 +41,7 @@ namespace MelriRia.Tests
 			}
 		}
 
-		// J41-J51: each game started as the host's `-- Lobby <tag>` starts it (BonusInstantingComponent, win 250; Random seeded so that the
+		// J41-J51: each game started as the host's `-- Lobby <tag>` starts it (BonusInstantingComponent, win 250 of lowest denomination 25, or another pair; Random seeded so that the
 		// results hold AGAIN, VIP, SHUFFLE and x2 picks), played by taps on its enabled buttons until it closes (Screen.Close calls back first).
 		[Theory]
 		[InlineData("FrogTreasure", "score_panel/score", 2)]
@@ -52,18 +52,19 @@ namespace MelriRia.Tests
 		[InlineData("CatBonus", "score", 2)]
 		[InlineData("Pyramid", "score", 2)]
 		[InlineData("RockPaperScissors", "score", 2)]
+		[InlineData("RockPaperScissors", "score", 2, 260, 10)]
 		[InlineData("PandaJungle", "score_board", 2)]
 		[InlineData("Pinata", "score_bar/score", 2)]
 		[InlineData("RobinsonCrusoe", "score_panel/score", 2)]
 		[InlineData("MultiSelection", "score", 35)]
-		public void BonusGameRevealsItsWinByTapsThenCloses(string tag, string scorePath, int seed)
+		public void BonusGameRevealsItsWinByTapsThenCloses(string tag, string scorePath, int seed, int win = 250, int denomination = 25)
 		{
 			World.Start("Lobby");
 			Random.InitState(seed);
 			BonusInstantingComponent harness = new GameObject("BonusInstanting").AddComponent<BonusInstantingComponent>();
 			harness.machineTag = tag;
-			harness.win = 250;
-			harness.LOWEST_BONUS_DENOMINATION = 25;
+			harness.win = win;
+			harness.LOWEST_BONUS_DENOMINATION = denomination;
 			Engine.Step();
 			GameObject bonus = GameObject.Find("bonus(Clone)");
 			if (tag == "PandaJungle") // stop to match: the bird to match is shown
@@ -80,7 +81,7 @@ namespace MelriRia.Tests
 				shown = bonus ? score.text : shown;
 			}
 			Assert.False(bonus, tag + " still open");
-			Assert.Equal("250", shown);
+			Assert.Equal(win.ToString(), shown);
 		}
 	}
 }

@@ -55,7 +55,9 @@ namespace MelriRia.Tests
 			Engine.Run(2);
 			Assert.Equal(1 / 6f, Object.FindObjectOfType<tk2dUIScrollableArea>().Value, 2); // the second of 7 in the golden frame
 			Assert.NotNull(GameObject.Find("play"));
-			Commands.Tap("PandaJungle");
+			Commands.Tap("DownloadMachine");
+			Commands.Tap("PandaJungle"); // picked while the wipe to DownloadMachine runs: wiped to at once
+			Assert.Null(GameObject.Find("play"));
 			Engine.Run(2);
 			Assert.Null(GameObject.Find("play"));
 			Assert.Equal("THIS MACHINE UNLOCKS AT LEVEL 3", World.Text("lockedText"));
@@ -166,12 +168,12 @@ namespace MelriRia.Tests
 			Commands.Tap("send");
 			Assert.NotNull(GameObject.Find("nameInstructions")); // an empty name is refused
 			Commands.Type("name", "Ann");
-			Commands.Type("email", "ann@example.com");
+			Commands.Type("email", "ann@example.travel");
 			Commands.Type("message", "Hello");
 			Commands.Tap("send");
 			Engine.Run(1);
 			Assert.Equal(sent + 1, Count("send_form_email"));
-			Assert.Equal("ann@example.com", World.Server.Requests("send_form_email").Last().Field("email"));
+			Assert.Equal("ann@example.travel", World.Server.Requests("send_form_email").Last().Field("email"));
 			Assert.Contains("AppEnvironment Finished Loading", World.Server.Requests("send_form_email").Last().Field("logs"));
 			Assert.Null(Object.FindObjectOfType<ContactUsScreen>());
 

@@ -306,6 +306,7 @@ namespace MelriRia.Tests
 			Tap("SackToggle");
 			Tap("SpinButton");
 			Until(() => GameObject.Find("flyingSackScreen(Clone)") != null);
+			Tap("flyingSackScreen(Clone)/Sack"); // before it flies: no catch yet
 			Tap("SackToggle");
 			Engine.Run(2);
 			Tap("flyingSackScreen(Clone)/Sack");

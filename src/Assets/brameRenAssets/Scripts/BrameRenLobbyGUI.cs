@@ -127,14 +127,20 @@ namespace MelriRia
 
         public override void runStageEnterAnimationSequence(Action onCompletion)
         {
-            _inOutAnimationController.RunStageEnterAnimationSequence(onCompletion);
+            if (_inOutAnimationController != null)
+                _inOutAnimationController.RunStageEnterAnimationSequence(onCompletion);
+            else
+                onCompletion();
         }
 
         public override void runStageExitAnimationSequence(Action onCompletion)
         {
             if (this._downloadProgressBar != null)
                 this._downloadProgressBar.FinishDownloadSequence();
-            _inOutAnimationController.RunStageExitAnimationSequence(onCompletion);
+            if (_inOutAnimationController != null)
+                _inOutAnimationController.RunStageExitAnimationSequence(onCompletion);
+            else
+                onCompletion();
         }
 
         public override void setLevelProgress(int level, long progress)

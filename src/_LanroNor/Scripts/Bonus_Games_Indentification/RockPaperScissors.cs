@@ -504,7 +504,7 @@ namespace  MelriRia.Bonuses{
         private void Display(int winAmount)
         {
             // check that partition is sufficient for bonus
-            if (winAmount % _collectGamesScore != 0)
+            if (winAmount % LOWEST_BONUS_DENOMINATOR != 0)
             {
                 Debug.Log("cant display bonus");
             }
@@ -513,7 +513,7 @@ namespace  MelriRia.Bonuses{
                 LimitedLengthBonusResultsGeneratorWithCompletionReward _resultsGenerator = 
                     (LimitedLengthBonusResultsGeneratorWithCompletionReward)BonusResultsGeneratorFactory.GetResultsGenerator(BonusResultsGeneratorFactory.BonusResultsGeneratorType.LimitedLengthWithCompletionReward);
 
-                List<BonusResultEntry> results = _resultsGenerator.GenerateBonusResults (winAmount, 3, _collectGamesScore);
+                List<BonusResultEntry> results = _resultsGenerator.GenerateBonusResults (winAmount, 3, LOWEST_BONUS_DENOMINATOR);
 
                 if (results.Count == 4) {
                     _hasCompletionReward = true;

@@ -65,9 +65,9 @@ namespace MelriRia
 			
 			if (isAnimating)
 			{
-				currentTween.complete();
-				currentTween.destroy();
 				bufferedButton = wipeTo;
+				currentTween.destroy();
+				currentTween.complete();
 				return;
 			}
 			

@@ -77,7 +77,7 @@ namespace MelriRia
 			}
 		}
 		void startEndSequence(){
-			if(!hasSackProceededWithEnding){
+			if(!hasSackProceededWithEnding && sackMovementTween != null){
 				m_instructionsScreen.SetActive(false);
 				hasSackProceededWithEnding = true;
 				sackMovementTween.clearTweenProperties ();
@@ -133,11 +133,11 @@ namespace MelriRia
 			float step = 1/(float)numberOfSteps;
 			for(int i = 0;i < numberOfSteps;i++){
 				yield return new WaitForSeconds(timeInterval);
-				m_CoinObject.transform.position = currentMovementCurve.getPointOnPath(pathFactor);
 				pathFactor += step;
 				if(pathFactor > 1){
 					pathFactor = 1;
 				}
+				m_CoinObject.transform.position = currentMovementCurve.getPointOnPath(pathFactor);
 			}
 			winAmountPosition = m_CoinObject.transform.position;
 			m_CoinObject.SetActive(false);
