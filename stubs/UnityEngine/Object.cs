@@ -383,6 +383,7 @@ namespace UnityEngine
 		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.Root == routine); }
 		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
 		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.MethodName == methodName); }
+		public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
 	}
 }

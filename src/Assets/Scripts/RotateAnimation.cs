@@ -45,6 +45,7 @@ public class RotateAnimation : MonoBehaviour {
     }
 
     void OnDestroy() {
+        Go.killAllTweensWithTarget(transform);
         if (tween != null) {
             tween.destroy();
         }

@@ -16,7 +16,7 @@ public class HitButton : MonoBehaviour {
 	}
 	
 	private void OnButtonDown() {
-		if(OnClick != null) {
+		if(enabled && OnClick != null) {
 			OnClick(this, System.EventArgs.Empty);
 		}
 	}

@@ -16,6 +16,14 @@ public class ProgressBarAnchor : MonoBehaviour
 		}
 	}
 
+	void OnDestroy ()
+	{
+		if (progressBar)
+		{
+			progressBar.onProgressChange -= onProgressBarChanged;
+		}
+	}
+
 	public void onProgressBarChanged()
 	{
 		if(progressBar!=null)

@@ -49,7 +49,8 @@ namespace MelriRia
             
             SoundManager.sharedManager().stopSpinSound();
             
-            SoundManager.sharedManager().playEffect(ResourceManager.sharedManager.LoadSound("scatterwin_sound", _resource_tag));
+            if (_has_scatter_sound)
+                SoundManager.sharedManager().playEffect(ResourceManager.sharedManager.LoadSound("scatterwin_sound", _resource_tag));
             
         }
 

@@ -156,7 +156,7 @@ namespace  MelriRia.Bonuses
 				});
 
 				SoundManager.sharedManager().playEffect(brickCrack);
-				SoundManager.sharedManager().playEffect(brickWin[UnityEngine.Random.Range(0, brickWin.Length - 1)]);
+				SoundManager.sharedManager().playEffect(brickWin[UnityEngine.Random.Range(0, brickWin.Length)]);
 			} 
 			else 
 			{

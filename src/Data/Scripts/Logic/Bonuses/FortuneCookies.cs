@@ -160,7 +160,7 @@ namespace MelriRia.Bonuses {
             });
         }
 
-        void Destroy() {
+        void OnDestroy() {
             foreach (Cookie cookie in cookies) {
                 cookie.onCookieTouch -= onCookieTouch;
             }

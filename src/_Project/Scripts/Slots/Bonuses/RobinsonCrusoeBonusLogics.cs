@@ -369,7 +369,7 @@ namespace MelriRia.Bonuses
             percentage = Mathf.Pow(((int)(percentage * 5) / 5f), 2f);
             for (int i = 0; i < changeStartLifetimeByScoreParticles.Length; i++)
             {
-                changeStartLifetimeByScoreParticles[i].startLifetime = changeStartLifetimeByScoreParticlesOriginalStartLifetimes[i] * ((float)scoreProp / STATE_TO_BREAK);
+                changeStartLifetimeByScoreParticles[i].startLifetime = changeStartLifetimeByScoreParticlesOriginalStartLifetimes[i] * percentage;
                 if (!isWinningPatrticlesAreAlreadyPlaying && percentage > 0)
                 {
                     changeStartLifetimeByScoreParticles[i].Play();

@@ -278,7 +278,7 @@ namespace MelriRia.Bonuses
 			});
 		}
 
-		void Destroy()
+		void OnDestroy()
 		{
 			foreach (ICard card in cards)
 			{

@@ -84,7 +84,7 @@ namespace MelriRia
 		{
 			while(!isOver)
 			{
-				if(mLanterns.Count <= maxNumOfLanterns)
+				if(mLanterns.Count < maxNumOfLanterns)
 					InstantiateLantern();
 
 				yield return new WaitForSeconds(1/numberOfLanternsPerSecond);

@@ -24,6 +24,8 @@ public class CollectButton : MonoBehaviour {
 
     public void Display(bool canCollect, string newTimeString) {
         if(canCollect) {
+            StopAllCoroutines();
+            bIsDisapearing = false;
             bIsCollectable = true;
 
             buttonGraphic.color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
