@@ -129,7 +129,7 @@ namespace MelriRia
         {
             if (_inOutAnimationController != null)
                 _inOutAnimationController.RunStageEnterAnimationSequence(onCompletion);
-            else
+            else if (onCompletion != null)
                 onCompletion();
         }
 
@@ -139,7 +139,7 @@ namespace MelriRia
                 this._downloadProgressBar.FinishDownloadSequence();
             if (_inOutAnimationController != null)
                 _inOutAnimationController.RunStageExitAnimationSequence(onCompletion);
-            else
+            else if (onCompletion != null)
                 onCompletion();
         }
 
