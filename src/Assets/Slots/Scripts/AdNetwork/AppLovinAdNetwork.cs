@@ -35,6 +35,9 @@ public class AppLovinAdNetwork : AdNetwork
 	}
 
 	private void onAppLovinEventReceived(string ev) {
+		if(lastInterstitialPlacement == null) {
+			return;
+		}
 		InterstitialDisplayStatus status = interstitialsStatusDictionary[lastInterstitialPlacement];
 		if(string.Equals(ev, "LOADFAILED")) {
 			status.interstitialLoadFailed = true;
