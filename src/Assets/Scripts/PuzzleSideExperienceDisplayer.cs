@@ -53,11 +53,11 @@ namespace MelriRia
 
 			obj.transform.parent = parent.transform;
 
-			PuzzleSideExperienceDisplayer tickerTape = obj.AddComponent<PuzzleSideExperienceDisplayer>();
+			PuzzleSideExperienceDisplayer displayer = obj.AddComponent<PuzzleSideExperienceDisplayer>();
 
-			tickerTape.Construct(obj.GetComponent<PuzzleBag>(), resourceRequestTag);
+			displayer.Construct(obj.GetComponent<PuzzleBag>(), resourceRequestTag);
 			
-			return tickerTape;
+			return displayer;
 		}
 
 		public bool 

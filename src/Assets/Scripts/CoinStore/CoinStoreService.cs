@@ -10,7 +10,7 @@ public class CoinStoreService
 
 	private string _salePromoImageURL;
 
-	private string cdefaultCoinPack;
+	private string _defaultCoinPack;
 
 	public List<CoinPackData> coinPacks
 	{
@@ -40,11 +40,11 @@ public class CoinStoreService
 	{
 		get
 		{
-			return cdefaultCoinPack;
+			return _defaultCoinPack;
 		}
 		private set
 		{
-			cdefaultCoinPack = value;
+			_defaultCoinPack = value;
 		}
 	}
 

@@ -12,13 +12,13 @@ namespace MelriRia
 
         private int[] availableBaseScoreNumbers;
         private int[] availableMultipliers;
-        private FixedOptionBonusType fobgtype;
+        private FixedOptionBonusType bonusType;
 
-        public FixedOptionBonusScoreGenerator(FixedOptionBonusType fobgtype)
+        public FixedOptionBonusScoreGenerator(FixedOptionBonusType bonusType)
         {
-            this.fobgtype = fobgtype;
+            this.bonusType = bonusType;
 
-            switch (this.fobgtype)
+            switch (this.bonusType)
             {
                 case FixedOptionBonusType.FIXED_OPTION_BONUS_TYPE_1:
                     availableBaseScoreNumbers = baseScoreOptions1;
@@ -29,7 +29,7 @@ namespace MelriRia
 
         public int GenerateBonusScore()
         {
-            switch (fobgtype)
+            switch (bonusType)
             {
                 case FixedOptionBonusType.FIXED_OPTION_BONUS_TYPE_1:
                     return availableBaseScoreNumbers[Random.Range(0, availableBaseScoreNumbers.Length)] * availableMultipliers[Random.Range(0, availableMultipliers.Length)];
