@@ -29,8 +29,8 @@ public class GoDummyPathPlayer : MonoBehaviour {
         goTweenconfig.setEaseType(easeType);
 
         var positionTweenProperty = new PositionPathTweenProperty(spline);
-        var goTween = goTweenconfig.addTweenProperty(positionTweenProperty);
-        var tween = new GoTween(base.transform, durationPerLoop, goTween);
+        var pathTweenConfig = goTweenconfig.addTweenProperty(positionTweenProperty);
+        var tween = new GoTween(base.transform, durationPerLoop, pathTweenConfig);
 
         if (isLoopable) {
             tweenChain = new GoTweenChain(new GoTweenCollectionConfig().setIterations(-1));

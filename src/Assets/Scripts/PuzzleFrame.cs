@@ -65,8 +65,8 @@ namespace MelriRia
 					sprite.SetSprite(atlas, sprite.CurrentSprite.name);
 				}
 
-				tk2dSprite sprite1 = completeObject.GetComponent<tk2dSprite>();
-				sprite1.SetSprite(atlas, sprite1.CurrentSprite.name);
+				tk2dSprite completeSprite = completeObject.GetComponent<tk2dSprite>();
+				completeSprite.SetSprite(atlas, completeSprite.CurrentSprite.name);
 			}
 		}
 

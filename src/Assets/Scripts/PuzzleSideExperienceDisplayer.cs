@@ -161,9 +161,9 @@ namespace MelriRia
 			GoTweenFlow flow = tweenFlow.insert(0.0f, tween);
 			tweenFlow.play();
 
-			AudioClip clip = ResourceManager.sharedManager.LoadSound("PuzzleBag_piece_fly", _resourceRequestTag);
+			AudioClip flyClip = ResourceManager.sharedManager.LoadSound("PuzzleBag_piece_fly", _resourceRequestTag);
 
-			SoundManager.sharedManager().playEffect(clip);
+			SoundManager.sharedManager().playEffect(flyClip);
 
 			yield return new WaitForSeconds(duration + 0.2f);
 			
@@ -171,9 +171,9 @@ namespace MelriRia
 
 			yield return new WaitForSeconds(0.2f);
 
-			AudioClip clip1 = ResourceManager.sharedManager.LoadSound("PuzzleBag_piece_sticks", _resourceRequestTag);
+			AudioClip sticksClip = ResourceManager.sharedManager.LoadSound("PuzzleBag_piece_sticks", _resourceRequestTag);
 
-			SoundManager.sharedManager().playEffect(clip1);
+			SoundManager.sharedManager().playEffect(sticksClip);
 
 			GameObject.Destroy(puzzlePiece.gameObject);
 

@@ -654,11 +654,11 @@ public class AdManager : MonoBehaviour {
     {
         int index = 0;
 
-        foreach (AdNetworkId adNeworksPriortyByPlacement_element in adNeworksPriortyByPlacement)
+        foreach (AdNetworkId adNetworkId in adNeworksPriortyByPlacement)
         {
-            if (adNetworksDictionary.ContainsKey(adNeworksPriortyByPlacement_element))
+            if (adNetworksDictionary.ContainsKey(adNetworkId))
             {
-                AdNetwork adNetwork = adNetworksDictionary[adNeworksPriortyByPlacement_element];
+                AdNetwork adNetwork = adNetworksDictionary[adNetworkId];
                 adNetwork.ShowInterstitial(placement);
                 while (adNetwork.IsInterstitialBeingProcessed(placement))
                 {

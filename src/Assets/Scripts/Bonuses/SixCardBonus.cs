@@ -44,9 +44,9 @@ namespace MelriRia.Bonuses
             setPossibleResults();
             SoundManager.sharedManager().crossInBackgroundMusic(bgMusic);
             cards = new List<AbstractGameCard>();
-            AbstractGameCard[] cs = gameObject.GetComponentsInChildren<AbstractGameCard>();
-            cards.AddRange(cs);
-            foreach(AbstractGameCard card in cs)
+            AbstractGameCard[] childCards = gameObject.GetComponentsInChildren<AbstractGameCard>();
+            cards.AddRange(childCards);
+            foreach(AbstractGameCard card in childCards)
             {
                 card.sprites = cardSprites;
                 card.onCardTouch += onCardTouch;
@@ -185,8 +185,8 @@ namespace MelriRia.Bonuses
             currentScore += score;
             Go.killAllTweensWithTarget(this);
             GoTweenConfig config = new GoTweenConfig().setEaseType(GoEaseType.ExpoInOut);
-            IntTweenProperty posProp = new IntTweenProperty("displayedScoreProp", currentScore, false);
-            config.addTweenProperty(posProp);
+            IntTweenProperty scoreProp = new IntTweenProperty("displayedScoreProp", currentScore, false);
+            config.addTweenProperty(scoreProp);
             GoTween tween = new GoTween(this, 1f, config, tweenss =>
             {
                 displayedScore = currentScore;
@@ -275,11 +275,11 @@ namespace MelriRia.Bonuses
 				scoreChangeOnGoodPick,
 				scoreChangeOnPerfectPick
             };
-            List<BonusResultEntry> testBonusResult = generator.GenerateBonusResult(scoreAmount, avalinbleScoreValues);
+            List<BonusResultEntry> bonusResultEntries = generator.GenerateBonusResult(scoreAmount, avalinbleScoreValues);
             Queue<CardData> currentResult = new Queue<CardData>();
-            for (int i = 0; i < testBonusResult.Count; i++)
+            for (int i = 0; i < bonusResultEntries.Count; i++)
             {
-                BonusResultEntry entry = testBonusResult[i];
+                BonusResultEntry entry = bonusResultEntries[i];
                 if (entry.EntryType == BonusEntryType.EnumValue)
                 {
                     if ((Int32)entry.EntryValue == (Int32)UnlimitedLengthEnum.AGAIN)

@@ -92,18 +92,18 @@ namespace MelriRia
 
 			//fade lantern
 			var easeFadeIn = new GoTweenConfig().floatProp("opacity",0.4f);
-			var tween1 = new GoTween(this, 0.5f, easeFadeIn, (t)=>{ });
+			var dimTween = new GoTween(this, 0.5f, easeFadeIn, (t)=>{ });
 
 			var chain = new GoTweenChain ();
-			chain.append (tween1);
+			chain.append (dimTween);
 
 			chain.appendDelay (1.0f);
 
 			var easeFadeOut = new GoTweenConfig().floatProp("opacity",0f);
-			var tween3 = new GoTween(this, 2.0f, easeFadeOut, (t)=>{ return; }); // fade out
+			var fadeOutTween = new GoTween(this, 2.0f, easeFadeOut, (t)=>{ return; }); // fade out
 
-			var chain2 = chain.append(tween3);
-			tween3.setOnBeginHandler ((tween) => { Go.addTween(scoreObject.transform.scaleTo(2f,new Vector3(0f,0f,1f))); });
+			var chain2 = chain.append(fadeOutTween);
+			fadeOutTween.setOnBeginHandler ((tween) => { Go.addTween(scoreObject.transform.scaleTo(2f,new Vector3(0f,0f,1f))); });
 
 
 			chain.play ();

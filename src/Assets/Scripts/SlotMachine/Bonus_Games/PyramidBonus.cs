@@ -64,12 +64,12 @@ namespace  MelriRia.Bonuses
 		{
 			yield return new WaitForSeconds(delay);
 			SoundManager.sharedManager().playEffect(pyramidSink);
-			var tween = new GoTweenConfig ();
-			tween.setEaseType (GoEaseType.ExpoInOut);
+			var tweenConfig = new GoTweenConfig ();
+			tweenConfig.setEaseType (GoEaseType.ExpoInOut);
 
-			tween.addTweenProperty(new PositionTweenProperty(new Vector3(0,-93,0),true , true));
+			tweenConfig.addTweenProperty(new PositionTweenProperty(new Vector3(0,-93,0),true , true));
 
-			var downTween = new GoTween(pyramid.transform, 1,tween,tween2=>{OnEnd();});
+			var downTween = new GoTween(pyramid.transform, 1,tweenConfig,tween2=>{OnEnd();});
 			Go.addTween(downTween);
 		}
 

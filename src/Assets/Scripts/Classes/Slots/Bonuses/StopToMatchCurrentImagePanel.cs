@@ -16,8 +16,8 @@ namespace MelriRia.Bonuses
         public List<ImagePanel> _imagePanels;
         public List<string> _spriteNames;
 
-        private Color enabledColor = new Color(1f, 1f, 1f, 0.2f);
-        private Color disabledColor = new Color(1f, 1f, 1f, 1f);
+        private Color dimmedColor = new Color(1f, 1f, 1f, 0.2f);
+        private Color fullColor = new Color(1f, 1f, 1f, 1f);
 
 
         private void Start()
@@ -44,8 +44,8 @@ namespace MelriRia.Bonuses
             ImagePanel panel = _imagePanels[panelIndex];
 
             float tweenDuration = 0.5f;
-            AddFadeToColorTween(panel.ImageSprite, disabledColor, tweenDuration);
-            AddFadeToColorTween(panel.FrameSprite, disabledColor, tweenDuration);
+            AddFadeToColorTween(panel.ImageSprite, fullColor, tweenDuration);
+            AddFadeToColorTween(panel.FrameSprite, fullColor, tweenDuration);
 
             GoTweenChain goChain = new GoTweenChain();
 
@@ -60,8 +60,8 @@ namespace MelriRia.Bonuses
             ImagePanel panel = _imagePanels[panelIndex];
 
             float tweenDuration = 0.5f;
-            AddFadeToColorTween(panel.ImageSprite, enabledColor, tweenDuration);
-            AddFadeToColorTween(panel.FrameSprite, enabledColor, tweenDuration);
+            AddFadeToColorTween(panel.ImageSprite, dimmedColor, tweenDuration);
+            AddFadeToColorTween(panel.FrameSprite, dimmedColor, tweenDuration);
 
             GoTweenChain goChain = new GoTweenChain();
 
@@ -74,8 +74,8 @@ namespace MelriRia.Bonuses
         {
             foreach (ImagePanel panel in _imagePanels)
             {
-                panel.ImageSprite.color = enabledColor;
-                panel.FrameSprite.color = enabledColor;
+                panel.ImageSprite.color = dimmedColor;
+                panel.FrameSprite.color = dimmedColor;
             }
         }
 

@@ -67,7 +67,7 @@ public class CascadingSpinAnimator : ISpinAnimator
 		}
 	}
 
-	private void videoPlayEnded()
+	private void animationEnd()
 	{
 		this.m_isAnimating = false;
 		this.onAnimationEnd();
@@ -109,7 +109,7 @@ public class CascadingSpinAnimator : ISpinAnimator
 				m_reelSystem.DestroySymbol(symbol.gameObject);
 			}
 			this.showSymbolList();
-			this.videoPlayEnded();
+			this.animationEnd();
 		});
 		
 		symbolFlow.play();
@@ -230,7 +230,7 @@ public class CascadingSpinAnimator : ISpinAnimator
 			}
 			animationSymbols.Clear();
 			
-			this.videoPlayEnded();
+			this.animationEnd();
 		});
 		
 		symbolFlow.play();
