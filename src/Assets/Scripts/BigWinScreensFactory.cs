@@ -42,7 +42,7 @@ namespace MelriRia
 			{
 
 				GameObject bigWinPrefab = ResourceManager.sharedManager.LoadPrefab (prefabLocation, machineTag);
-				GameObject bigWin = UnityEngine.GameObject.Instantiate (bigWinPrefab) as GameObject;			
+				GameObject bigWin = UnityEngine.GameObject.Instantiate (bigWinPrefab);			
 
 				bigWinScreen = bigWin.GetComponent <IBigWinScreen> ();	
 				bigWinScreen.Construct (bigWinType, winAmount, machineTag);

@@ -49,7 +49,7 @@ namespace MelriRia
 		{
 			GameObject prefab = ResourceManager.sharedManager.LoadPrefab("PuzzleBag", resourceRequestTag);
 
-			GameObject obj = GameObject.Instantiate(prefab) as GameObject;
+			GameObject obj = GameObject.Instantiate(prefab);
 
 			obj.transform.parent = parent.transform;
 

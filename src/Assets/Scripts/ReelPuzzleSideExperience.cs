@@ -26,7 +26,7 @@ namespace MelriRia
 					
 					// Load the puzzle piece
 					GameObject prefab = ResourceManager.sharedManager.LoadPrefab("PuzzlePiece", _resourceRequestTag);
-					GameObject obj = GameObject.Instantiate(prefab) as GameObject;
+					GameObject obj = GameObject.Instantiate(prefab);
 					
 					PuzzlePiece script = obj.GetComponent<PuzzlePiece>();
 					

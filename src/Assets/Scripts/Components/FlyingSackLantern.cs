@@ -113,7 +113,7 @@ namespace MelriRia
 		{
 			for (int i=0; i < numberOfCoins; ++i)
 			{
-				var coin = (GameObject) GameObject.Instantiate(coinPrefab);
+				var coin = GameObject.Instantiate(coinPrefab);
 				
 				coin.transform.position = from + new Vector3(0, 0, -0.001f);
 				

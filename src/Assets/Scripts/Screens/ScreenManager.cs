@@ -44,7 +44,7 @@ namespace MelriRia
 			if (inputScreen == null)
 			{
 				GameObject blockingScreen = (GameObject)Resources.Load("Prefabs/BlankScreen");
-				GameObject obj = MonoBehaviour.Instantiate(blockingScreen) as GameObject;
+				GameObject obj = MonoBehaviour.Instantiate(blockingScreen);
 				inputScreen = obj.GetComponent<Screen>();
 			}
 		}

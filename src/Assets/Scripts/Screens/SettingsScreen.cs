@@ -25,7 +25,7 @@ namespace MelriRia
 		public static SettingsScreen Create(string resourceRequestTag, string device_id, GameObject parent, IPlayer player)
 		{
 			GameObject prefab = ResourceManager.sharedManager.LoadPrefab("SettingsScreen", resourceRequestTag);
-			GameObject obj = GameObject.Instantiate(prefab) as GameObject;
+			GameObject obj = GameObject.Instantiate(prefab);
 			SettingsScreen settingsScreen = obj.GetComponent<SettingsScreen>();	
 			settingsScreen.Construct(resourceRequestTag, device_id, player);
 			obj.transform.parent = parent.transform;
@@ -101,7 +101,7 @@ namespace MelriRia
 		private void OpenSupport()
 		{
 			GameObject prefab = ResourceManager.sharedManager.LoadPrefab("ContactUs", resourceRequestTag);
-			GameObject obj = GameObject.Instantiate(prefab) as GameObject;
+			GameObject obj = GameObject.Instantiate(prefab);
 			ContactUsScreen ContactUsScreen = obj.GetComponent<ContactUsScreen>();
 			ContactUsScreen.resourceTag = resourceRequestTag;		
 

@@ -393,7 +393,7 @@ namespace MelriRia.Bonuses
         private void ShowFlyingScoreText(int score, Vector3 from)
         {
             // Spawn
-            GameObject obj = Instantiate(_flyingScoreTextPrefab, from, Quaternion.identity) as GameObject;
+            GameObject obj = Instantiate(_flyingScoreTextPrefab, from, Quaternion.identity);
             obj.transform.parent = gameObject.transform;
             TMPro.TextMeshPro textComponent = obj.GetComponent<TMPro.TextMeshPro>();
             textComponent.text = "+" + score.ToString();

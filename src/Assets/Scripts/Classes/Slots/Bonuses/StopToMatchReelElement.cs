@@ -106,7 +106,7 @@ namespace MelriRia.Bonuses
         private tk2dSprite AddSpriteToScrollArea(string spriteName)
         {
             // Instantiate prefab.
-            GameObject prefabCopy = GameObject.Instantiate(_imagePartPrefab) as GameObject;
+            GameObject prefabCopy = GameObject.Instantiate(_imagePartPrefab);
             tk2dSprite copySprite = prefabCopy.GetComponent<tk2dSprite>();
             bool currentSpriteSet = copySprite.SetSprite(spriteName);
 

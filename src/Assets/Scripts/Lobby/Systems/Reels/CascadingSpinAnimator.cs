@@ -181,7 +181,7 @@ public class CascadingSpinAnimator : ISpinAnimator
 				{
 					this.playCollapse();
 					GameObject smokePrefab = ResourceManager.sharedManager.LoadPrefab("smokePuff", this.m_machineTag);
-					GameObject smokeEffect = Object.Instantiate(smokePrefab) as GameObject;
+					GameObject smokeEffect = Object.Instantiate(smokePrefab);
 					smokeEffect.transform.position = symbol.transform.position;
 					numOfCollapsedWinSymbolsInReels[reelIndex]++;
 				}

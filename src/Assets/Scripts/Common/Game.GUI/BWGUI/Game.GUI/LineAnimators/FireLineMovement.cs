@@ -116,7 +116,7 @@ public class FireLineMovement : MonoBehaviour
         
         GoTween goTween;
         GoTweenConfig goTweenConfig;
-        GameObject ParticleObject = (GameObject)Instantiate(p_SelfReferance);
+        GameObject ParticleObject = Instantiate(p_SelfReferance);
         ParticleObject.GetComponent<ParticleSystem>().Stop();
         if (startSegment == Segments.Count-1)
         {
