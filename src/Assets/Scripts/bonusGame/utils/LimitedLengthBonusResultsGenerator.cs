@@ -60,7 +60,7 @@ namespace MelriRia
             System.Random random = new System.Random();
 
             int stripLength = 0;
-            int divBonusScore = (int)bonusWin / lowestDenominator;
+            int divBonusScore = bonusWin / lowestDenominator;
             maxStripLength = Mathf.Min(maxStripLength, divBonusScore);
             MinimumLengthStrip = Mathf.Min(MinimumLengthStrip, maxStripLength);
 
@@ -76,7 +76,7 @@ namespace MelriRia
                 }
                 else
                 {
-                    stripLength = ((int)random.Next()) % maxStripLength + 1;
+                    stripLength = random.Next() % maxStripLength + 1;
                 }
             }
             int totalWeight = 0;
@@ -108,7 +108,7 @@ namespace MelriRia
                 int rnd;
                 if (resultsList.Count > 0)
                 {
-                    rnd = ((int)random.Next()) % resultsList.Count;
+                    rnd = random.Next() % resultsList.Count;
                 }
                 else
                 {
@@ -117,7 +117,7 @@ namespace MelriRia
                 resultsList.Insert(rnd, new BonusResultEntry(BonusEntryType.DecimalValue, elementScore));
                 calculatedScore += elementScore;
             }
-            int err = (int)((calculatedScore - (int)bonusWin) / lowestDenominator);
+            int err = (calculatedScore - bonusWin) / lowestDenominator;
             if (err != 0)
             {
                 LogManager.sharedManager.Log(string.Format("fix Amount required {0} ", err));

@@ -73,7 +73,7 @@ namespace MelriRia
 
             List<BonusResultEntry> resultList = new List<BonusResultEntry>();
 
-            maxStripLength = Mathf.Min(maxStripLength, (int)bonusWin / lowestDenominator);
+            maxStripLength = Mathf.Min(maxStripLength, bonusWin / lowestDenominator);
             bonusWin /= lowestDenominator;
 
             int itemsShownAmount = UnityEngine.Random.Range(1, maxStripLength - 1);

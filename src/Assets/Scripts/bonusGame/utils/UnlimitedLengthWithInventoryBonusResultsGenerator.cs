@@ -61,7 +61,7 @@ namespace MelriRia
             while (bonusLeft != 0)
             {
                 int rnd = UnityEngine.Random.Range(0, items.Count);
-                int randItem = (int)items[rnd];
+                int randItem = items[rnd];
 
                 if (randItem <= bonusLeft)
                 {

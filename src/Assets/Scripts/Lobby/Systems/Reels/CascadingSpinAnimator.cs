@@ -195,7 +195,7 @@ public class CascadingSpinAnimator : ISpinAnimator
 			{
 				for (int symbolIndex = 0; symbolIndex < numOfNewSymbolsInReel; symbolIndex++)
 				{
-					int symbolIdentifier = (int)nextSpinResult.resultSet.actualSymbols[i][symbolIndex].symbolIdentifier;
+					int symbolIdentifier = nextSpinResult.resultSet.actualSymbols[i][symbolIndex].symbolIdentifier;
 					
 					int symbolDelayIndex = 1;
 					Symbol newSymbol = m_reelSystem.InstantiateSymbol(this.m_machineTag);
