@@ -98,7 +98,7 @@ namespace MelriRia
 
 				this._puzzleBag.puzzleFrame.HideInstructions();
 
-				Coroutine sequence = StartCoroutine(ShowPuzzlePieceOnReel(puzzlePieceScript, () => {
+				StartCoroutine(ShowPuzzlePieceOnReel(puzzlePieceScript, () => {
 					this._puzzleBag.Open(() => { 
 						StartCoroutine(AddPieceExperience(puzzlePieceScript, puzzleSideExperienceWin.getItemID(), puzzleSideExperienceWin, () => { 
 							this._puzzleBag.Close(()=> { 

@@ -124,7 +124,7 @@ namespace MelriRia.Bonuses
         private void Redo()
         {
             Disable();
-            Coroutine routine = StartCoroutine(RedoRoutine());
+            StartCoroutine(RedoRoutine());
         }
 
         private IEnumerator RedoRoutine()
@@ -132,7 +132,7 @@ namespace MelriRia.Bonuses
            yield return new WaitForSeconds(1f);
            redoAll(delegate {
                // End redo Animation
-               Coroutine routine = this.StartCoroutine(OnRedoEnd());
+               this.StartCoroutine(OnRedoEnd());
            });
         }
 

@@ -72,7 +72,7 @@ namespace MelriRia
 			Go.killAllTweensWithTarget(lantern.transform);
 			var tween = lantern.transform.scaleTo(duration/2f + duration * Random.Range(0.05f, 0.1f), 0f);
 			tween.easeType = GoEaseType.BackOut;
-			tween.setOnCompleteHandler((t)=>{ var shootCoins = StartCoroutine(shootingRoutine(lantern.transform.position,new Vector3(balanceDestination.x,balanceDestination.y,lantern.transform.position.z),0.5f,0.1f,7,coinPrefab)); onOutOfScreen(this); });
+			tween.setOnCompleteHandler((t)=>{ StartCoroutine(shootingRoutine(lantern.transform.position,new Vector3(balanceDestination.x,balanceDestination.y,lantern.transform.position.z),0.5f,0.1f,7,coinPrefab)); onOutOfScreen(this); });
 
 			scoreText.text = string.Format("+{0}",Tools.getNumericFormatString(score));
 			scoreObject.transform.position = lantern.transform.position;

@@ -434,7 +434,7 @@ namespace MelriRia.Bonuses
             string currentStopButtonSpriteName = enabled == true ? "stop-1-s" : "stop-0-s";
             // Вытаскиваем спрайт
             tk2dSprite stopButtonSprite = _stopButtonItem.gameObject.GetComponent<tk2dSprite>();
-            bool spriteSet = stopButtonSprite.SetSprite(currentStopButtonSpriteName);
+            stopButtonSprite.SetSprite(currentStopButtonSpriteName);
 
             // Устанавливаем enabled для компоента
             _stopButtonItem.enabled = enabled;
@@ -450,7 +450,7 @@ namespace MelriRia.Bonuses
 
         private void HandleGameOver()
         {
-            Coroutine gameOverCoroutine = StartCoroutine(GameOverCoroutine());
+            StartCoroutine(GameOverCoroutine());
         }
 
         private IEnumerator GameOverCoroutine()
@@ -487,7 +487,7 @@ namespace MelriRia.Bonuses
 
             reelSpinCount = 0;
             
-            Coroutine startRoundCoroutine = StartCoroutine(StartRoundCoroutine(startDelay));
+            StartCoroutine(StartRoundCoroutine(startDelay));
         }
 
 

@@ -83,7 +83,7 @@ namespace MelriRia.Bonuses
         {
             ImagePanel panel = _imagePanels[panelIndex];
 
-            bool currentSpriteSet = panel.ImageSprite.SetSprite(_spriteNames[spriteIndex]);
+            panel.ImageSprite.SetSprite(_spriteNames[spriteIndex]);
         }
     }
 }

@@ -108,7 +108,7 @@ namespace MelriRia.Bonuses
             // Instantiate prefab.
             GameObject prefabCopy = GameObject.Instantiate(_imagePartPrefab);
             tk2dSprite copySprite = prefabCopy.GetComponent<tk2dSprite>();
-            bool currentSpriteSet = copySprite.SetSprite(spriteName);
+            copySprite.SetSprite(spriteName);
 
             prefabCopy.transform.parent = _scrollableAreaContent.transform;
 
@@ -191,7 +191,7 @@ namespace MelriRia.Bonuses
         public void StopWithDelay(float delay, Action<StopToMatchReelElement> OnScrollCompletion)
         {
             onScrollStops = OnScrollCompletion;
-            Coroutine delayedStopCoroutine = StartCoroutine(StopWithDelayCoroutine(delay));
+            StartCoroutine(StopWithDelayCoroutine(delay));
         }
 
         private IEnumerator StopWithDelayCoroutine(float delay)
