@@ -34,7 +34,7 @@ public class GoDummyPathPlayer : MonoBehaviour {
 
         if (isLoopable) {
             tweenChain = new GoTweenChain(new GoTweenCollectionConfig().setIterations(-1));
-            var appendedTweenChain = tweenChain.append(tween);
+            tweenChain.append(tween);
 
             tweenChain.play();
         } else {

@@ -158,7 +158,7 @@ namespace MelriRia
 			GoTweenFlow tweenFlow = new GoTweenFlow();
 			GoTween tween = puzzlePiece.puzzlePieceObject.transform.FollowPath(duration, spline);
 			tween.easeType = GoEaseType.SineInOut;
-			GoTweenFlow flow = tweenFlow.insert(0.0f, tween);
+			tweenFlow.insert(0.0f, tween);
 			tweenFlow.play();
 
 			AudioClip flyClip = ResourceManager.sharedManager.LoadSound("PuzzleBag_piece_fly", _resourceRequestTag);

@@ -57,7 +57,7 @@ namespace MelriRia
 		{
 			var easePosition = new GoTweenConfig().setEaseType(GoEaseType.SineIn);
 			var positionTween = new PositionTweenProperty(endPos, relativeToExistingValue: false, shouldLookupCurrentValueWhenStarts: true);
-			var positionConfig = easePosition.addTweenProperty(positionTween);
+			easePosition.addTweenProperty(positionTween);
 			var tween = new GoTween(lantern.transform, duration, easePosition, (t) =>
 			{
 				onOutOfScreen(this);
@@ -78,7 +78,7 @@ namespace MelriRia
 			scoreObject.transform.position = lantern.transform.position;
 			scoreObject.SetActive(true);
 
-			var scaleTween = scoreObject.transform.localPositionTo(duration,scoreObject.transform.localPosition + new Vector3(0f,75f,0f));
+			scoreObject.transform.localPositionTo(duration,scoreObject.transform.localPosition + new Vector3(0f,75f,0f));
 			exitParticle.Play();
 		}
 
@@ -102,7 +102,7 @@ namespace MelriRia
 			var easeFadeOut = new GoTweenConfig().floatProp("opacity",0f);
 			var fadeOutTween = new GoTween(this, 2.0f, easeFadeOut, (t)=>{ return; }); // fade out
 
-			var chain2 = chain.append(fadeOutTween);
+			chain.append(fadeOutTween);
 			fadeOutTween.setOnBeginHandler ((tween) => { Go.addTween(scoreObject.transform.scaleTo(2f,new Vector3(0f,0f,1f))); });
 
 

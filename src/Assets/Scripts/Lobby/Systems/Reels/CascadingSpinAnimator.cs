@@ -96,7 +96,7 @@ public class CascadingSpinAnimator : ISpinAnimator
 					            reel.yDistanceBetweenSymbols * (distanceFromCollapseFallPlaceInSymbols + (numOfSymbolsToFallDown - 1)), 0.0f));
 				float fallDistance = (-1.0f) * ( reel.yDistanceBetweenSymbols * numOfSymbolsToFallDown);
 				
-				GoTweenFlow subFlow = symbolFlow.insert(distanceFromCollapseFallPlaceInSymbols * COLLAPSE_CYCLE, UseGoEaseTweenOnSymbol(newSymbol, fallDistance, () =>{ } )); // collapsed symbol hit ground
+				symbolFlow.insert(distanceFromCollapseFallPlaceInSymbols * COLLAPSE_CYCLE, UseGoEaseTweenOnSymbol(newSymbol, fallDistance, () =>{ } )); // collapsed symbol hit ground
 				animationSymbols.Add(newSymbol);
 				
 			}
@@ -171,7 +171,7 @@ public class CascadingSpinAnimator : ISpinAnimator
 						animationSymbols.Add(newSymbol);
 						
 						float fallDistance = -1.0f * (numOfCollapsedSymbolsOnSymbolStop*reel.yDistanceBetweenSymbols);
-						GoTweenFlow subFlow = symbolFlow.insert((symbolDelayIndex * COLLAPSE_CYCLE), UseGoEaseTweenOnSymbol(newSymbol, fallDistance, () => { this.playCollapse(); }));
+						symbolFlow.insert((symbolDelayIndex * COLLAPSE_CYCLE), UseGoEaseTweenOnSymbol(newSymbol, fallDistance, () => { this.playCollapse(); }));
 						
 						// hide old symbol - will destroy later
 						symbol.gameObject.SetActive(false);
@@ -208,7 +208,7 @@ public class CascadingSpinAnimator : ISpinAnimator
 					animationSymbols.Add(newSymbol);
 					
 					float fallDistance = -1.0f * (numOfNewSymbolsInReel * reel.yDistanceBetweenSymbols);
-					GoTweenFlow subFlow = symbolFlow.insert((symbolDelayIndex * COLLAPSE_CYCLE), UseGoEaseTweenOnSymbol(newSymbol, fallDistance, () => { this.playCascade(); }));
+					symbolFlow.insert((symbolDelayIndex * COLLAPSE_CYCLE), UseGoEaseTweenOnSymbol(newSymbol, fallDistance, () => { this.playCascade(); }));
 				}
 			}
 		}
@@ -303,12 +303,12 @@ public class CascadingSpinAnimator : ISpinAnimator
 	private GoTween UseGoEaseTweenOnSymbol(Symbol symbol, float yOffset, Action onCompletion)
 	{
 		GoTweenConfig goTweenConfig = new GoTweenConfig();
-		GoTweenConfig transformPositionConfig = goTweenConfig.setEaseType(GoEaseType.QuadInOut);
+		goTweenConfig.setEaseType(GoEaseType.QuadInOut);
 		
 		PositionTweenProperty positionTweenProperty = new PositionTweenProperty(new Vector3(0, yOffset, 0), true, true);
-		GoTweenConfig positionTranslation = goTweenConfig.addTweenProperty(positionTweenProperty);
+		goTweenConfig.addTweenProperty(positionTweenProperty);
 		
-		GoTweenConfig speedTweenConfig = goTweenConfig.setEaseType(GoEaseType.Linear);
+		goTweenConfig.setEaseType(GoEaseType.Linear);
 		
 		float ySpeed = 1000.0f; // Smbols/Seg
 		float tweenDuration = (Mathf.Abs(yOffset)/ySpeed);

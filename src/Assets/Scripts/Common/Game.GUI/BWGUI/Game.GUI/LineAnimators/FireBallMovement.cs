@@ -76,10 +76,10 @@ public class FireBallMovement : MonoBehaviour
 		MelriRia.SoundManager.sharedManager().playEffect(ResourceManager.sharedManager.LoadSound("fireBallWoosh", m_resourceRequestTag));
 
         GoTweenConfig goTweenConfig = new GoTweenConfig();
-        GoTweenConfig transformPositionConfig = goTweenConfig.setEaseType(GoEaseType.BounceIn);
+        goTweenConfig.setEaseType(GoEaseType.BounceIn);
         PositionTweenProperty positionTweenProperty = new PositionTweenProperty(upperLeftCorner, false, false);
-        GoTweenConfig positionTranslation = goTweenConfig.addTweenProperty(positionTweenProperty);
-        GoTweenConfig speedTweenConfig = goTweenConfig.setEaseType(GoEaseType.Linear);
+        goTweenConfig.addTweenProperty(positionTweenProperty);
+        goTweenConfig.setEaseType(GoEaseType.Linear);
         GoTween goTween = new GoTween(transform, Speed, goTweenConfig);
 		goTween.setOnCompleteHandler((tween) => { moveUpRight();});
 		Go.addTween(goTween);
@@ -89,10 +89,10 @@ public class FireBallMovement : MonoBehaviour
 		MelriRia.SoundManager.sharedManager().playEffect(ResourceManager.sharedManager.LoadSound("fireBallWoosh", m_resourceRequestTag));
 
 		GoTweenConfig goTweenConfig = new GoTweenConfig();
-        GoTweenConfig transformPositionConfig = goTweenConfig.setEaseType(GoEaseType.BounceIn);
+        goTweenConfig.setEaseType(GoEaseType.BounceIn);
         PositionTweenProperty positionTweenProperty = new PositionTweenProperty(upperRightCorner, false, false);
-        GoTweenConfig positionTranslation = goTweenConfig.addTweenProperty(positionTweenProperty);
-        GoTweenConfig speedTweenConfig = goTweenConfig.setEaseType(GoEaseType.Linear);
+        goTweenConfig.addTweenProperty(positionTweenProperty);
+        goTweenConfig.setEaseType(GoEaseType.Linear);
         GoTween goTween = new GoTween(transform, Speed, goTweenConfig);
         goTween.setOnCompleteHandler((tween) => { moveDownRight(); });
         Go.addTween(goTween);
@@ -103,10 +103,10 @@ public class FireBallMovement : MonoBehaviour
 		MelriRia.SoundManager.sharedManager().playEffect(ResourceManager.sharedManager.LoadSound("fireBallWoosh", m_resourceRequestTag));
 
 		GoTweenConfig goTweenConfig = new GoTweenConfig();
-        GoTweenConfig transformPositionConfig = goTweenConfig.setEaseType(GoEaseType.BounceIn);
+        goTweenConfig.setEaseType(GoEaseType.BounceIn);
         PositionTweenProperty positionTweenProperty = new PositionTweenProperty(lowerRightCorner, false, false);
-        GoTweenConfig positionTranslation = goTweenConfig.addTweenProperty(positionTweenProperty);
-        GoTweenConfig speedTweenConfig = goTweenConfig.setEaseType(GoEaseType.Linear);
+        goTweenConfig.addTweenProperty(positionTweenProperty);
+        goTweenConfig.setEaseType(GoEaseType.Linear);
         GoTween goTween = new GoTween(transform, Speed, goTweenConfig);
         goTween.setOnCompleteHandler((tween) => { moveDownLeft(); });
         Go.addTween(goTween);
@@ -115,10 +115,10 @@ public class FireBallMovement : MonoBehaviour
     void moveDownLeft()
     {
         GoTweenConfig goTweenConfig = new GoTweenConfig();
-        GoTweenConfig transformPositionConfig = goTweenConfig.setEaseType(GoEaseType.BounceIn);
+        goTweenConfig.setEaseType(GoEaseType.BounceIn);
         PositionTweenProperty positionTweenProperty = new PositionTweenProperty(lowerLeftCorner, false, false);
-        GoTweenConfig positionTranslation = goTweenConfig.addTweenProperty(positionTweenProperty);
-        GoTweenConfig speedTweenConfig = goTweenConfig.setEaseType(GoEaseType.Linear);
+        goTweenConfig.addTweenProperty(positionTweenProperty);
+        goTweenConfig.setEaseType(GoEaseType.Linear);
         GoTween goTween = new GoTween(transform, Speed, goTweenConfig);
         Go.addTween(goTween);
     }

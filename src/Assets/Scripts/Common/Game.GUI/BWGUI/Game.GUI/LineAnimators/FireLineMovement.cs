@@ -133,8 +133,8 @@ public class FireLineMovement : MonoBehaviour
             goTweenConfig = new GoTweenConfig();
             goTweenConfig.id = startSegment;
             PositionTweenProperty positionTweenProperty = new PositionTweenProperty(Segments[startSegment + 1], false, false);
-            GoTweenConfig positionTranslation = goTweenConfig.addTweenProperty(positionTweenProperty);
-            GoTweenConfig speedTweenConfig = goTweenConfig.setEaseType(GoEaseType.Linear);
+            goTweenConfig.addTweenProperty(positionTweenProperty);
+            goTweenConfig.setEaseType(GoEaseType.Linear);
             goTween = new GoTween(ParticleObject.transform, 0.001f, goTweenConfig);
             goTween.setOnCompleteHandler((c) =>
             {
@@ -162,7 +162,7 @@ public class FireLineMovement : MonoBehaviour
             goTweenConfig.id = startSegment;
             PositionTweenProperty positionTweenProperty = new PositionTweenProperty(targetVector, false, false);
             goTweenConfig.addTweenProperty(positionTweenProperty);
-            GoTweenConfig speedTweenConfig = goTweenConfig.setEaseType(GoEaseType.Linear);
+            goTweenConfig.setEaseType(GoEaseType.Linear);
             goTween = new GoTween(ParticleObject.transform, m_secondsPerMove, goTweenConfig);
             goTween.setOnCompleteHandler((cw) =>
             {

@@ -115,10 +115,10 @@ namespace MelriRia
 		{
 			_tweenChain = new GoTweenChain();
 			// Add delay so that the user see the changes
-			GoTweenChain localIncrementDelayChain = _tweenChain.appendDelay(_timeUnit);
+			_tweenChain.appendDelay(_timeUnit);
             
-            GoTweenChain levelChain = _tweenChain.append(GetLevelAnimationTween());
-            GoTweenChain rewardChain = _tweenChain.append(GetRewardsAnimationTween());
+            _tweenChain.append(GetLevelAnimationTween());
+            _tweenChain.append(GetRewardsAnimationTween());
 			_tweenChain.setOnCompleteHandler((AbstractGoTween tween) => { isAnimationComplete = true; });
 
 			_tweenChain.play();
@@ -129,17 +129,17 @@ namespace MelriRia
 			GoTweenChain tween = new GoTweenChain ();
             if (betTextParent.activeSelf)
             {
-				GoTweenChain moveMaxBetToBackRowChain = tween.append (betTextParent.transform.localPositionTo (0.01f , new Vector3(betTextParent.transform.localPosition.x, betTextParent.transform.localPosition.y , -2f)));
-				GoTweenChain betPopUpChain = tween.append (betTextParent.transform.scaleTo (_timeUnit/3 , new Vector3(1.4f, 1.4f , 1f)));
+				tween.append (betTextParent.transform.localPositionTo (0.01f , new Vector3(betTextParent.transform.localPosition.x, betTextParent.transform.localPosition.y , -2f)));
+				tween.append (betTextParent.transform.scaleTo (_timeUnit/3 , new Vector3(1.4f, 1.4f , 1f)));
 				tween.append (betTextParent.transform.scaleTo (_timeUnit/3 , new Vector3(1f , 1f , 1f)));
             }
 			
-			GoTweenChain moveCollectChain = tween.append (collectTextParent.transform.localPositionTo (0.01f , new Vector3(collectTextParent.transform.localPosition.x, collectTextParent.transform.localPosition.y , -2.5f)));
+			tween.append (collectTextParent.transform.localPositionTo (0.01f , new Vector3(collectTextParent.transform.localPosition.x, collectTextParent.transform.localPosition.y , -2.5f)));
 			tween.append (collectTextParent.transform.scaleTo (_timeUnit/3 , new Vector3(1.5f, 1.5f , 1f)));
-			GoTweenChain collectPopChain = tween.append (collectTextParent.transform.scaleTo (_timeUnit/3 , new Vector3(1f , 1f , 1f)));
+			tween.append (collectTextParent.transform.scaleTo (_timeUnit/3 , new Vector3(1f , 1f , 1f)));
 
-			GoTweenChain moveRewardChain = tween.append (rewardTextParent.transform.localPositionTo (0.01f , new Vector3(rewardTextParent.transform.localPosition.x, rewardTextParent.transform.localPosition.y , -3f)));
-			GoTweenChain rewardPopChain = tween.append (rewardTextParent.transform.scaleTo (_timeUnit/3 , new Vector3(1.4f, 1.4f , 1f)));
+			tween.append (rewardTextParent.transform.localPositionTo (0.01f , new Vector3(rewardTextParent.transform.localPosition.x, rewardTextParent.transform.localPosition.y , -3f)));
+			tween.append (rewardTextParent.transform.scaleTo (_timeUnit/3 , new Vector3(1.4f, 1.4f , 1f)));
 			tween.append (rewardTextParent.transform.scaleTo (_timeUnit/3 , new Vector3(1f , 1f , 1f)));
 
             return tween;
@@ -149,7 +149,7 @@ namespace MelriRia
 		{
 			GoTweenConfig starResetTweenConfiguration = new GoTweenConfig();
 			ScaleTweenProperty starResetTweenProperty = new ScaleTweenProperty (new Vector3(0.1f , 0.1f , 1f));
-			GoTweenConfig starResetTweenConfigurationWithScale = starResetTweenConfiguration.addTweenProperty(starResetTweenProperty);
+			starResetTweenConfiguration.addTweenProperty(starResetTweenProperty);
 			
 			GoTween starResetTween = new GoTween (star.transform , _timeUnit , starResetTweenConfiguration, 
 				(AbstractGoTween tween) => {
@@ -158,8 +158,8 @@ namespace MelriRia
 			);
 			
 			GoTweenChain starResetScaleChain = new GoTweenChain();
-			GoTweenChain starResetChain = starResetScaleChain.append(starResetTween);
-			GoTweenChain starScaleChain = starResetScaleChain.append(star.transform.scaleTo(_timeUnit , new Vector3(1f, 1f , 1f)));
+			starResetScaleChain.append(starResetTween);
+			starResetScaleChain.append(star.transform.scaleTo(_timeUnit , new Vector3(1f, 1f , 1f)));
 			
 			
 			GoTweenFlow expandStarAndLocalIncrementFlow = new GoTweenFlow();
