@@ -99,7 +99,7 @@ public class CoinStoreManager
 			isCoinStoreOpen = true;
 			return coinStoreScreen;
 		}
-		Dialog dialog = DialogManager.sharedManager().displayAlert("connect to internet", "Please Connect To Internet\nAnd Try Again", "OK", resourceRequestTag);
+		DialogManager.sharedManager().displayAlert("connect to internet", "Please Connect To Internet\nAnd Try Again", "OK", resourceRequestTag);
 		return null;
 	}
 

@@ -60,7 +60,7 @@ namespace MelriRia
 
 		private void popScreen()
 		{
-			Screen screen = (Screen)screenStack.Pop();
+			screenStack.Pop();
 		}
 		
 		private void gotChartboostPause(bool pause)

@@ -113,7 +113,7 @@ namespace MelriRia
 		private void onPaytable()
 		{
 			GameObject prefab = ResourceManager.sharedManager.LoadPrefab("InfoScreen", resourceRequestTag);
-			GameObject obj = GameObject.Instantiate(prefab) as GameObject;
+			GameObject.Instantiate(prefab);
 			AnalyticsManager.sharedManager().logEvent("Info Pressed");
 		}
 		

@@ -140,8 +140,8 @@ namespace MelriRia
             {
                 BonusResultEntry levelUp = new BonusResultEntry(BonusEntryType.EnumValue, BonusLevelsEnum.LEVEL_UP);
                 resultList.Insert(index, levelUp);
-                var list1 = shuffleList(resultList, 0, index - 1);
-                var list2 = shuffleList(resultList, index + 1, resultList.Count - 1);
+                shuffleList(resultList, 0, index - 1);
+                shuffleList(resultList, index + 1, resultList.Count - 1);
             }
 
             return resultList;

@@ -81,7 +81,7 @@ namespace MelriRia.Bonuses
             scrollDirectionAxisMultiplier = (_scrollDirection == ScrollDirection.Right) ? 1.0f : -1.0f;
             
             // Set pre-scroll state
-            tk2dSprite lastAddedSprite = AddSpriteToScrollArea(GetRandomSpriteName());
+            AddSpriteToScrollArea(GetRandomSpriteName());
             roundResultSpriteName = _spriteNames[0];
         }
 
