@@ -148,8 +148,7 @@ namespace MelriRia
 		
 		public bool IsTallWilds()
 		{
-			bool isTallWilds = data.heightConfiguration.wildDimensions.height > 1;
-			return isTallWilds;
+			return data.heightConfiguration.wildDimensions.height > 1;
 		}
 
 		/*

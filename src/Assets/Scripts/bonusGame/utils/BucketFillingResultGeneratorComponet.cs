@@ -33,10 +33,8 @@ namespace MelriRia
                         BonusResultsGeneratorFactory.BonusResultsGeneratorType.LimitedLengthWithBucketFilling);
             }
 
-            var results = generator.GenerateBonusResults(bonusScore, maxStripLength,
+            return generator.GenerateBonusResults(bonusScore, maxStripLength,
                 bucketsSizes, bucketRangeRatios);
-
-            return results;
         }
     }
 }

@@ -34,8 +34,7 @@ namespace MelriRia
                       BonusResultsGeneratorFactory.BonusResultsGeneratorType.FixedLength);
             }
 
-            var results = generator.GenerateBonusResults(bonusScore, stripLength, possibleItemResults);
-            return results;
+            return generator.GenerateBonusResults(bonusScore, stripLength, possibleItemResults);
         }
 
     }

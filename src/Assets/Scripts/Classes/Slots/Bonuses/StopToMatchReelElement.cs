@@ -95,8 +95,7 @@ namespace MelriRia.Bonuses
         /// </summary>
         private tk2dSprite GetLastAddedSprite()
         {
-            tk2dSprite last = addedSprites[addedSprites.Count - 1];
-            return last;
+            return addedSprites[addedSprites.Count - 1];
         }
 
         /// <summary>
