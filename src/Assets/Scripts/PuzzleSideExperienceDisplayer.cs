@@ -145,8 +145,7 @@ namespace MelriRia
 			pathPoints.Add(puzzlePiece.puzzlePieceObject.transform.position);
 			
 			Vector3 edge = findClosestFrameEdge(initalLocation);
-			Vector3 dir = edge;
-			pathPoints.Add(dir);
+			pathPoints.Add(edge);
 			pathPoints.Add(position);
 			pathPoints.Add(position);
 
@@ -180,9 +179,7 @@ namespace MelriRia
 			GameObject puzzleItem = _puzzleBag.AddItem(itemID);
 			puzzleItem.transform.localScale = Vector3.one * 1.2f;
 
-			GoTween tween1 = puzzleItem.transform.scaleTo(0.5f, Vector3.one, false);
-
-			Go.addTween(tween1);
+			Go.addTween(puzzleItem.transform.scaleTo(0.5f, Vector3.one, false));
 
 			if (completedCompleteExperience)
 			{

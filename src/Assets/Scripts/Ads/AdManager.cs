@@ -566,7 +566,6 @@ public class AdManager : MonoBehaviour {
 
     public void showPromotion(string placement)
     {
-        AdManager self = this;
         if (player != null)
         {
             ServerRequest serverRequest = Reporter.getStandardServerRequest(player);
@@ -575,7 +574,6 @@ public class AdManager : MonoBehaviour {
             {
                 LogManager.instance.Log(string.Format("the promotion for placement {0} is {1}",placement, www.text));
                 JSONObject response = new JSONObject(www.text);
-                bool wasSuccessInParsingResponse = false;
                 if (response)
                 {
                     if (response.hasFieldOfType("success", JSONObject.Type.BOOL))
@@ -586,8 +584,7 @@ public class AdManager : MonoBehaviour {
                             if (response.hasFieldOfType("promotion", JSONObject.Type.STRING) && response.hasFieldOfType("promotion_data", JSONObject.Type.OBJECT))
                             {
                                 string promotion = response.GetField("promotion").str;
-                                self.showPromotionByPromotionType(promotion, response.GetField("promotion_data"));
-                                wasSuccessInParsingResponse = true;
+                                showPromotionByPromotionType(promotion, response.GetField("promotion_data"));
 
                             }
                             else

@@ -13,8 +13,7 @@ namespace MelriRia.Bonuses
         private void Start()
         {
             cards = new List<AbstractGameCard>();
-            AbstractGameCard[] cs = gameObject.GetComponentsInChildren<AbstractGameCard>();
-            cards.AddRange(cs);
+            cards.AddRange(gameObject.GetComponentsInChildren<AbstractGameCard>());
         }
 
         private void Enable()

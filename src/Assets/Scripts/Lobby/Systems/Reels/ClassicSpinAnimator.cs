@@ -20,9 +20,7 @@ public class ClassicSpinAnimator : MonoBehaviour, ISpinAnimator
 
     public ClassicSpinAnimator(ReelSystem reelSystem, MachineTableDimensions tableDimensions)
     {
-        MachineTableDimensions grid = tableDimensions;
-        int numOfColumnsInGrid = grid.numOfColumns;
-        this.m_reelsAnimChain = new GoTweenChain[numOfColumnsInGrid];
+        this.m_reelsAnimChain = new GoTweenChain[tableDimensions.numOfColumns];
         this.m_reelSystem = reelSystem;
         this.f_isAnimatingSpin = false;
     }
