@@ -164,15 +164,15 @@ namespace MelriRia
 		/// <returns></returns>
 		public int[] getSizesInArray()
 		{
-			int[] sizesArray = new int[12];
+			int[] sizesArray = new int[OddsData.SYMBOLS_NUM];
 			for (int i = 0; i < regularSymbols.Length; i++) 
 			{
 				sizesArray[i] = regularSymbols[i].height;
 			}
-			sizesArray[8] = scatterDimensions.height;
-			sizesArray[9] = bonusDimensions.height;
-			sizesArray[10] = wildDimensions.height;
-			sizesArray[11] = jackpotDimensions.height;
+			sizesArray[(int)OddsData.SYMBOLS.SCATTER] = scatterDimensions.height;
+			sizesArray[(int)OddsData.SYMBOLS.BONUS] = bonusDimensions.height;
+			sizesArray[(int)OddsData.SYMBOLS.WILD] = wildDimensions.height;
+			sizesArray[(int)OddsData.SYMBOLS.JACKPOT] = jackpotDimensions.height;
 			
 			return sizesArray;
 		}
