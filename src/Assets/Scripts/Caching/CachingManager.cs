@@ -159,7 +159,7 @@ public class CachingManager : MonoBehaviour
 		return false;
 	}
 
-	// The cache file's number for an address, the same in every launch (string.GetHashCode is not on .NET).
+	// The cache file's number for an address, the same in every launch (string.GetHashCode can differ from one launch to the next).
 	private static int urlHash(string imageURL)
 	{
 		int hash = 0;
