@@ -72,8 +72,8 @@ namespace MelriRia
             int firstNum = result[firstRandom];
             int secondNum = result[secondRandom];
             int newReward = firstNum + secondNum;
-            bool removeSucceed = result.Remove(firstNum);
-            bool s2 = result.Remove(secondNum);
+            result.Remove(firstNum);
+            result.Remove(secondNum);
             result.Add(newReward);
 
             
