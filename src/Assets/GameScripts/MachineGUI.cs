@@ -68,7 +68,7 @@ public class MachineGUI : MonoBehaviour {
     private GUIBalanceComponent balanceGUIComponent;
     private MachineSettings machineSettings;
 
-    private IFreeSpinsContainer freeSpinsContainerTypeChecker;
+    private IFreeSpinsContainer activeFreeSpinsContainer;
 
     private ILocalisedText moreGameHintText;
 
@@ -104,12 +104,12 @@ public class MachineGUI : MonoBehaviour {
         if (machineSettings.data.hasCustomFreeSpinsContainer) {
             GameObject prefab = ResourceManager.sharedManager.LoadPrefab("FreeSpinsContainer", machineSettings.MACHINE_TAG);
             GameObject prefabInstance = (GameObject)UnityEngine.Object.Instantiate(prefab);
-            freeSpinsContainerTypeChecker = (IFreeSpinsContainer)prefabInstance.GetComponent(typeof(IFreeSpinsContainer));
-            freeSpinsContainerTypeChecker.setPosition(spinButton.transform.position);
+            activeFreeSpinsContainer = (IFreeSpinsContainer)prefabInstance.GetComponent(typeof(IFreeSpinsContainer));
+            activeFreeSpinsContainer.setPosition(spinButton.transform.position);
             prefabInstance.transform.parent = transform;
         }
         else {
-            freeSpinsContainerTypeChecker = new FreeSpinsContainer(freeSpinsContainer, SparkelsOnFreeSpinsContainer, freeSpinsAmount);
+            activeFreeSpinsContainer = new FreeSpinsContainer(freeSpinsContainer, SparkelsOnFreeSpinsContainer, freeSpinsAmount);
         }
 
     }
@@ -237,7 +237,7 @@ public class MachineGUI : MonoBehaviour {
     }
 
     public void setFreeSpins(int freeSpins) {
-        freeSpinsContainerTypeChecker.setFreeSpins(freeSpins);
+        activeFreeSpinsContainer.setFreeSpins(freeSpins);
 
         if(freeSpins > 0)
             spinButton.gameObject.SetActive(false);

@@ -15,7 +15,7 @@ public class OddService : IOddsService
 	private string m_gameOddsId;
 	private bool m_hasJackpot;
 	private MelriRia.MachineTableType m_tableType;
-	private MelriRia.MachineType m_cascadeMachineType;
+	private MelriRia.MachineType m_machineType;
 	private MelriRia.HeightConfiguration m_heightConfiguration;
 	private bool m_isTallWilds;
 	private bool m_isStickyWilds;
@@ -28,7 +28,7 @@ public class OddService : IOddsService
 	{
 		this.m_hasJackpot = hasJackpot;
 		this.m_tableType = tableType;
-		this.m_cascadeMachineType = machineType;
+		this.m_machineType = machineType;
 		this.m_isTallWilds = isTallWilds;
 		this.m_isStickyWilds = isSticky;
 		this.m_heightConfiguration = heightConfiguration;
@@ -62,7 +62,7 @@ public class OddService : IOddsService
 					break;
 				}
 			case MachineTableType.TABLE_1X3:
-				if (this.m_cascadeMachineType == MachineType.CLASSIC)
+				if (this.m_machineType == MachineType.CLASSIC)
 				{
 					CreateOddsOfType1x3(regularSpinsOdds.Odds);
 				}
@@ -72,7 +72,7 @@ public class OddService : IOddsService
 				}
 				break;
 			case MachineTableType.TABLE_4X5:
-                    if (this.m_cascadeMachineType == MachineType.CASCADE)
+                    if (this.m_machineType == MachineType.CASCADE)
 				{
 					CreateOddsOfType4x5Cascade(regularSpinsOdds.Odds);
 				}
@@ -347,7 +347,7 @@ public class OddService : IOddsService
 		request.addFields(Reporter.makeStandardReport(player));
 
 		request.addField("lines", lines);
-		request.addField("machineType", this.m_cascadeMachineType.ToString());
+		request.addField("machineType", this.m_machineType.ToString());
 		request.addField("machineTableType", this.m_tableType.ToString());
 		request.addField("istallwilds", this.m_isTallWilds.ToString());
 		request.addField("isstickywilds", this.m_isStickyWilds.ToString());

@@ -18,7 +18,7 @@ namespace MelriRia
 		public static readonly int INITIAL_SCORE = 0;
 		public const long INITIAL_DEFAULT_JACKPOT = 1000000;
 		
-		private long ccw = 1000;
+		private long _balance = 1000;
 		public long jackpot = INITIAL_DEFAULT_JACKPOT;
 		public int level = GameData.INITIAL_LEVEL;
 		public long score = GameData.INITIAL_SCORE;
@@ -31,14 +31,14 @@ namespace MelriRia
 		{
 			get 
 			{
-				return ccw;	
+				return _balance;	
 			}
 			set 
 			{ 
-				ccw = value; 
-				if(ccw < 0)
+				_balance = value; 
+				if(_balance < 0)
 				{
-					ccw = 0;	
+					_balance = 0;	
 				}
 			}
 		}

@@ -14,20 +14,20 @@ namespace MelriRia
 		{
 		    get
 		    {
-		        return winAmountDisplayedProportion;
+		        return displayedWinAmount;
 		    }
 		
 		    set
 		    {
-		        winAmountDisplayedProportion = value;
-				m_WinAmountLayer.text = Tools.getNumericFormatString(winAmountDisplayedProportion);
+		        displayedWinAmount = value;
+				m_WinAmountLayer.text = Tools.getNumericFormatString(displayedWinAmount);
 		    }
 		}
 		
 		private Screen m_Screen;
 		private bool _is_close_requested;
 		private bool _is_mega_win_animation_in_progress;
-		private float winAmountDisplayedProportion;
+		private float displayedWinAmount;
 		
 		private Action _on_win_screen_close;
 		
@@ -75,7 +75,7 @@ namespace MelriRia
 		{
 		    _on_win_screen_close = onScreenClose;
 			
-			var _goForCoutnPlatform = 4.0f;
+			var countUpDuration = 4.0f;
 			
 			var winAmount = _win_amount;
 		    if (_win_type == BIG_WIN_TYPE.MEGA_WIN || _win_type == BIG_WIN_TYPE.ULTRA_WIN) winAmount /= 2.0f;
@@ -83,7 +83,7 @@ namespace MelriRia
 		    var config = new GoTweenConfig()
 		        .setEaseType(GoEaseType.Linear)
 		        .addTweenProperty(new FloatTweenProperty("displayedWinProp", winAmount, false));
-		    winAmountAnimationTween = new GoTween(this, _goForCoutnPlatform, config, winCounterDone);
+		    winAmountAnimationTween = new GoTween(this, countUpDuration, config, winCounterDone);
 
             Go.addTween(winAmountAnimationTween);
 		}

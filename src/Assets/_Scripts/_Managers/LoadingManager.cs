@@ -6,7 +6,7 @@ public class LoadingManager
 
     public static LoadingManager instance;
 
-    private bool shouldInstantiate = false;
+    private bool isLoadingScreenShown = false;
 
     // loading screen
     private MelriRia.LoadingScreen loadingScreen;
@@ -34,7 +34,7 @@ public class LoadingManager
 
     public void startLoading(float timeout, string loadingText)
     {
-        if (!shouldInstantiate)
+        if (!isLoadingScreenShown)
         {
             GameObject loadingObject = ResourceManager.sharedManager.LoadPrefab("LoadingScreen", resourceRequestTag);
             loadingObjectInstance = Object.Instantiate(loadingObject) as GameObject;
@@ -43,7 +43,7 @@ public class LoadingManager
             loadingScreen.LoadingText = loadingText;
             loadingScreen.onTimeout += LoadingScreenTimeouted;
 
-            shouldInstantiate = true;
+            isLoadingScreenShown = true;
         }
     }
 
@@ -64,10 +64,10 @@ public class LoadingManager
 
     public void stopLoading()
     {
-        if (shouldInstantiate)
+        if (isLoadingScreenShown)
         {
             Object.DestroyImmediate(loadingObjectInstance);
-            shouldInstantiate = false;
+            isLoadingScreenShown = false;
         }
     }
 

@@ -47,7 +47,7 @@ namespace MelriRia
 		bool isAnimating = false;
 		UnicornSlotsLobbyMachineButton bufferedButton;
 		UnicornSlotsLobbyMachineButton displayedButton;
-		private bool WhateverTextureBoolShit = false;
+		private bool newThemeOnSecondSpot = false;
 
 		private float lastPlayTimeSecond;
 
@@ -82,8 +82,8 @@ namespace MelriRia
 				Destroy(outOfRange);
 			}
 			
-			WhateverTextureBoolShit = !WhateverTextureBoolShit;
-			if (WhateverTextureBoolShit)
+			newThemeOnSecondSpot = !newThemeOnSecondSpot;
+			if (newThemeOnSecondSpot)
 			{
 				newPrefab.transform.parent = textureSpot2.transform;
 				myRenderer.material.SetTexture(Tex0Property, themeRenderTexture1);
