@@ -10,7 +10,7 @@ public class OddService : IOddsService
 	#region Instance Variables
 
 	private SpinSettings m_toRemove;
-	private OddsTypeData regularSpinsOdds;
+	private OddsTypeData currentOdds;
 
 	private string m_gameOddsId;
 	private bool m_hasJackpot;
@@ -52,64 +52,64 @@ public class OddService : IOddsService
 	public void loadDefaultOdds()
 	{
 		oddsTypeToOddsTypeData.Clear();
-		regularSpinsOdds = new OddsTypeData();
+		currentOdds = new OddsTypeData();
 
 		switch (this.m_tableType)
 		{
 			case MachineTableType.TABLE_3X3:
 				{
-					CreateOddsOfType3x3(regularSpinsOdds.Odds);
+					CreateOddsOfType3x3(currentOdds.Odds);
 					break;
 				}
 			case MachineTableType.TABLE_1X3:
 				if (this.m_machineType == MachineType.CLASSIC)
 				{
-					CreateOddsOfType1x3(regularSpinsOdds.Odds);
+					CreateOddsOfType1x3(currentOdds.Odds);
 				}
 				else
 				{ //MACHINE_TYPE.CASCADE
-					CreateOddsOfType3x5(regularSpinsOdds.Odds);
+					CreateOddsOfType3x5(currentOdds.Odds);
 				}
 				break;
 			case MachineTableType.TABLE_4X5:
                     if (this.m_machineType == MachineType.CASCADE)
 				{
-					CreateOddsOfType4x5Cascade(regularSpinsOdds.Odds);
+					CreateOddsOfType4x5Cascade(currentOdds.Odds);
 				}
 				else if (this.m_isTallWilds)
 				{
-					CreateOddsOfType3x5TallWilds(regularSpinsOdds.Odds);
+					CreateOddsOfType3x5TallWilds(currentOdds.Odds);
 				}
 				else
 				{
-					CreateOddsOfType3x5(regularSpinsOdds.Odds);
+					CreateOddsOfType3x5(currentOdds.Odds);
 				}
 				break;
 			case MachineTableType.TABLE_4X4X4X3X2:
 				if (this.m_isTallWilds)
 				{
-					CreateOddsOfType4x4x4x3x2CascadingReels(regularSpinsOdds.Odds);
+					CreateOddsOfType4x4x4x3x2CascadingReels(currentOdds.Odds);
 				}
 				else
 				{
-					CreateOddsOfType3x5(regularSpinsOdds.Odds);
+					CreateOddsOfType3x5(currentOdds.Odds);
 				}
 				break;
 			case MachineTableType.TABLE_3X5:
 				if (this.m_isStickyWilds)
 				{
-					CreateOddsOfType3x5TallWilds(regularSpinsOdds.Odds);
+					CreateOddsOfType3x5TallWilds(currentOdds.Odds);
 				}
 				else
 				{
-					CreateOddsOfType3x5(regularSpinsOdds.Odds);
+					CreateOddsOfType3x5(currentOdds.Odds);
 				}
 				break;
 			case MachineTableType.TABLE_3X4X4X4X3:
-				CreateOddsOfType3x4x4x4x3(regularSpinsOdds.Odds);
+				CreateOddsOfType3x4x4x4x3(currentOdds.Odds);
 				break;
             default:
-				CreateOddsOfType3x5(regularSpinsOdds.Odds);
+				CreateOddsOfType3x5(currentOdds.Odds);
 				break;
 		}
 		this.m_gameOddsId = DEFAULT_ODDS_ID;
@@ -119,28 +119,28 @@ public class OddService : IOddsService
 	{
 		for (int i = 0; i < 5; i++)
 		{
-			OddsData firstMachineSymbolOddsSet = new OddsData();
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_1, 30);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_2, 30);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_3, 30);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_4, 53);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_5, 60);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_6, 60);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_7, 65);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_8, 80);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.SCATTER, 15);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.BONUS, 15);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.WILD, 16);
+			OddsData reelOdds = new OddsData();
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_1, 30);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_2, 30);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_3, 30);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_4, 53);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_5, 60);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_6, 60);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_7, 65);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_8, 80);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.SCATTER, 15);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.BONUS, 15);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.WILD, 16);
 			if (this.m_hasJackpot)
 			{
-				firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 5);
+				reelOdds.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 5);
 			}
 			else
 			{
-				firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 0);
+				reelOdds.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 0);
 			}
 
-			oddsList.Add(firstMachineSymbolOddsSet);
+			oddsList.Add(reelOdds);
 		}
 	}
 
@@ -148,28 +148,28 @@ public class OddService : IOddsService
 	{
 		for (int i = 0; i < 5; i++)
 		{
-			OddsData firstMachineSymbolOddsSet = new OddsData();
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_1, 10);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_2, 15);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_3, 20);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_4, 43);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_5, 80);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_6, 80);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_7, 100);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_8, 120);
+			OddsData reelOdds = new OddsData();
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_1, 10);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_2, 15);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_3, 20);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_4, 43);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_5, 80);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_6, 80);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_7, 100);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_8, 120);
 
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.SCATTER, 50);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.BONUS, 50);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.WILD, 30);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.SCATTER, 50);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.BONUS, 50);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.WILD, 30);
 			if (this.m_hasJackpot)
 			{
-				firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 5);
+				reelOdds.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 5);
 			}
 			else
 			{
-				firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 0);
+				reelOdds.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 0);
 			}
-			oddsToLoadInto.Add(firstMachineSymbolOddsSet);
+			oddsToLoadInto.Add(reelOdds);
 		}
 	}
 
@@ -177,29 +177,29 @@ public class OddService : IOddsService
 	{
 		for (int i = 0; i < 5; i++)
 		{
-			OddsData firstMachineSymbolOddsSet = new OddsData();
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_1, 25);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_2, 25);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_3, 30);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_4, 53);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_5, 60);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_6, 60);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_7, 65);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_8, 85);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.BONUS, 16);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.SCATTER, 16);
+			OddsData reelOdds = new OddsData();
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_1, 25);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_2, 25);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_3, 30);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_4, 53);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_5, 60);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_6, 60);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_7, 65);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_8, 85);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.BONUS, 16);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.SCATTER, 16);
 
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.WILD, 15);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.WILD, 15);
 			if (this.m_hasJackpot)
 			{
-				firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 5);
+				reelOdds.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 5);
 			}
 			else
 			{
-				firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 0);
+				reelOdds.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 0);
 			}
 
-			oddsToLoadInto.Add(firstMachineSymbolOddsSet);
+			oddsToLoadInto.Add(reelOdds);
 		}
 	}
 
@@ -207,30 +207,30 @@ public class OddService : IOddsService
 	{
 		for (int i = 0; i < 5; ++i)
 		{
-			OddsData firstMachineSymbolOddsSet = new OddsData();
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_1, 25);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_2, 25);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_3, 30);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_4, 53);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_5, 60);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_6, 60);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_7, 65);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_8, 85);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.BONUS, 15);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.SCATTER, 15);
+			OddsData reelOdds = new OddsData();
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_1, 25);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_2, 25);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_3, 30);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_4, 53);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_5, 60);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_6, 60);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_7, 65);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_8, 85);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.BONUS, 15);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.SCATTER, 15);
 
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.WILD, 13);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.WILD, 13);
 
 			if (this.m_hasJackpot)
 			{
-				firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 5);
+				reelOdds.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 5);
 			}
 			else
 			{
-				firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 0);
+				reelOdds.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 0);
 			}
 
-			oddsList.Add(firstMachineSymbolOddsSet);
+			oddsList.Add(reelOdds);
 		}
 	}
 
@@ -238,29 +238,29 @@ public class OddService : IOddsService
 	{
 		for (int i = 0; i < 5; i++)
 		{
-			OddsData firstMachineSymbolOddsSet = new OddsData();
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_1, 25);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_2, 25);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_3, 30);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_4, 53);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_5, 60);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_6, 60);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_7, 65);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_8, 85);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.BONUS, 16);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.SCATTER, 15);
+			OddsData reelOdds = new OddsData();
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_1, 25);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_2, 25);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_3, 30);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_4, 53);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_5, 60);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_6, 60);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_7, 65);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_8, 85);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.BONUS, 16);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.SCATTER, 15);
 
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.WILD, 8);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.WILD, 8);
 			if (this.m_hasJackpot)
 			{
-				firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 5);
+				reelOdds.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 5);
 			}
 			else
 			{
-				firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 0);
+				reelOdds.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 0);
 			}
 
-			oddsList.Add(firstMachineSymbolOddsSet);
+			oddsList.Add(reelOdds);
 		}
 
 		oddsList[3].setOddForSymbol(OddsData.SYMBOLS.WILD, 0);
@@ -272,33 +272,33 @@ public class OddService : IOddsService
 	{
 		for (int i = 0; i < 5; i++)
 		{
-			OddsData firstMachineSymbolOddsSet = new OddsData();
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_1, 10);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_2, 30);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_3, 30);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_4, 53);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_5, 60);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_6, 60);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_7, 65);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_8, 80);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.BONUS, 16);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.SCATTER, 16);
+			OddsData reelOdds = new OddsData();
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_1, 10);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_2, 30);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_3, 30);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_4, 53);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_5, 60);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_6, 60);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_7, 65);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_8, 80);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.BONUS, 16);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.SCATTER, 16);
 
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.WILD, 15);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.WILD, 15);
 			if (this.m_hasJackpot)
 			{
-				firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 5);
+				reelOdds.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 5);
 			}
 			else
 			{
-				firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 0);
+				reelOdds.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 0);
 			}
 
 			if (i == 1)
 			{
-				firstMachineSymbolOddsSet.setOddsForSymbol(OddsData.SYMBOLS.NORMAL_1, "item_01_4X3", 9);
+				reelOdds.setOddsForSymbol(OddsData.SYMBOLS.NORMAL_1, "item_01_4X3", 9);
 			}
-			oddsToLoadInto.Add(firstMachineSymbolOddsSet);
+			oddsToLoadInto.Add(reelOdds);
 		}
 	}
 
@@ -306,24 +306,24 @@ public class OddService : IOddsService
 	{
 		for (int i = 0; i < 5; i++)
 		{
-			OddsData firstMachineSymbolOddsSet = new OddsData();
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_1, 1);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_2, 5);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_3, 40);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_4, 80);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.NORMAL_5, 120);
-			firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.WILD, 3);
+			OddsData reelOdds = new OddsData();
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_1, 1);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_2, 5);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_3, 40);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_4, 80);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.NORMAL_5, 120);
+			reelOdds.setOddForSymbol(OddsData.SYMBOLS.WILD, 3);
 
 			if (this.m_hasJackpot)
 			{
-				firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 1);
+				reelOdds.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 1);
 			}
 			else
 			{
-				firstMachineSymbolOddsSet.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 0);
+				reelOdds.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 0);
 			}
 
-			oddsToLoadInto.Add(firstMachineSymbolOddsSet);
+			oddsToLoadInto.Add(reelOdds);
 		}
 	}
 
@@ -365,18 +365,18 @@ public class OddService : IOddsService
 	{
 		if (IsInSpecialOperation(spinCounters))
 		{
-			regularSpinsOdds = oddsTypeToOddsTypeData[OddsType.OverridingOdds];
-			regularSpinsOdds.CurrentSpinCount++;
+			currentOdds = oddsTypeToOddsTypeData[OddsType.OverridingOdds];
+			currentOdds.CurrentSpinCount++;
 		}
 		else if (IsInFreeSpins(spinCounters))
 		{
-			regularSpinsOdds = oddsTypeToOddsTypeData[OddsType.FreeSpinsOdds];
+			currentOdds = oddsTypeToOddsTypeData[OddsType.FreeSpinsOdds];
 		}
 		else if (IsInRegularSpins(spinCounters))
 		{
-			regularSpinsOdds = oddsTypeToOddsTypeData[OddsType.RegularSpinsOdds];
+			currentOdds = oddsTypeToOddsTypeData[OddsType.RegularSpinsOdds];
 		}
-		return regularSpinsOdds;
+		return currentOdds;
 	}
 
 	private bool IsInSpecialOperation(SpinCounters spinCounter)
@@ -417,7 +417,7 @@ public class OddService : IOddsService
 
 	public FlyingSackData getSackOdds()
 	{
-		return regularSpinsOdds.FlyingSackOdds;
+		return currentOdds.FlyingSackOdds;
 	}
 
 	private void onFinshLoadingOddsSuccessfully()
@@ -554,7 +554,7 @@ public class OddService : IOddsService
 					}
 				}
 
-				this.regularSpinsOdds = oddsTypeToOddsTypeData[OddsType.RegularSpinsOdds];
+				this.currentOdds = oddsTypeToOddsTypeData[OddsType.RegularSpinsOdds];
 			}
 			else
 			{

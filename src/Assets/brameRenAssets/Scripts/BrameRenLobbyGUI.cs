@@ -251,12 +251,12 @@ namespace MelriRia
 
         private void ShowDownloadFailedPopup(Action onClose)
         {
-            GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this._downloadFailedPopupPrefab);
-            gameObject.transform.parent = this.transform;
-            Vector3 position = gameObject.transform.position;
+            GameObject popupObject = UnityEngine.Object.Instantiate<GameObject>(this._downloadFailedPopupPrefab);
+            popupObject.transform.parent = this.transform;
+            Vector3 position = popupObject.transform.position;
             position.z -= 10f;
-            gameObject.transform.position = position;
-            ((IDownloadFailedPopup) gameObject.GetComponent(typeof(IDownloadFailedPopup))).Show((Action) (() =>
+            popupObject.transform.position = position;
+            ((IDownloadFailedPopup) popupObject.GetComponent(typeof(IDownloadFailedPopup))).Show((Action) (() =>
             {
                 if (onClose == null)
                     return;

@@ -125,14 +125,14 @@ namespace MelriRia
       {
          ArrayList symbolsVis = new ArrayList();
 
-         for (int interval = 0; interval < symbols.Length; interval++)
+         for (int i = 0; i < symbols.Length; i++)
          {
-            ArrayList symbolsVis_interval = new ArrayList();
-            for (int last = 0; last < symbols[interval].Length; last++)
+            ArrayList row = new ArrayList();
+            for (int j = 0; j < symbols[i].Length; j++)
             {
-               symbolsVis_interval.Add(symbols[interval][last]);
+               row.Add(symbols[i][j]);
             }
-            symbolsVis.Add(symbolsVis_interval.ToArray(typeof(int)));
+            symbolsVis.Add(row.ToArray(typeof(int)));
          }
 
          return (int[][])symbolsVis.ToArray(typeof(int[]));

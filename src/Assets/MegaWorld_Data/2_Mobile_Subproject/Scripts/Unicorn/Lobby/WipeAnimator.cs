@@ -12,8 +12,8 @@ namespace MelriRia
 		private const string Tex1Property = "_tex1";
 
 		private const float progress1 = 0.2f;
-		private const float progress2 = 0.7f;
-		private const float progress3 = 0.2f;
+		private const float wipeStartProgress = 0.7f;
+		private const float wipeEndProgress = 0.2f;
 
 		public GameObject textureSpot1;
  
@@ -98,7 +98,7 @@ namespace MelriRia
 
 			newPrefab.transform.position = Vector3.zero;
 			newPrefab.transform.localPosition = Vector3.zero;
-			progressProp = progress2;
+			progressProp = wipeStartProgress;
 
 			if (displayedMachines.Count > 1)
 			{
@@ -114,7 +114,7 @@ namespace MelriRia
 				
 				var config = new GoTweenConfig()
 					.setEaseType(GoEaseType.Linear)
-					.addTweenProperty(new FloatTweenProperty("progressProp", progress3));
+					.addTweenProperty(new FloatTweenProperty("progressProp", wipeEndProgress));
 				isAnimating = true;
 				currentTween = new GoTween(this, 0.5f, config, tween =>
 				                           {
@@ -130,7 +130,7 @@ namespace MelriRia
 			}
 			else
 			{
-				progressProp = progress3;
+				progressProp = wipeEndProgress;
 			}
 			onAnimationStart(wipeTo);
 		}
