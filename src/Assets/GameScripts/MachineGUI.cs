@@ -310,7 +310,7 @@ public class MachineGUI : MonoBehaviour {
         tweenConfig.setEaseType(GoEaseType.BackInOut);
         GoTween tween = new GoTween(jackpotBar.transform, 0.5f, tweenConfig);
         Go.addTween(tween);
-        Coroutine disAppearRoutine = StartCoroutine(retractJackpotAfterDelay(duration));
+        StartCoroutine(retractJackpotAfterDelay(duration));
     }
 
     IEnumerator retractJackpotAfterDelay(float delay) {

@@ -56,8 +56,8 @@ namespace MelriRia {
             });
             
             GoTweenChain tweenChain = new GoTweenChain();
-            GoTweenChain appendedTweenChain = tweenChain.append(tweenObj);
-            GoTweenChain delayTweenChain = tweenChain.appendDelay(1.0f);
+            tweenChain.append(tweenObj);
+            tweenChain.appendDelay(1.0f);
 
             tweenChain.setOnCompleteHandler((tween)=>{
             	if(onComplete != null){

@@ -41,7 +41,7 @@ public static void CancelAllNotifications(Player player){
     }
     public static void SendNotification(Player player, string title, String message, long delay, int notificationId)
     {
-            int notificationResult = ELANManager.SendNotification(title, message, delay);
+            ELANManager.SendNotification(title, message, delay);
     }
 	
        

@@ -53,7 +53,7 @@ public class PauseManager
         {
             if (pausers.Contains(pauserID))
             {
-                bool removedSuccesfully = pausers.Remove(pauserID);
+                pausers.Remove(pauserID);
                 PauseCount--;
                 if (PauseCount <= 0)
                 {

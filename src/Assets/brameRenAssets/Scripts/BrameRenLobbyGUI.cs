@@ -49,7 +49,7 @@ namespace MelriRia
             if (persistentData == null)
             {
                 persistentData = new GameObject("LobbyPersistentData");
-                var world_persistent_data = persistentData.AddComponent<BrameRenLobbyPersistentData>();
+                persistentData.AddComponent<BrameRenLobbyPersistentData>();
             }
             this._persistentData = persistentData.GetComponent<BrameRenLobbyPersistentData>();
             BrameRenLobbyMachineButton[] machine_buttons = this.BrameRenLobbyMachineButtonsHost
@@ -187,7 +187,7 @@ namespace MelriRia
             GoTweenChain coinsChain = new GoTweenChain();
             for (int i = 0; i < amount; i++)
             {
-                GoTweenChain coinChain = coinsChain.append(getShootingCoinTween(this.collectButton.transform.position, this.balanceText.transform.position, durationPerCoin, coinToShootPrefab));
+                coinsChain.append(getShootingCoinTween(this.collectButton.transform.position, this.balanceText.transform.position, durationPerCoin, coinToShootPrefab));
     
                 coinsChain.appendDelay(delayPerCoin);
             }

@@ -40,7 +40,7 @@ public class CollectButton : MonoBehaviour {
             textMesh.text = newTimeString;
 
             if(!bIsDisapearing && bIsCollectable) {
-                Coroutine disapearRoutine = StartCoroutine(DisapearRoutine());
+                StartCoroutine(DisapearRoutine());
             }
         }
     }

@@ -66,7 +66,7 @@ namespace MelriRia
 			if(persistentData == null)
 			{
 				persistentData = new GameObject("LobbyPersistentData");
-				UnicornSlotsLobbyPersistentData data = persistentData.AddComponent<UnicornSlotsLobbyPersistentData>();
+				persistentData.AddComponent<UnicornSlotsLobbyPersistentData>();
 			}
 		
 			lobbyPersistentData = persistentData.GetComponent<UnicornSlotsLobbyPersistentData>();
@@ -116,7 +116,7 @@ namespace MelriRia
 		{
 			var config = new GoTweenConfig();
 			var tweenProperty = new FloatTweenProperty("scrollProgressProp", target);
-			var tweenConfiguration = config.addTweenProperty(tweenProperty);
+			config.addTweenProperty(tweenProperty);
 			var tween = new GoTween(this, duration, config, tween2 =>
 			{
 				onAnimationComplete();

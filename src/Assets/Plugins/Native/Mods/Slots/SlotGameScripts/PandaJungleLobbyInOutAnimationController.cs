@@ -58,7 +58,7 @@ namespace MelriRia
         {
             SetInitialSceneState();
 
-            var c = StartCoroutine(StageEnterAnimationSequenceCoroutine(onCompletion));
+            StartCoroutine(StageEnterAnimationSequenceCoroutine(onCompletion));
 
         }
 
@@ -67,7 +67,7 @@ namespace MelriRia
 
 
 
-            var c = StartCoroutine(StageExitAnimationSequenceCoroutine(onCompletion));
+            StartCoroutine(StageExitAnimationSequenceCoroutine(onCompletion));
 
 
         }
