@@ -103,7 +103,7 @@ public class MachineGUI : MonoBehaviour {
 
         if (machineSettings.data.hasCustomFreeSpinsContainer) {
             GameObject prefab = ResourceManager.sharedManager.LoadPrefab("FreeSpinsContainer", machineSettings.MACHINE_TAG);
-            GameObject prefabInstance = (GameObject)UnityEngine.Object.Instantiate(prefab);
+            GameObject prefabInstance = UnityEngine.Object.Instantiate(prefab);
             activeFreeSpinsContainer = (IFreeSpinsContainer)prefabInstance.GetComponent(typeof(IFreeSpinsContainer));
             activeFreeSpinsContainer.setPosition(spinButton.transform.position);
             prefabInstance.transform.parent = transform;
@@ -219,7 +219,7 @@ public class MachineGUI : MonoBehaviour {
     public void showNewMaxBet() {
         if(SparkelsOnBetUpObject == null) {
             GameObject sparkelsOnBetUpPrefab = (GameObject)Resources.Load("Prefabs/Effect/SparkelsOnBetUp");
-            SparkelsOnBetUpObject = (GameObject)UnityEngine.Object.Instantiate(sparkelsOnBetUpPrefab);
+            SparkelsOnBetUpObject = UnityEngine.Object.Instantiate(sparkelsOnBetUpPrefab);
             SparkelsOnBetUpObject.gameObject.transform.position = betUpButton.GetComponentInChildren<tk2dSprite>().gameObject.transform.position;
             SparkelsOnBetUpObject.transform.parent = transform;
         }
@@ -258,7 +258,7 @@ public class MachineGUI : MonoBehaviour {
         if(lastWinAmount != winAmount && winAmount > 0) {
             lastWinAmount = winAmount;
             GameObject sparkelsOnWin = (GameObject)Resources.Load("Prefabs/Effect/SparkelsOnWin");
-            GameObject s = (GameObject)UnityEngine.Object.Instantiate(sparkelsOnWin);
+            GameObject s = UnityEngine.Object.Instantiate(sparkelsOnWin);
             s.transform.position = new Vector3(winLabel.gameObject.transform.position.x, winLabel.gameObject.transform.position.y + winLabel.gameObject.GetComponent<Renderer>().bounds.extents.y, winLabel.gameObject.transform.position.z);
         }
 

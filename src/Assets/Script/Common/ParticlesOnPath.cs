@@ -13,7 +13,7 @@ namespace MelriRia {
         Action _onComplete;
 
         void Start() {
-            GameObject particlesObj = (GameObject)Instantiate(_particlesPrefab, _motionPathNodes[0], Quaternion.identity);
+            GameObject particlesObj = Instantiate(_particlesPrefab, _motionPathNodes[0], Quaternion.identity);
             _particles = particlesObj.GetComponent<ParticleSystem>();
 
             _particles.transform.parent = gameObject.transform;

@@ -22,7 +22,7 @@ namespace MelriRia
         public static WinBonusScreen Create(string resourceRequestTag, GameObject parent)
         {
             GameObject winScreenResource = ResourceManager.sharedManager.LoadPrefab("WinBonusScreen", resourceRequestTag);
-            GameObject winScreen = (GameObject) Instantiate(winScreenResource);
+            GameObject winScreen = Instantiate(winScreenResource);
 
             var component = winScreen.GetComponent<WinBonusScreen>();
             component.Construct(resourceRequestTag);

@@ -24,7 +24,7 @@ namespace MelriRia
         public static WinScatterScreen Create(string resourceRequestTag, GameObject parent, bool hasScatterSound)
         {
             GameObject winScreenResource = ResourceManager.sharedManager.LoadPrefab("WinScatterScreen", resourceRequestTag);
-            GameObject winScreen = (GameObject) Instantiate(winScreenResource);
+            GameObject winScreen = Instantiate(winScreenResource);
 
             var component = winScreen.GetComponent<WinScatterScreen>();
             component.Construct(resourceRequestTag, hasScatterSound);

@@ -37,7 +37,7 @@ public class LoadingManager
         if (!isLoadingScreenShown)
         {
             GameObject loadingObject = ResourceManager.sharedManager.LoadPrefab("LoadingScreen", resourceRequestTag);
-            loadingObjectInstance = Object.Instantiate(loadingObject) as GameObject;
+            loadingObjectInstance = Object.Instantiate(loadingObject);
             loadingScreen = loadingObjectInstance.GetComponent<MelriRia.LoadingScreen>();
             loadingScreen.timeout = timeout;
             loadingScreen.LoadingText = loadingText;
@@ -50,7 +50,7 @@ public class LoadingManager
     private IStageLoader instantiateStageLoader(string requestTag)
     {
         GameObject stageLoaderPrefab = ResourceManager.sharedManager.LoadPrefab("StageLoader", requestTag);
-        GameObject stageLoaderObject = Object.Instantiate(stageLoaderPrefab) as GameObject;
+        GameObject stageLoaderObject = Object.Instantiate(stageLoaderPrefab);
         IStageLoader toReturn = (IStageLoader)stageLoaderObject.GetComponent(typeof(IStageLoader));
         return toReturn;
     }

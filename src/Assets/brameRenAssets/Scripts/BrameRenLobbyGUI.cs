@@ -63,7 +63,7 @@ namespace MelriRia
             }
             this._inOutAnimationController = base.GetComponent<ILobbyInOutAnimationController>();
             if (this._inOutAnimationController != null)
-                this._inOutAnimationController.Init(Enumerable.ToList<BrameRenLobbyMachineButton>((IEnumerable<BrameRenLobbyMachineButton>) this._machineButtons.Values));
+                this._inOutAnimationController.Init(Enumerable.ToList<BrameRenLobbyMachineButton>(this._machineButtons.Values));
         }
 
         void Start()
@@ -197,7 +197,7 @@ namespace MelriRia
 
         private GoTween getShootingCoinTween(Vector3 fromPosition, Vector3 toPosition, float duration, GameObject prefab)
         {
-            GameObject coin = (GameObject)GameObject.Instantiate(prefab);
+            GameObject coin = GameObject.Instantiate(prefab);
             coin.SetActive(false);
             coin.transform.position = fromPosition;
 
@@ -230,12 +230,12 @@ namespace MelriRia
             if (this.isChapterStage(stageName))
                 this.HandleChapterDownloadCompletion(stageName, downloadSucceeded, resultString);
             else if (!downloadSucceeded)
-                this.ShowDownloadFailedPopup((Action)(() =>
+                this.ShowDownloadFailedPopup(() =>
                 {
                     if (!this._machineButtons.ContainsKey(stageName))
                         return;
                     this._machineButtons[stageName].onStageDownloadCompleted(downloadSucceeded, resultString);
-                }));
+                });
             else if (this._machineButtons.ContainsKey(stageName))
                 this._machineButtons[stageName].onStageDownloadCompleted(downloadSucceeded, resultString);
         }
@@ -243,10 +243,10 @@ namespace MelriRia
         public void HandleChapterDownloadCompletion(string stageName, bool downloadSucceeded, string resultString)
         {
             if (this._downloadProgressBar != null)
-                UnityEngine.Object.Destroy((UnityEngine.Object)this._downloadProgressBar.gameObject);
+                UnityEngine.Object.Destroy(this._downloadProgressBar.gameObject);
             if (downloadSucceeded)
                 return;
-            this.ShowDownloadFailedPopup((Action) null);
+            this.ShowDownloadFailedPopup(null);
         }
 
         private void ShowDownloadFailedPopup(Action onClose)
@@ -256,12 +256,12 @@ namespace MelriRia
             Vector3 position = popupObject.transform.position;
             position.z -= 10f;
             popupObject.transform.position = position;
-            ((IDownloadFailedPopup) popupObject.GetComponent(typeof(IDownloadFailedPopup))).Show((Action) (() =>
+            ((IDownloadFailedPopup) popupObject.GetComponent(typeof(IDownloadFailedPopup))).Show(() =>
             {
                 if (onClose == null)
                     return;
                 onClose();
-            }));
+            });
         }
 
         public override void runStageLaunchAnimationSequence(string stageName, Action onComplete)

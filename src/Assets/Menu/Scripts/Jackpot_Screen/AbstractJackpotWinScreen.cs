@@ -15,7 +15,7 @@ namespace MelriRia
 		{
 			GameObject jackPotWinPrefab = ResourceManager.sharedManager.LoadPrefab ("JackpotWinScreen", resourceRequestTag);
 
-			GameObject jackPotWin =  GameObject.Instantiate (jackPotWinPrefab) as GameObject;
+			GameObject jackPotWin =  GameObject.Instantiate (jackPotWinPrefab);
 
 			AbstractJackpotWinScreen jackpotWinScreen = jackPotWin.GetComponent <AbstractJackpotWinScreen>();
 

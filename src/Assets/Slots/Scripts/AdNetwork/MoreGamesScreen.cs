@@ -49,9 +49,9 @@ namespace MelriRia
 			for (int i = 0; i < gamesData.Count; i++) {
 				GameObject tile;
 				if (gamesData[i].isWide) {
-					tile = Instantiate(moreGamesTileWide) as GameObject;
+					tile = Instantiate(moreGamesTileWide);
 				} else {
-					tile = Instantiate(moreGamesTileSmall) as GameObject;
+					tile = Instantiate(moreGamesTileSmall);
 				}
 
 				tile.SetActive(true);

@@ -69,7 +69,7 @@ namespace MelriRia {
 			stopSpinSound(0.1f);
 	        secondarySource.loop = false;
 			secondarySource.volume = 0.0f;
-			secondarySource.clip = (AudioClip)ResourceManager.sharedManager.LoadSound("levelup_sound", resourceRequestTag);		
+			secondarySource.clip = ResourceManager.sharedManager.LoadSound("levelup_sound", resourceRequestTag);		
 			secondarySource.Play();
 			fadeSource(secondarySource, 0.1f, 1);
 	        

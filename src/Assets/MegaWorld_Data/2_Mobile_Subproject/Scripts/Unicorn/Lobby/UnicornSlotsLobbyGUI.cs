@@ -220,7 +220,7 @@ namespace MelriRia
 			if(!downloadSucceeded)
 			{
 				SetUIStatus(false);
-				GameObject popup = (GameObject)GameObject.Instantiate(_downloadFailedPopupPrefab);
+				GameObject popup = GameObject.Instantiate(_downloadFailedPopupPrefab);
 				popup.transform.parent = transform;
 				
 				var popupPositon = popup.transform.position;
@@ -408,7 +408,7 @@ namespace MelriRia
 
 		public GameObject createBigThemePrefab()
 		{
-			GameObject view = (GameObject)Instantiate(bigThemePrefab);
+			GameObject view = Instantiate(bigThemePrefab);
         
 			if(machineType == UnicornSlotsLobbyMachineButtonTypes.MachineButton)
 			{
@@ -424,7 +424,7 @@ namespace MelriRia
 				}
 				else
 				{
-					var downloadSceneRoot = (GameObject)GameObject.Instantiate(_downloadSceneRootPrefab);
+					var downloadSceneRoot = GameObject.Instantiate(_downloadSceneRootPrefab);
 					stageDownload = downloadSceneRoot.GetComponent<UnicornSlotsLobbyStageDownload>();
 					downloadSceneRoot.transform.parent = view.transform;
 					downloadSceneRoot.transform.position = Vector3.zero + new Vector3(0,0,-1);
