@@ -40,9 +40,9 @@ namespace MelriRia
 			Action<bool> onChartboostPause = (paused) =>
 			{
 				if(paused) {
-					PauseManager.sharedManager().Pause("chartboost");
+					PauseManager.sharedManager().Pause(PauseManager.PAUSE_CALLER_CB);
 				} else {
-					PauseManager.sharedManager().UnPause("chartboost");
+					PauseManager.sharedManager().UnPause(PauseManager.PAUSE_CALLER_CB);
 				}
 			};
 
