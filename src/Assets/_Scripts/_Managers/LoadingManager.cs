@@ -51,8 +51,7 @@ public class LoadingManager
     {
         GameObject stageLoaderPrefab = ResourceManager.sharedManager.LoadPrefab("StageLoader", requestTag);
         GameObject stageLoaderObject = Object.Instantiate(stageLoaderPrefab);
-        IStageLoader toReturn = (IStageLoader)stageLoaderObject.GetComponent(typeof(IStageLoader));
-        return toReturn;
+        return (IStageLoader)stageLoaderObject.GetComponent(typeof(IStageLoader));
     }
 
     public void LoadStage(string requestTag, string stageName, StageOpenTriggerType triggerType)

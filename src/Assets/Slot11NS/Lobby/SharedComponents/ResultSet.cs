@@ -114,8 +114,7 @@ namespace MelriRia
             actualSymbolsString[i] = new string[symbols[i].Length];
             for (int j = 0; j < symbols[i].Length; j++)
             {
-               string itemIdentifer = m_symbolsConfiguration.getDefaultIdentifierForType((OddsData.SYMBOLS)symbols[i][j]);
-               actualSymbolsString[i][j] = itemIdentifer;
+               actualSymbolsString[i][j] = m_symbolsConfiguration.getDefaultIdentifierForType((OddsData.SYMBOLS)symbols[i][j]);
             }
          }
          setActualSymbols(actualSymbolsString);

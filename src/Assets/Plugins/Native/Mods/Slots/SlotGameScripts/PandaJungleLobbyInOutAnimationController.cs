@@ -111,14 +111,11 @@ namespace MelriRia
         {
             _backgroundObj.transform.localScale = new Vector3(1.2f, 1.2f, 1f);
 
-            var t1 = new GoTweenChain().append(_backgroundObj.transform.scaleTo(duration, Vector3.one));
-            t1.play();
+            new GoTweenChain().append(_backgroundObj.transform.scaleTo(duration, Vector3.one)).play();
 
-            var t2 = new GoTweenChain().append(_backgroundTopImageObj.material.colorFrom(duration, Color.clear,"_Color"));
-            t2.play();
+            new GoTweenChain().append(_backgroundTopImageObj.material.colorFrom(duration, Color.clear,"_Color")).play();
 
-            var t3 = new GoTweenChain().append(_backgroundBottomImageObj.material.colorFrom(duration, Color.clear, "_Color"));
-            t3.play();
+            new GoTweenChain().append(_backgroundBottomImageObj.material.colorFrom(duration, Color.clear, "_Color")).play();
         }
 
         IEnumerator StageEnterAnimationSequenceCoroutine(Action onCompletion)
@@ -184,8 +181,7 @@ namespace MelriRia
            
             
             _fortuneCookieObj.gameObject.SetActive(true);
-            var t11 = new GoTweenChain().append(_fortuneCookieObj.material.colorFrom(0.5f, Color.clear, "_Color"));
-            t11.play();
+            new GoTweenChain().append(_fortuneCookieObj.material.colorFrom(0.5f, Color.clear, "_Color")).play();
             _fortuneCookieParticles.Play();
 
 
@@ -252,8 +248,7 @@ namespace MelriRia
             _crocodileObj.AnimateOpacity(1f, 0f, 0.5f);
             _butterflyObj.AnimateOpacity(1f, 0f, 0.5f);
 
-            var t11 = new GoTweenChain().append(_fortuneCookieObj.material.colorTo(0.5f, Color.clear, "_Color"));
-            t11.play();
+            new GoTweenChain().append(_fortuneCookieObj.material.colorTo(0.5f, Color.clear, "_Color")).play();
             _fortuneCookieParticles.Stop();
 
             FadeOutVines(0.5f);
