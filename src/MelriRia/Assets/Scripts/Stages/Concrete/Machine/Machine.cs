@@ -94,78 +94,78 @@ namespace MelriRia
 				this.machineView.Pause();
 				this.bonusWin = (BonusWin)win;
 				Coroutine coroutine2 = base.StartCoroutine(this.DisplayBonus());
-				Dictionary<string, string> dictionary2 = new Dictionary<string, string>
+				Dictionary<string, string> dictionary = new Dictionary<string, string>
 				{
 					{
 						"score",
 						this.bonusWin.getBonusScore().ToString()
 					}
 				};
-				AnalyticsManager.sharedManager().logEvent("Got Bonus", dictionary2);
-				Dictionary<string, string> parameters2 = Reporter.makeStandardReportWithParameters(this.player, dictionary2);
-				AnalyticsManager.sharedManager().reportEvent("BONUS", parameters2);
+				AnalyticsManager.sharedManager().logEvent("Got Bonus", dictionary);
+				Dictionary<string, string> parameters = Reporter.makeStandardReportWithParameters(this.player, dictionary);
+				AnalyticsManager.sharedManager().reportEvent("BONUS", parameters);
 			}
 			else if (win.getWinType() == WIN_TYPE.JACKPOT)
 			{
 				this.machineView.Pause();
 				JackpotWin jackpot = (JackpotWin)win;
 				Coroutine coroutine3 = base.StartCoroutine(this.DisplayJackpotWin(jackpot));
-				Dictionary<string, string> dictionary3 = new Dictionary<string, string>
+				Dictionary<string, string> dictionary = new Dictionary<string, string>
 				{
 					{
 						"win",
 						jackpot.getWinAmount().ToString()
 					}
 				};
-				AnalyticsManager.sharedManager().logEvent("Got Jackpot", dictionary3);
-				Dictionary<string, string> parameters3 = Reporter.makeStandardReportWithParameters(this.player, dictionary3);
-				AnalyticsManager.sharedManager().reportEvent("JACKPOT", parameters3);
+				AnalyticsManager.sharedManager().logEvent("Got Jackpot", dictionary);
+				Dictionary<string, string> parameters = Reporter.makeStandardReportWithParameters(this.player, dictionary);
+				AnalyticsManager.sharedManager().reportEvent("JACKPOT", parameters);
 			}
 			else if (win.getWinType() == WIN_TYPE.BIG_WIN)
 			{
 				this.machineView.Pause();
 				BigWin bigWin = (BigWin)win;
 				base.StartCoroutine(this.DisplayBigWin(bigWin));
-				Dictionary<string, string> dictionary4 = new Dictionary<string, string>
+				Dictionary<string, string> dictionary = new Dictionary<string, string>
 				{
 					{
 						"win",
 						bigWin.getWinAmount().ToString()
 					}
 				};
-				AnalyticsManager.sharedManager().logEvent("Got Big Win", dictionary4);
-				Dictionary<string, string> parameters4 = Reporter.makeStandardReportWithParameters(this.player, dictionary4);
-				AnalyticsManager.sharedManager().reportEvent("BIG_WIN", parameters4);
+				AnalyticsManager.sharedManager().logEvent("Got Big Win", dictionary);
+				Dictionary<string, string> parameters = Reporter.makeStandardReportWithParameters(this.player, dictionary);
+				AnalyticsManager.sharedManager().reportEvent("BIG_WIN", parameters);
 			}
 			else if (win.getWinType() == WIN_TYPE.LEVEL_UP)
 			{
 				this.machineView.Pause();
 				Coroutine coroutine4 = base.StartCoroutine(this.DisplayLevelUp(win.getWinAmount()));
-				Dictionary<string, string> dictionary5 = new Dictionary<string, string>
+				Dictionary<string, string> dictionary = new Dictionary<string, string>
 				{
 					{
 						"level",
 						this.player.getLevel().ToString()
 					}
 				};
-				AnalyticsManager.sharedManager().logEvent("Level Up", dictionary5);
-				Dictionary<string, string> parameters5 = Reporter.makeStandardReport(this.player);
-				AnalyticsManager.sharedManager().reportEvent("LEVEL_UP", parameters5);
+				AnalyticsManager.sharedManager().logEvent("Level Up", dictionary);
+				Dictionary<string, string> parameters = Reporter.makeStandardReport(this.player);
+				AnalyticsManager.sharedManager().reportEvent("LEVEL_UP", parameters);
 			}
 			else if (win.getWinType() == WIN_TYPE.FLYING_SACK)
 			{
 				this.machineView.Pause();
 				Coroutine coroutine5 = base.StartCoroutine(this.DisplayFlyingSack(win.getWinAmount()));
-				Dictionary<string, string> dictionary6 = new Dictionary<string, string>
+				Dictionary<string, string> dictionary = new Dictionary<string, string>
 				{
 					{
 						"win",
 						win.getWinAmount().ToString()
 					}
 				};
-				AnalyticsManager.sharedManager().logEvent("Got flying sack", dictionary6);
-				Dictionary<string, string> parameters6 = Reporter.makeStandardReportWithParameters(this.player, dictionary6);
-				AnalyticsManager.sharedManager().reportEvent("FLYING_SACK", parameters6);
+				AnalyticsManager.sharedManager().logEvent("Got flying sack", dictionary);
+				Dictionary<string, string> parameters = Reporter.makeStandardReportWithParameters(this.player, dictionary);
+				AnalyticsManager.sharedManager().reportEvent("FLYING_SACK", parameters);
 			}
 			else if (win.getWinType() == WIN_TYPE.SIDE_EXPERIENCE)
 			{
@@ -609,8 +609,8 @@ namespace MelriRia
 		{
 			addPauseLauncher("InterstitialScreen", delegate(Screen screen)
 			{
-				InterstitialScreen componentInParent = screen.GetComponentInParent<InterstitialScreen>();
-				componentInParent.loadInterstitial(texture, ad, this.player);
+				InterstitialScreen interstitialScreen = screen.GetComponentInParent<InterstitialScreen>();
+				interstitialScreen.loadInterstitial(texture, ad, this.player);
 				InterstitialManager.sharedManager().reportInterstitialShown(this.player, ad.placement, InterstitialManager.InterstitialSource.MELRIRIA);
 			});
 		}
@@ -764,12 +764,12 @@ namespace MelriRia
 		private void updateBetButtonsState()
 		{
 			int maximalBetIndex = this.getMaximalBetIndex();
-			bool state = this.betIndex < maximalBetIndex;
-			bool state2 = this.betIndex > 0;
-			bool state3 = this.betIndex != maximalBetIndex;
-			this.setBetUpState(state);
-			this.setBetDownState(state2);
-			this.setMaxBetState(state3);
+			bool canRaiseBet = this.betIndex < maximalBetIndex;
+			bool canLowerBet = this.betIndex > 0;
+			bool canRaiseToMaxBet = this.betIndex != maximalBetIndex;
+			this.setBetUpState(canRaiseBet);
+			this.setBetDownState(canLowerBet);
+			this.setMaxBetState(canRaiseToMaxBet);
 		}
 
 		private int getMaximalBetIndex()
@@ -852,7 +852,7 @@ namespace MelriRia
 		{
 			if (GameConfig.data.HAS_LOBBY)
 			{
-				bool flag = false;
+				bool shouldPromptProgressLoss = false;
 				using (List<ISideExperienceDisplayer>.Enumerator enumerator = this.sideExperienceDisplayers.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
@@ -860,12 +860,12 @@ namespace MelriRia
 						ISideExperienceDisplayer runner = enumerator.Current;
 						if (runner.shouldPromptProgressLossOnExit())
 						{
-							flag = true;
+							shouldPromptProgressLoss = true;
 							break;
 						}
 					}
 				}
-				if (flag)
+				if (shouldPromptProgressLoss)
 				{
 					Dialog dialog = DialogManager.sharedManager().displayDialog("Progress Loss", "YOU WILL LOSE ALL YOUR POSTCARD PIECES IF YOU EXIT TO THE LOBBY", "EXIT", "CANCEL", this.settings.MACHINE_TAG);
 					dialog.onButton1Press = delegate
@@ -884,9 +884,9 @@ namespace MelriRia
 				{
 					addPauseLauncher("MoreGamesScreen", delegate(Screen screen)
 					{
-						MoreGamesScreen componentInParent = screen.GetComponentInParent<MoreGamesScreen>();
+						MoreGamesScreen moreGamesScreen = screen.GetComponentInParent<MoreGamesScreen>();
 						List<MoreGamesTileData> moreGamesTilesList = AdManager.instance.getMoreGamesTilesList();
-						componentInParent.loadMoreGames(moreGamesTilesList, textures, background);
+						moreGamesScreen.loadMoreGames(moreGamesTilesList, textures, background);
 					});
 				});
 			}
@@ -998,12 +998,12 @@ namespace MelriRia
 										if (reelsList[i].symbolList[j].symbolIndex == 10)
 										{
 											Symbol stickySymbol = this.machineView.getReelSystem().InstantiateSymbol(this.settings.MACHINE_TAG);
-											GameObject gameObject = stickySymbol.gameObject;
-											gameObject.transform.position = reelsList[i].symbolList[j].transform.position + new Vector3(0f, 0f, -1f);
+											GameObject stickyWildObject = stickySymbol.gameObject;
+											stickyWildObject.transform.position = reelsList[i].symbolList[j].transform.position + new Vector3(0f, 0f, -1f);
 											stickySymbol.setSymbol(10, symbolSpriteNames, this.settings.HEIGHT_CONFIGURATION);
-											SymbolAnimator.StickyWildSpinEffect(gameObject);
-											SymbolAnimator.AddStickyWildLightEffect(gameObject, this.settings.MACHINE_TAG);
-											this.StickyWildSymbols.Add(new Vector2((float)i, (float)j), gameObject);
+											SymbolAnimator.StickyWildSpinEffect(stickyWildObject);
+											SymbolAnimator.AddStickyWildLightEffect(stickyWildObject, this.settings.MACHINE_TAG);
+											this.StickyWildSymbols.Add(new Vector2((float)i, (float)j), stickyWildObject);
 										}
 									}
 								}
@@ -1012,19 +1012,19 @@ namespace MelriRia
 							{
 								while (enumerator.MoveNext())
 								{
-									GameObject current = enumerator.Current;
-									SymbolAnimator.StickyWildSpinEffect(current);
+									GameObject stickyWild = enumerator.Current;
+									SymbolAnimator.StickyWildSpinEffect(stickyWild);
 								}
 							}
 						}
 						else
 						{
-							using (Dictionary<Vector2, GameObject>.ValueCollection.Enumerator enumerator2 = this.StickyWildSymbols.Values.GetEnumerator())
+							using (Dictionary<Vector2, GameObject>.ValueCollection.Enumerator enumerator = this.StickyWildSymbols.Values.GetEnumerator())
 							{
-								while (enumerator2.MoveNext())
+								while (enumerator.MoveNext())
 								{
-									GameObject current2 = enumerator2.Current;
-									this.machineView.getReelSystem().DestroySymbol(current2);
+									GameObject stickyWild = enumerator.Current;
+									this.machineView.getReelSystem().DestroySymbol(stickyWild);
 								}
 							}
 							this.StickyWildSymbols.Clear();
@@ -1036,16 +1036,15 @@ namespace MelriRia
 
 		private void showFlyingSack(long winAmount)
 		{
-			GameObject gameObject = ResourceManager.sharedManager.LoadPrefab("flyingSackScreen", this.settings.MACHINE_TAG);
-			if (gameObject == null)
+			GameObject flyingSackPrefab = ResourceManager.sharedManager.LoadPrefab("flyingSackScreen", this.settings.MACHINE_TAG);
+			if (flyingSackPrefab == null)
 			{
 				LogManager.sharedManager.LogError("Could not show flying sack");
 				this.machineView.Continue();
 				return;
 			}
-			GameObject original = gameObject;
-			GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(original);
-			IFlyingSackScreen flyingSackScreen = (IFlyingSackScreen)gameObject2.GetComponent(typeof(IFlyingSackScreen));
+			GameObject flyingSackObject = UnityEngine.Object.Instantiate<GameObject>(flyingSackPrefab);
+			IFlyingSackScreen flyingSackScreen = (IFlyingSackScreen)flyingSackObject.GetComponent(typeof(IFlyingSackScreen));
 			flyingSackScreen.setOnClosedAction(new Action(this.onFlyingSackCaught));
 			flyingSackScreen.setInitialCoinAmount(winAmount, this.getBet() * this.getLines());
 			flyingSackScreen.informAboutCoinTargetPosition(this.machineGUI.winLabel.transform.position);
@@ -1209,8 +1208,8 @@ namespace MelriRia
 			{
 				SoundManager.sharedManager().playEffect(ResourceManager.sharedManager.LoadSound("spin_start_sound", this.settings.MACHINE_TAG));
 			}
-			int num = this.getBet() * this.getLines();
-			if (this.player.canBet(num))
+			int totalBet = this.getBet() * this.getLines();
+			if (this.player.canBet(totalBet))
 			{
 				this.isStopRequested = false;
 				if (this.isStopSpinEnabled && !this.isAutoSpinOn)
@@ -1220,7 +1219,7 @@ namespace MelriRia
 						this.machineGUI.spinButton.SetButtonText("STOP");
 					}
 				}
-				this.machineGUI.setBalance(this.player.getBalance() - num);
+				this.machineGUI.setBalance(this.player.getBalance() - totalBet);
 				ISpinResult spinResult = this.spinService.spin(this.getBet(), this.getLines());
 				this.currentWinAmount = 0L;
 				this.machineGUI.setWinAmount(this.currentWinAmount);
