@@ -414,10 +414,10 @@ namespace MelriRia
 						{
 							for (int j = 0; j < reelsList[i].symbolList.Count; j++)
 							{
-								if (spinService.getLastResultSet().actualSymbols[i][j].symbolIdentifier == 10)
+								if (spinService.getLastResultSet().actualSymbols[i][j].symbolIdentifier == (int)OddsData.SYMBOLS.WILD)
 								{
 									List<string> symbolSpriteNames = this.settings.SYMBOL_SPRITES_DEFINITIONS.GetSymbolSpriteNames(OddsData.SYMBOLS.WILD);
-									reelsList[i].symbolList[j].setSymbol(10, symbolSpriteNames, this.settings.HEIGHT_CONFIGURATION);
+									reelsList[i].symbolList[j].setSymbol((int)OddsData.SYMBOLS.WILD, symbolSpriteNames, this.settings.HEIGHT_CONFIGURATION);
 								}
 							}
 						}
@@ -995,12 +995,12 @@ namespace MelriRia
 								{
 									if (!this.StickyWildSymbols.ContainsKey(new Vector2((float)i, (float)j)))
 									{
-										if (reelsList[i].symbolList[j].symbolIndex == 10)
+										if (reelsList[i].symbolList[j].symbolIndex == (int)OddsData.SYMBOLS.WILD)
 										{
 											Symbol stickySymbol = this.machineView.getReelSystem().InstantiateSymbol(this.settings.MACHINE_TAG);
 											GameObject stickyWildObject = stickySymbol.gameObject;
 											stickyWildObject.transform.position = reelsList[i].symbolList[j].transform.position + new Vector3(0f, 0f, -1f);
-											stickySymbol.setSymbol(10, symbolSpriteNames, this.settings.HEIGHT_CONFIGURATION);
+											stickySymbol.setSymbol((int)OddsData.SYMBOLS.WILD, symbolSpriteNames, this.settings.HEIGHT_CONFIGURATION);
 											SymbolAnimator.StickyWildSpinEffect(stickyWildObject);
 											SymbolAnimator.AddStickyWildLightEffect(stickyWildObject, this.settings.MACHINE_TAG);
 											this.StickyWildSymbols.Add(new Vector2((float)i, (float)j), stickyWildObject);
