@@ -212,7 +212,7 @@ namespace MelriRia
 		
 		private void ReplaceStage(GameObject stagePrefab, StageOpenTriggerType openTriggerType, Action OnReplaceStageComplete)
 		{
-			GameObject stage = GameObject.Instantiate(stagePrefab) as GameObject;
+			GameObject stage = GameObject.Instantiate(stagePrefab);
 			if(_stageScript != null)
 			{
 				previousStageName = _stageScript.getStageName();

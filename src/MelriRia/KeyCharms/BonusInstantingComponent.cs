@@ -13,7 +13,7 @@ namespace MelriRia
 		void Start () {
 		
 			GameObject skeletonPrefab = ResourceManager.sharedManager.LoadPrefab ("bonus", machineTag);
-			GameObject bonusPrefab = (GameObject)GameObject.Instantiate(skeletonPrefab);
+			GameObject bonusPrefab = GameObject.Instantiate(skeletonPrefab);
 		
 			IPresetScoreBonus presetBonus = bonusPrefab.GetComponent<AbstractPresetScoreBonus>();
 			Screen bonusScreen = bonusPrefab.GetComponent<Screen> ();

@@ -115,7 +115,7 @@ public class DebugMenu : MonoBehaviour
 		string resourceRequestTag)
 	{
 		GameObject skeletonPrefab = ResourceManager.sharedManager.LoadPrefab ("DebugMenu", resourceRequestTag);
-		GameObject debugMenuPrefab = (GameObject)GameObject.Instantiate(skeletonPrefab);
+		GameObject debugMenuPrefab = GameObject.Instantiate(skeletonPrefab);
 		DebugMenu debug = debugMenuPrefab.GetComponent<DebugMenu> ();
         return debug.Construct (spinService, player, BonusSkip);
 	}

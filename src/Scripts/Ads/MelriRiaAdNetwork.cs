@@ -170,7 +170,7 @@ public class MelriRiaAdNetwork : AdNetwork
         //*************  IMPORTANT  ************** THIS GAMEOBJECT 	 -  	 IconSlider, IS LOADED AND INSTATIATED AND THEN ANIMATED
         //TO SEE ON UNITY CLICK ON RESOURCES TAB AND SEARCH FOR IconSlider. 
         GameObject preFabIcon = ResourceManager.sharedManager.LoadPrefab("IconSlider");
-        GameObject slidingIcon = GameObject.Instantiate(preFabIcon) as GameObject;
+        GameObject slidingIcon = GameObject.Instantiate(preFabIcon);
         AdSlider slidingIconClass = slidingIcon.GetComponent<AdSlider>();
         slidingIconClass.loadAd(texture, ad, onSlidingAdClicked);
         slidingIconClass.ShowSlider(2);

@@ -83,14 +83,14 @@ public class MachineView : UnityEngine.MonoBehaviour
         MelriRia.MachineTableDimensions tableDimensions = machineSettings.GetMachineTableDimensions();
         if (ScatterTorchLeft == null)
         {
-            ScatterTorchLeft = (UnityEngine.GameObject)UnityEngine.Object.Instantiate((UnityEngine.GameObject)UnityEngine.Resources.Load("Prefabs/Effect/SparkelsOnScatter"));
+            ScatterTorchLeft = UnityEngine.Object.Instantiate((UnityEngine.GameObject)UnityEngine.Resources.Load("Prefabs/Effect/SparkelsOnScatter"));
             var symbol = reelsSystem.reelsList[0].symbolList[tableDimensions.numOfRows - 1];
             ScatterTorchLeft.gameObject.transform.position = new UnityEngine.Vector3(symbol.gameObject.transform.position.x - symbol.sprite.GetUntrimmedBounds().extents.x, symbol.gameObject.transform.position.y - symbol.sprite.GetUntrimmedBounds().extents.y, symbol.gameObject.transform.position.z);
             ScatterTorchLeft.transform.parent = this.transform;
         }
         if (ScatterTorchRight == null)
         {
-            ScatterTorchRight = (UnityEngine.GameObject)UnityEngine.Object.Instantiate((UnityEngine.GameObject)UnityEngine.Resources.Load("Prefabs/Effect/SparkelsOnScatter"));
+            ScatterTorchRight = UnityEngine.Object.Instantiate((UnityEngine.GameObject)UnityEngine.Resources.Load("Prefabs/Effect/SparkelsOnScatter"));
             var symbol = reelsSystem.reelsList[tableDimensions.numOfColumns - 1].symbolList[tableDimensions.numOfRows - 1];
             ScatterTorchRight.gameObject.transform.position = new UnityEngine.Vector3(symbol.gameObject.transform.position.x + symbol.sprite.GetUntrimmedBounds().extents.x, symbol.gameObject.transform.position.y - symbol.sprite.GetUntrimmedBounds().extents.y, symbol.gameObject.transform.position.z);
             ScatterTorchRight.transform.parent = this.transform;

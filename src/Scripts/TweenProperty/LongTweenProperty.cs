@@ -57,9 +57,9 @@ public class LongTweenProperty : AbstractTweenProperty, IGenericProperty
 		}
 		
 		if( _isRelative && !_ownerTween.isFrom )
-			_diffValue = (long)_endValue;
+			_diffValue = _endValue;
 		else
-			_diffValue = (long)_endValue - (long)_startValue;
+			_diffValue = _endValue - _startValue;
 	}
 	
 	

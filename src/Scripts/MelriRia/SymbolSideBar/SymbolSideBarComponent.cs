@@ -88,9 +88,9 @@ namespace MelriRia
 			
 			foreach(Symbol s in symbolsList)
 			{
-				GameObject particleToActivate =  Instantiate(particleToShootPrefab) as GameObject;
+				GameObject particleToActivate =  Instantiate(particleToShootPrefab);
 				shootItem(s.transform,particleToActivate,target,this.shootToBarDuration);
-				GameObject effect = Instantiate(effectOnSymbolPrefab) as GameObject;
+				GameObject effect = Instantiate(effectOnSymbolPrefab);
 
 				ITextComponent text = (ITextComponent) effect.GetComponentInChildren(typeof(ITextComponent));
 				text.text = string.Format("+{0}",Tools.convetToThreeDigitWithEnding(addedReward));
@@ -248,7 +248,7 @@ namespace MelriRia
 
 			 isEnabled = false;
 			 
-			GameObject instance = Instantiate(instructionsScreenPrefab) as GameObject;
+			GameObject instance = Instantiate(instructionsScreenPrefab);
 			SymbolSideBarInstructionScreen screenInstance = instance.GetComponent<SymbolSideBarInstructionScreen>();
 
 			screenInstance.setSprite(symbolSprite.spriteId);

@@ -21,7 +21,7 @@ namespace MelriRia
 		public static ISideExperienceDisplayer Create(GameObject parent,string resourceRequestTag, Vector3 targetToShootObjectOnBarComplete)
 		{
 			GameObject prefab = ResourceManager.sharedManager.LoadPrefab("SymbolSideBarPrefab",resourceRequestTag);
-			GameObject instance = Instantiate(prefab) as GameObject;
+			GameObject instance = Instantiate(prefab);
 			instance.transform.parent = parent.transform;
 
 			SymbolSideBarSideExperienceDisplayer displayer = instance.GetComponent<SymbolSideBarSideExperienceDisplayer>();

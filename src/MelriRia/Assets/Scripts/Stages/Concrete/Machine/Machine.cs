@@ -492,7 +492,7 @@ namespace MelriRia
 			}
 			this.tableDimensions = this.settings.MACHINE_TABLE_DIMENSIONS;
 			this.machineView = MachineView.Create(this.settings);
-			(this.machineView as Component).transform.parent = base.transform;
+			this.machineView.transform.parent = base.transform;
 			
 			if (this.settings.MACHINE_TYPE == MachineType.CLASSIC)
 			{

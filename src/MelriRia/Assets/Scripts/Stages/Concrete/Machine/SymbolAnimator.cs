@@ -22,7 +22,7 @@ namespace MelriRia
 		/// </summary>
 		public static void AddStickyWildLightEffect(GameObject symbol, string resourceRequestTag)
 		{
-			GameObject lightEffect = (GameObject)Object.Instantiate(ResourceManager.sharedManager.LoadPrefab("StickyWildEffect", resourceRequestTag));
+			GameObject lightEffect = Object.Instantiate(ResourceManager.sharedManager.LoadPrefab("StickyWildEffect", resourceRequestTag));
 			lightEffect.transform.position = symbol.transform.position + new Vector3(0f, 0f, -0.1f);
 			lightEffect.transform.parent = symbol.transform;
 		}
