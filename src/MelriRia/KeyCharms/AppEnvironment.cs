@@ -52,7 +52,7 @@ namespace MelriRia
 			
 			Application.targetFrameRate = 60;
 			UnityEngine.Screen.sleepTimeout = SleepTimeout.NeverSleep;
-			ScreenManager screenManager = ScreenManager.sharedManager ();
+			ScreenManager.sharedManager ();
 			
 			_player = new Player ();
 			AnalyticsManager.sharedManager().setPlayer(_player);
@@ -79,7 +79,7 @@ namespace MelriRia
 			_collectComponent.transform.parent = this.transform;
 			
 			NotificationManager.ClearRecivedNotifications();
-			GameSettingsManager gameSettingsInstance = GameSettingsManager.sharedManager();
+			GameSettingsManager.sharedManager();
 			
 			BillingManager.sharedManager();
 			
@@ -203,7 +203,7 @@ namespace MelriRia
 			GameObject.Destroy(_stageScript.gameObject);
 			_stageScript = newStage;
 			
-			AsyncOperation unloadReport = Resources.UnloadUnusedAssets();
+			Resources.UnloadUnusedAssets();
 			if(onCompletion != null)
 			{
 				onCompletion();
@@ -225,7 +225,7 @@ namespace MelriRia
 			
 			_stageScript = stageScript;
 			
-			AsyncOperation unloadReport = Resources.UnloadUnusedAssets();
+			Resources.UnloadUnusedAssets();
 			if(OnReplaceStageComplete != null)
 			{
 				OnReplaceStageComplete();

@@ -16,7 +16,6 @@ namespace MelriRia
 			GameObject bonusPrefab = GameObject.Instantiate(skeletonPrefab);
 		
 			IPresetScoreBonus presetBonus = bonusPrefab.GetComponent<AbstractPresetScoreBonus>();
-			Screen bonusScreen = bonusPrefab.GetComponent<Screen> ();
 			
 			presetBonus.ShouldShowInstructions = false;
 			presetBonus.SetResourceRequestTag(machineTag);

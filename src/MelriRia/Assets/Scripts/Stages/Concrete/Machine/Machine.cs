@@ -77,7 +77,7 @@ namespace MelriRia
 			if (win.getWinType() == WIN_TYPE.SCATTER)
 			{
 				this.machineView.Pause();
-				Coroutine coroutine = base.StartCoroutine(this.DisplayScatter(win.getWinAmount()));
+				base.StartCoroutine(this.DisplayScatter(win.getWinAmount()));
 				Dictionary<string, string> dictionary = new Dictionary<string, string>
 				{
 					{
@@ -93,7 +93,7 @@ namespace MelriRia
 			{
 				this.machineView.Pause();
 				this.bonusWin = (BonusWin)win;
-				Coroutine coroutine2 = base.StartCoroutine(this.DisplayBonus());
+				base.StartCoroutine(this.DisplayBonus());
 				Dictionary<string, string> dictionary = new Dictionary<string, string>
 				{
 					{
@@ -109,7 +109,7 @@ namespace MelriRia
 			{
 				this.machineView.Pause();
 				JackpotWin jackpot = (JackpotWin)win;
-				Coroutine coroutine3 = base.StartCoroutine(this.DisplayJackpotWin(jackpot));
+				base.StartCoroutine(this.DisplayJackpotWin(jackpot));
 				Dictionary<string, string> dictionary = new Dictionary<string, string>
 				{
 					{
@@ -140,7 +140,7 @@ namespace MelriRia
 			else if (win.getWinType() == WIN_TYPE.LEVEL_UP)
 			{
 				this.machineView.Pause();
-				Coroutine coroutine4 = base.StartCoroutine(this.DisplayLevelUp(win.getWinAmount()));
+				base.StartCoroutine(this.DisplayLevelUp(win.getWinAmount()));
 				Dictionary<string, string> dictionary = new Dictionary<string, string>
 				{
 					{
@@ -155,7 +155,7 @@ namespace MelriRia
 			else if (win.getWinType() == WIN_TYPE.FLYING_SACK)
 			{
 				this.machineView.Pause();
-				Coroutine coroutine5 = base.StartCoroutine(this.DisplayFlyingSack(win.getWinAmount()));
+				base.StartCoroutine(this.DisplayFlyingSack(win.getWinAmount()));
 				Dictionary<string, string> dictionary = new Dictionary<string, string>
 				{
 					{
@@ -193,7 +193,7 @@ namespace MelriRia
 		{
 			yield return new WaitForSeconds(2f);
 
-			AbstractJackpotWinScreen ajwScreen = AbstractJackpotWinScreen.Create(this.settings.MACHINE_TAG, base.gameObject, jackpot.getWinAmount(), delegate
+			AbstractJackpotWinScreen.Create(this.settings.MACHINE_TAG, base.gameObject, jackpot.getWinAmount(), delegate
 			{
 				this.machineView.Continue();
 			});
@@ -373,7 +373,7 @@ namespace MelriRia
 
 		private void spinEnded()
 		{
-			AsyncOperation asyncOperation = Resources.UnloadUnusedAssets();
+			Resources.UnloadUnusedAssets();
 			using (List<ISideExperienceDisplayer>.Enumerator enumerator = this.sideExperienceDisplayers.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
@@ -844,7 +844,7 @@ namespace MelriRia
 		private void infoPressed()
 		{
 			GameObject original = ResourceManager.sharedManager.LoadPrefab("InfoScreen", this.settings.MACHINE_TAG);
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(original);
+			UnityEngine.Object.Instantiate<GameObject>(original);
 			AnalyticsManager.sharedManager().logEvent("Info Pressed");
 		}
 
@@ -965,7 +965,7 @@ namespace MelriRia
 			}
 			else
 			{
-				ICoinStoreScreen coinStore = this.tryOpenCoinStore();
+				this.tryOpenCoinStore();
 			}
 		}
 
