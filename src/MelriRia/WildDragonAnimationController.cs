@@ -184,7 +184,7 @@ namespace MelriRia
                 }
             }
 
-            Coroutine burnSymbolsCoroutine = StartCoroutine(BurnSymbolsCoroutine(burningSymbolsList));
+            StartCoroutine(BurnSymbolsCoroutine(burningSymbolsList));
             AudioSource fireBuildUpSound = SoundManager.sharedManager().playEffectFromClip(_symbolOnFireAudioClip);
             yield return new WaitForSeconds(4);
            
@@ -221,7 +221,7 @@ namespace MelriRia
             yield return new WaitForSeconds(startDelay);
 
             GoTweenChain onFireScaleDown = new GoTweenChain();
-            GoTweenChain tweenChain = onFireScaleDown.append(symbol.gameObject.transform.scaleTo(duration, Vector3.zero));
+            onFireScaleDown.append(symbol.gameObject.transform.scaleTo(duration, Vector3.zero));
             onFireScaleDown.play();
 
             onFireScaleDown.setOnCompleteHandler(
@@ -231,7 +231,7 @@ namespace MelriRia
                 symbol.setSymbol((int)OddsData.SYMBOLS.WILD, symbolsPool, _machineSettings.HEIGHT_CONFIGURATION);
 
                 GoTweenChain normalScaleUp = new GoTweenChain();
-                GoTweenChain tweenChain1 = normalScaleUp.append(symbol.gameObject.transform.scaleTo(duration, Vector3.one));
+                normalScaleUp.append(symbol.gameObject.transform.scaleTo(duration, Vector3.one));
                 normalScaleUp.play();
             });
         }
@@ -241,7 +241,7 @@ namespace MelriRia
             for (int i = 0; i < _burnedSymbolsList.Count; ++i)
             {
                 Symbol symbol = _burnedSymbolsList[i];
-                Coroutine slideDownCoroutine = StartCoroutine(SwapSymbolToWildCoroutine(symbol, 0.03f * i, 0.25f));
+                StartCoroutine(SwapSymbolToWildCoroutine(symbol, 0.03f * i, 0.25f));
             }
 
             SoundManager.sharedManager().playEffect(_symbolReplaceAudioClip);
@@ -266,8 +266,8 @@ namespace MelriRia
 
             GoTweenFlow shakeFlow = new GoTweenFlow();
             shakeFlow.autoRemoveOnComplete = true;
-            GoTweenFlow tweenFlow = shakeFlow.insert(startDelay, _background.transform.shake(duration, new Vector3(backgroundShakeAmount, backgroundShakeAmount, 0), GoShakeType.Position));
-            GoTweenFlow tweenFlow1 = shakeFlow.insert(startDelay, _symbolsCollection.transform.shake(duration + 0.5f, new Vector3(shakeAmount, shakeAmount, 0), GoShakeType.Position));
+            shakeFlow.insert(startDelay, _background.transform.shake(duration, new Vector3(backgroundShakeAmount, backgroundShakeAmount, 0), GoShakeType.Position));
+            shakeFlow.insert(startDelay, _symbolsCollection.transform.shake(duration + 0.5f, new Vector3(shakeAmount, shakeAmount, 0), GoShakeType.Position));
             shakeFlow.play();
         }
     }

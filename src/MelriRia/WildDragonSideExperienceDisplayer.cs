@@ -58,7 +58,7 @@ namespace MelriRia
 
         public void DisplaySideExperience(IWin win, Action<long> onWinEnd)
         {
-            Coroutine slideDownCoroutine = StartCoroutine(DisplaySideExperienceCoroutine(win, onWinEnd));
+            StartCoroutine(DisplaySideExperienceCoroutine(win, onWinEnd));
 
         }
 

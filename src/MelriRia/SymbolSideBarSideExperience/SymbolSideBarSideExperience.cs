@@ -96,9 +96,9 @@ namespace MelriRia
         public void Reset()
         {
             this.currentSymbolToCollect = getAndSetIfNull(CURRENT_SYMBOL_TO_COLLECT + this.machineTag, getRandomSymbol());
-            bool parseSuccess = int.TryParse(getAndSetIfNull(CURRENT_GOAL + this.machineTag, string.Empty + sideBarOdds.goal), out numberOfSymbolsToCollect);
-            parseSuccess = int.TryParse(getAndSetIfNull(NUMBER_OF_CURRENTLY_COLLECTED_SYMBOLS_STRING + this.machineTag, "0"), out numberOfCurrentlyCollectedSymbols);
-            parseSuccess = long.TryParse(getAndSetIfNull(CURRENT_REWARD_STRING + this.machineTag, "0"), out currentReward);
+            int.TryParse(getAndSetIfNull(CURRENT_GOAL + this.machineTag, string.Empty + sideBarOdds.goal), out numberOfSymbolsToCollect);
+            int.TryParse(getAndSetIfNull(NUMBER_OF_CURRENTLY_COLLECTED_SYMBOLS_STRING + this.machineTag, "0"), out numberOfCurrentlyCollectedSymbols);
+            long.TryParse(getAndSetIfNull(CURRENT_REWARD_STRING + this.machineTag, "0"), out currentReward);
             numberOfCurrentlyCollectedSymbols = Mathf.Clamp(numberOfCurrentlyCollectedSymbols, 0, numberOfSymbolsToCollect);
         }
 

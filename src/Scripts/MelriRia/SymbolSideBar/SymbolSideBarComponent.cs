@@ -153,7 +153,7 @@ namespace MelriRia
 
 		public void completeExperinceAnimation(Vector3 targetToShootAtOnBarComplete, string resourceRequestTag, System.Action onComplete)
 		{
-				Coroutine c = StartCoroutine(completeExperinceAnimationRoutine(targetToShootAtOnBarComplete, resourceRequestTag,onComplete));
+				StartCoroutine(completeExperinceAnimationRoutine(targetToShootAtOnBarComplete, resourceRequestTag,onComplete));
 		}
 
 		private IEnumerator completeExperinceAnimationRoutine(Vector3 targetToShootAtOnBarComplete, string resourceRequestTag, System.Action onComplete)
@@ -189,7 +189,7 @@ namespace MelriRia
 				
 
 				sequence.setOnCompleteHandler((tween) => {
-						bool didSpriteChange = symbolSprite.SetSprite(nextSymbolToCollect);
+						symbolSprite.SetSprite(nextSymbolToCollect);
 						particlesOnSwitch.Play(true);
 						onComplete();
 				});

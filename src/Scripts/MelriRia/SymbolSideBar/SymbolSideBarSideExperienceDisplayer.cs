@@ -104,7 +104,7 @@ namespace MelriRia
 					
 					sideBarComponent.numberOfSymbolsToCollect = convertedData.data.numberOfSymbolsToCollect;
 					sideBarComponent.numberOfSymbolsCollected = convertedData.data.numberOfSymbolsCollected;
-					bool didSpriteChange = sideBarComponent.symbolSprite.SetSprite(convertedData.data.nextSymbolToCollect);
+					sideBarComponent.symbolSprite.SetSprite(convertedData.data.nextSymbolToCollect);
 				}
 			}
 

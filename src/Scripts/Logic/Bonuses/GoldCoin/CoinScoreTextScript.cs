@@ -17,7 +17,7 @@ public class CoinScoreTextScript : MonoBehaviour {
         aGoTweenConfig.setEaseType(GoEaseType.CircOut);
         aGoTweenConfig.delay = 0f;
 
-        var circTween = aGoTweenConfig.addTweenProperty(new PositionTweenProperty(new Vector3(0f, 150f, 0f), true, true));
+        aGoTweenConfig.addTweenProperty(new PositionTweenProperty(new Vector3(0f, 150f, 0f), true, true));
         aGoTweenConfig.setEaseType(GoEaseType.SineIn);
         var circCrTween = new GoTween(this.gameObject.transform, 2f, aGoTweenConfig, delegate (AbstractGoTween tween) {
             DestroyObject(this.gameObject);
@@ -31,7 +31,7 @@ public class CoinScoreTextScript : MonoBehaviour {
         aGoTweenConfig.setEaseType(GoEaseType.CircOut);
         aGoTweenConfig.delay = 0f;
 
-        var circTween = aGoTweenConfig.addTweenProperty(new ColorTweenProperty("color", new Color(1f, 1f, 1f, 0f), false));
+        aGoTweenConfig.addTweenProperty(new ColorTweenProperty("color", new Color(1f, 1f, 1f, 0f), false));
         aGoTweenConfig.setEaseType(GoEaseType.SineIn);
         var circCrTween = new GoTween(this.scoreText, 1.5f, aGoTweenConfig, delegate (AbstractGoTween tween) {
         });

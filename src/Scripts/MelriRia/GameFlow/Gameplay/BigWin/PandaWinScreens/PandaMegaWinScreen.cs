@@ -98,7 +98,7 @@ namespace MelriRia
         private void RunSparksAnimation()
         {
             _sparkAnimation.gameObject.SetActive(true);
-	        Coroutine _sparksRoutine = StartCoroutine(SparksCoroutine());
+	        StartCoroutine(SparksCoroutine());
         }
 
         IEnumerator SparksCoroutine()
@@ -120,10 +120,10 @@ namespace MelriRia
 			_tweenChain = new GoTweenChain(new GoTweenCollectionConfig().setIterations(-1));
 	        GoTween expandEaseTween = _megaWinTitle.transform.scaleTo(1f, new Vector3(1.1f, 1.1f, 1f));
 	        expandEaseTween.easeType = GoEaseType.SineInOut;
-	        var expandChain = _tweenChain.append(expandEaseTween);
+	        _tweenChain.append(expandEaseTween);
 	        GoTween shrinkEaseTween = _megaWinTitle.transform.scaleTo(1f, currentMegaWinTitleLocalScale);
 	        shrinkEaseTween.easeType = GoEaseType.SineInOut;
-	        var shrinkChain = _tweenChain.append(shrinkEaseTween);
+	        _tweenChain.append(shrinkEaseTween);
 	        _tweenChain.play();
 	    }
 		
@@ -131,9 +131,9 @@ namespace MelriRia
 			_collectButton.gameObject.SetActive(true);
 			_collectButton.transform.localScale = new Vector3(0f, 0f, 1f);
 			GoTweenChain chain = new GoTweenChain();
-	        var expandCollectButtonChain = chain.append(_collectButton.transform.scaleTo(0.1f, new Vector3(1.1f, 1.1f, 1f)));
-			var shrinkCollectButtonChain = chain.append(_collectButton.transform.scaleTo(0.15f, new Vector3(0.9f, 0.9f, 1f)));
-            var resizeCollectButtonChain = chain.append(_collectButton.transform.scaleTo(0.15f, new Vector3(1f, 1f, 1f)));
+	        chain.append(_collectButton.transform.scaleTo(0.1f, new Vector3(1.1f, 1.1f, 1f)));
+			chain.append(_collectButton.transform.scaleTo(0.15f, new Vector3(0.9f, 0.9f, 1f)));
+            chain.append(_collectButton.transform.scaleTo(0.15f, new Vector3(1f, 1f, 1f)));
 	        chain.play();
 		}
     }

@@ -163,7 +163,7 @@ namespace MelriRia
 
         private void StopParticleSystem(ParticleSystem particleSystem)
         {
-            CFX_AutoDestructShuriken ads = particleSystem.gameObject.AddComponent<CFX_AutoDestructShuriken>();
+            particleSystem.gameObject.AddComponent<CFX_AutoDestructShuriken>();
             particleSystem.Stop();
             particleSystem.gameObject.transform.parent = null;
         }
@@ -190,10 +190,10 @@ namespace MelriRia
 	        _tweenChain = new GoTweenChain(new GoTweenCollectionConfig().setIterations(-1));
 	        GoTween expandEaseTween = _ultraWinTitle.transform.scaleTo(1f, new Vector3(1.1f, 1.1f, 1f));
 	        expandEaseTween.easeType = GoEaseType.SineInOut;
-	        var expandChain = _tweenChain.append(expandEaseTween);
+	        _tweenChain.append(expandEaseTween);
 	        GoTween shrinkEaseTween = _ultraWinTitle.transform.scaleTo(1f, currentUltraWinTitleLocalScale);
 	        shrinkEaseTween.easeType = GoEaseType.SineInOut;
-	        var shrinkChain = _tweenChain.append(shrinkEaseTween);
+	        _tweenChain.append(shrinkEaseTween);
 	        _tweenChain.play();
 	    }
 
@@ -201,9 +201,9 @@ namespace MelriRia
 	        _collectButton.gameObject.SetActive(true);
 	        _collectButton.transform.localScale = new Vector3(0f, 0f, 1f);
 	        GoTweenChain chain = new GoTweenChain();
-	        var expandCollectButtonChain = chain.append(_collectButton.transform.scaleTo(0.1f, new Vector3(1.1f, 1.1f, 1f)));
-	        var shrinkCollectButtonChain = chain.append(_collectButton.transform.scaleTo(0.15f, new Vector3(0.9f, 0.9f, 1f)));
-	        var resizeCollectButtonChain = chain.append(_collectButton.transform.scaleTo(0.15f, new Vector3(1f, 1f, 1f)));
+	        chain.append(_collectButton.transform.scaleTo(0.1f, new Vector3(1.1f, 1.1f, 1f)));
+	        chain.append(_collectButton.transform.scaleTo(0.15f, new Vector3(0.9f, 0.9f, 1f)));
+	        chain.append(_collectButton.transform.scaleTo(0.15f, new Vector3(1f, 1f, 1f)));
 	        chain.play();
 	    }
 		
@@ -257,7 +257,7 @@ namespace MelriRia
 
 	    private void ShootFireworks()
 	    {
-	        Coroutine _routine = StartCoroutine(ShootFireworksCoroutine());
+	        StartCoroutine(ShootFireworksCoroutine());
 	    }
 
 	    IEnumerator ShootFireworksCoroutine()
