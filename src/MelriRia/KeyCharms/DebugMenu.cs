@@ -52,8 +52,7 @@ public class DebugMenu : MonoBehaviour
 
     private void onLoseCoinsPress()
     {
-        long CurrentBalance = _player.getBalance();
-        _player.addBalance((long)(-0.10f * CurrentBalance));
+        _player.addBalance((long)(-0.10f * _player.getBalance()));
        
     }
 	private void onLevelUpPress ()

@@ -11,9 +11,7 @@ namespace MelriRia
 
 			config.addTweenProperty( new ColorTweenProperty( "color", new Color(target.color.r, target.color.g, target.color.b, alpha),false ) );
 
-			var tween = new GoTween( target, duration, config);
-
-			return tween;
+			return new GoTween( target, duration, config);
 		}
 		
 		public static GoTween Fade( this tk2dSprite target, float duration, float alpha)
@@ -21,9 +19,7 @@ namespace MelriRia
 			var color1 = new ColorTweenProperty( "color", new Color (target.color.r, target.color.g, target.color.b, alpha), false);
 
 			var config = new GoTweenConfig().addTweenProperty(color1);
-			var tween = new GoTween( target, duration, config);
-
-			return tween;
+			return new GoTween( target, duration, config);
 		}
 		
 		public static GoTween FollowPath(this Transform target, float duration, GoSpline path)
@@ -32,9 +28,7 @@ namespace MelriRia
 
 			var config = new GoTweenConfig();
 			config.addTweenProperty(itemToAdd);
-			var tween = new GoTween(target, duration, config);
-
-			return tween;
+			return new GoTween(target, duration, config);
 		}
 		
 	}

@@ -143,8 +143,7 @@ public class SpinService : ISpinService
 	public ISpinResult spin(int bet, int lines)
 	{
 		// We want to do a normal spin
-		ISpinResult result = onSpin(bet, lines, true);
-		return result;
+		return onSpin(bet, lines, true);
 	}
 
 	public bool hasFollowUpSpin()

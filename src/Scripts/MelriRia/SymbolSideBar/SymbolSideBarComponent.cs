@@ -160,8 +160,7 @@ namespace MelriRia
 		{
 			yield return new WaitForSeconds(completeExperienceDelay);
 
-			SymbolSideBarWinScreen instanceOfEndScreen = Instantiate(endScreenPrefab);
-			var endScreenInstance = instanceOfEndScreen;
+			SymbolSideBarWinScreen endScreenInstance = Instantiate(endScreenPrefab);
 
 			endScreenInstance.scoreText.text = Tools.getNumericFormatString(newReward);
 			endScreenInstance.button.OnClick += () =>

@@ -148,8 +148,7 @@ public class CascadingSpinService : ISpinService
 
     public ISpinResult spin(int bet, int lines)
     {
-        ISpinResult result  = getSpinResult(bet, lines, isInitialSpin: true);
-        return result;
+        return getSpinResult(bet, lines, isInitialSpin: true);
     }
 
     public bool hasFollowUpSpin()
