@@ -45,8 +45,8 @@ namespace MelriRia
                 this.lastBet = totalBet;
             }
             SymbolsArray actualSymbolsArray = resultSet.actualSymbolsArray;
-            List<ResultSymbolData> allSymbols = actualSymbolsArray.getResultSymbolsListWithinDimensions();
-			List<ResultSymbolData> pieceSymbols = allSymbols.FindAll(delegate(ResultSymbolData obj) {
+            List<ResultSymbolData> resultSymbols = actualSymbolsArray.getResultSymbolsListWithinDimensions();
+			List<ResultSymbolData> collectedSymbols = resultSymbols.FindAll(delegate(ResultSymbolData obj) {
 				if (obj.symbolIdentifier < this.allSymbols.Count) {
 					return this.allSymbols[obj.symbolIdentifier].Equals(this.currentSymbolToCollect);
 				} else {
@@ -54,7 +54,7 @@ namespace MelriRia
 				}
 			});
             long reward = (long)Mathf.Ceil(sideBarOdds.totalBetModifier * totalBet);
-            foreach (ResultSymbolData rs in pieceSymbols) {
+            foreach (ResultSymbolData rs in collectedSymbols) {
                 rs.AddSideExperienceData(new SymbolSideBarSideExperienceData(reward));
                 currentReward += reward;
                 numberOfCurrentlyCollectedSymbols++;

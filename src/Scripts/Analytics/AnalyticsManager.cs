@@ -136,8 +136,8 @@ namespace MelriRia
 				}
 			} catch (Exception ex) {
 				// Treat anything that crashes the try block
-				Dictionary<string, string> dictionary0 = new Dictionary<string, string>() { { "message",  ex.Message } };
-				flurryAgent.logEvent ("reportEvent crash AnalyticsManager", dictionary0);
+				Dictionary<string, string> dictionary = new Dictionary<string, string>() { { "message",  ex.Message } };
+				flurryAgent.logEvent ("reportEvent crash AnalyticsManager", dictionary);
 				Debug.LogException (ex);
 				reportError (ex, false);
 			}

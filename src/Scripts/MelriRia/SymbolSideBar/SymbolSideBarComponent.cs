@@ -177,14 +177,14 @@ namespace MelriRia
 			GoTweenFlow sequence = new GoTweenFlow();
 				GoTween currentRewardTween = new GoTween(this,duration * numOfHands,new GoTweenConfig().addTweenProperty(new LongTweenProperty("currentReward",0)));
 				GoTween progressTween = new GoTween(this,duration * numOfHands,new GoTweenConfig().addTweenProperty(new FloatTweenProperty("progress",0)));
-				GoTween symbolsCollected = new GoTween(this,duration * numOfHands,new GoTweenConfig().addTweenProperty(new IntTweenProperty("numberOfSymbolsCollected",0)),(tween) => {
+				GoTween symbolsCollectedTween = new GoTween(this,duration * numOfHands,new GoTweenConfig().addTweenProperty(new IntTweenProperty("numberOfSymbolsCollected",0)),(tween) => {
 					numberOfSymbolsToCollect = nextNumberOfSymbolsToCollect;
 					numberOfSymbolsCollected = 0;
 				});
 				
 				sequence.insert(0,progressTween);
 				sequence.insert(0,currentRewardTween);
-				sequence.insert(0,symbolsCollected);
+				sequence.insert(0,symbolsCollectedTween);
 				
 
 				sequence.setOnCompleteHandler((tween) => {

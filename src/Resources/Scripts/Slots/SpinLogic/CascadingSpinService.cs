@@ -19,7 +19,7 @@ public class CascadingSpinService : ISpinService
     protected SpinCounters  spinCounters;
 
 
-    private long GetSessionWinnings;
+    private long sessionWinnings;
     private ResultSet previousResult;
     private bool    hasCascaded = false;
     private List<LineWinData> previousWinningList;
@@ -107,11 +107,11 @@ public class CascadingSpinService : ISpinService
             removePerReel[(int)index.x]++;
         }
 
-        ResultSymbolData[][] newSet2 = new ResultSymbolData[resultSet.Length][];
+        ResultSymbolData[][] collapsedSet = new ResultSymbolData[resultSet.Length][];
 
-        for (int r = 0; r < newSet2.Length; r++)
+        for (int r = 0; r < collapsedSet.Length; r++)
         {
-            newSet2[r] = new ResultSymbolData[resultSet[r].Length];
+            collapsedSet[r] = new ResultSymbolData[resultSet[r].Length];
         }
 
 
@@ -121,7 +121,7 @@ public class CascadingSpinService : ISpinService
 
             for (int i = 0; i < removePerReel[r]; i++)
             {
-                newSet2[r][i] = null;
+                collapsedSet[r][i] = null;
             }
 
             List<ResultSymbolData> valid = new List<ResultSymbolData>();
@@ -138,12 +138,12 @@ public class CascadingSpinService : ISpinService
 
             for (int j = 0; j < valid.Count; j++)
             {
-                newSet2[r][index] = valid[j];
+                collapsedSet[r][index] = valid[j];
                 index++;
             }
         }
 
-        return newSet2;
+        return collapsedSet;
     }
 
     public ISpinResult spin(int bet, int lines)
@@ -185,7 +185,7 @@ public class CascadingSpinService : ISpinService
 
         if (!hasCascaded)
         {
-            GetSessionWinnings = 0;
+            sessionWinnings = 0;
 
             if (isInitialSpin)
             { 
@@ -236,13 +236,13 @@ public class CascadingSpinService : ISpinService
             spinresult = spinResultsCalculator.calculate(results, betForOneLine, lines, machineData.Jackpot, results.flyingSackWinAmountBeforeMult); //Add the flying sack prize
             result = new CascadingSpinResult(spinresult);
             player.addBalance(result.winAmount);
-            GetSessionWinnings += result.winAmount;
+            sessionWinnings += result.winAmount;
 
-            result.winAmount = GetSessionWinnings;
+            result.winAmount = sessionWinnings;
 
             //Calculate Winning Type
-            float totalbet = betForOneLine * lines;
-            float mult = result.winAmount/totalbet;
+            float fullBet = betForOneLine * lines;
+            float mult = result.winAmount/fullBet;
             if (mult >= 24)
                 result.bigWinType = BIG_WIN_TYPE.ULTRA_WIN;
             else if (mult >= 16)
@@ -268,7 +268,7 @@ public class CascadingSpinService : ISpinService
             result.bigWinType = BIG_WIN_TYPE.NONE;
 
             player.addBalance(result.winAmount);
-            GetSessionWinnings += result.winAmount;
+            sessionWinnings += result.winAmount;
         }
 
         previousWinningList = result.lineWinsList;
