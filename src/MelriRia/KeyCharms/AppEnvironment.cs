@@ -420,17 +420,17 @@ namespace MelriRia
 				Dialog exitDialog = DialogManager.sharedManager().displayDialog(DialogManager.EXIT_DIALOG_NAME, "Are you sure you want to exit?", "Yes", "No", GameConfig.data.FIRST_STAGE);
 				if(exitDialog != null)
 				{
-					PauseManager.sharedManager().Pause("exit");
+					PauseManager.sharedManager().Pause(PauseManager.PAUSE_CALLER_ONEXIT);
 					exitDialog.onButton1Press = delegate {
 						LogManager.sharedManager.Log ("Exit");
-						PauseManager.sharedManager().UnPause("exit");
+						PauseManager.sharedManager().UnPause(PauseManager.PAUSE_CALLER_ONEXIT);
 						AnalyticsManager.sharedManager().logEvent("Application Quit");
 						AnalyticsManager.sharedManager().endSession();
 						Application.Quit();
 					};
 					
 					exitDialog.onButton2Press = delegate {
-						PauseManager.sharedManager().UnPause("exit");
+						PauseManager.sharedManager().UnPause(PauseManager.PAUSE_CALLER_ONEXIT);
 					};
 				}
 			}
