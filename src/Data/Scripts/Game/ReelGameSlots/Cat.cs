@@ -10,7 +10,7 @@ public class Cat : MonoBehaviour {
     public GameObject yarn;
     public tk2dTextMesh scoreText;
 
-    private bool ach;
+    private bool isDisabled;
 
     void Start() {
         scoreText.gameObject.SetActive(false);
@@ -18,15 +18,15 @@ public class Cat : MonoBehaviour {
     }
 
     public void Disable() {
-        ach = true;
+        isDisabled = true;
     }
 
     public void Enable() {
-        ach = false;
+        isDisabled = false;
     }
 
     public void Display(bool win, int winAmount) {
-        ach = true;
+        isDisabled = true;
         if (win) {
             yarn.gameObject.SetActive(false);
             ShowWin(winAmount);
@@ -51,7 +51,7 @@ public class Cat : MonoBehaviour {
     }
 
     void HandleOnClick() {
-        if(!ach)
+        if(!isDisabled)
             onCatPress(this);
     }
 
