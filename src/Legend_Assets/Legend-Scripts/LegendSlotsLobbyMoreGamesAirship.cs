@@ -85,7 +85,7 @@ namespace MelriRia.GUI {
 				transform.position = onScreenMotionEndPosition;
 				destination = onScreenMotionStartPosition;
 
-				bool reorientAirship = airshipSprite.SetSprite("airship_right");
+				airshipSprite.SetSprite("airship_right");
 
 				_leftParticlesGroup.SetActive(false);
 				_rightParticlesGroup.SetActive(true);
@@ -94,7 +94,7 @@ namespace MelriRia.GUI {
 				transform.position = onScreenMotionStartPosition;
 				destination = onScreenMotionEndPosition;
 
-				bool reorientAirship = airshipSprite.SetSprite("airship_left");
+				airshipSprite.SetSprite("airship_left");
 
 				_leftParticlesGroup.SetActive(true);
 				_rightParticlesGroup.SetActive(false);

@@ -68,7 +68,7 @@ namespace  MelriRia.Bonuses{
         {
             if (ShouldShowInstructions)
             {
-                var instruction = GameObject.Instantiate(InstructionsScreen);
+                GameObject.Instantiate(InstructionsScreen);
             }
 			this._onEnd = onBonusEnd;
 			Display (scoreAmount);
@@ -398,7 +398,7 @@ namespace  MelriRia.Bonuses{
 					distanceForButton = 0.5f;
                 }
 
-                var tweenFlowPart = hideAllButtonsTweenFlow.insert(distanceForButton, getUIMovementTween(button1.gameObject, -300));
+                hideAllButtonsTweenFlow.insert(distanceForButton, getUIMovementTween(button1.gameObject, -300));
             }
 
 
@@ -448,7 +448,7 @@ namespace  MelriRia.Bonuses{
 								GoTweenFlow bringAllButtonsTweenFlow = new GoTweenFlow();
 								foreach (var button1 in weaponSelectButton)
 								{
-									var tweenFlowPart = bringAllButtonsTweenFlow.insert(0 ,getUIMovementTween(button1.gameObject, 300));
+									bringAllButtonsTweenFlow.insert(0 ,getUIMovementTween(button1.gameObject, 300));
 								}
 
 								bringAllButtonsTweenFlow.insert(0, getUIMovementTween (infoScreenButton.gameObject, 300));

@@ -149,7 +149,7 @@ namespace MelriRia.Bonuses
 
         void endBonus()
         {
-            Coroutine bonusEndCoroutine = StartCoroutine(endRoutine());
+            StartCoroutine(endRoutine());
         }
 
         IEnumerator endRoutine()

@@ -260,7 +260,7 @@ namespace MelriRia.Bonuses
 		{
 			Disable ();
 
-			Coroutine endCoroutine = StartCoroutine(EndRoutine ());
+			StartCoroutine(EndRoutine ());
 
 		}
 

@@ -125,7 +125,7 @@ namespace MelriRia.Bonuses
 			if(this.isGold == true)
 				spriteName = k_SPRITE_GOLD_PREFIX + spriteName;
 			
-			bool sss = s_pressedSprite.SetSprite(spriteName);
+			s_pressedSprite.SetSprite(spriteName);
 		}
 		
 		public void ShowNormalSelected()
@@ -134,7 +134,7 @@ namespace MelriRia.Bonuses
 			if(this.isGold == true)
 				spriteName = k_SPRITE_GOLD_PREFIX + spriteName;
 			
-			bool sss = s_pressedSprite.SetSprite(spriteName);
+			s_pressedSprite.SetSprite(spriteName);
 		}
 		
 		public void ShowStatic()
@@ -149,7 +149,7 @@ namespace MelriRia.Bonuses
 		public void ShowGoldStatic()
 		{
 			isGold = true;
-			bool a = s_staticSprite.SetSprite(k_SPRITE_NAME_GOLD_ITEM_STATIC);
+			s_staticSprite.SetSprite(k_SPRITE_NAME_GOLD_ITEM_STATIC);
 		}
 		
 		public bool isSelected()
@@ -164,7 +164,7 @@ namespace MelriRia.Bonuses
 			
 			var config = new GoTweenConfig();
 			config.setEaseType(GoEaseType.ExpoInOut);
-			var goConfig = config.addTweenProperty(new PositionTweenProperty(new Vector3(0f, 100f, 0f), true, true));
+			config.addTweenProperty(new PositionTweenProperty(new Vector3(0f, 100f, 0f), true, true));
 			config.setEaseType(GoEaseType.Linear);
 			var goTween = new GoTween(scoreText.transform, 2.0f, config, tween => 
 			{

@@ -140,11 +140,11 @@ namespace MelriRia.Bonuses
 					break;
 					
 				case CommonMultiSelectionBonusItem.e_CommonBonusItemType.ITEM_SHUFFLE:
-					Coroutine shuffleC = StartCoroutine(processItemShufflePressed(item));
+					StartCoroutine(processItemShufflePressed(item));
 					break;
 					
 				case CommonMultiSelectionBonusItem.e_CommonBonusItemType.ITEM_X2:
-					Coroutine x2C = StartCoroutine(processItemX2Pressed(item));
+					StartCoroutine(processItemX2Pressed(item));
 					break;
 			}
 		}
@@ -238,7 +238,7 @@ namespace MelriRia.Bonuses
 			
 			yield return new WaitForSeconds(1.0f);	
 			
-			Coroutine shuffleC = StartCoroutine(shuffle());
+			StartCoroutine(shuffle());
 			
 		}
 		
@@ -259,8 +259,8 @@ namespace MelriRia.Bonuses
 			
 			Go.killAllTweensWithTarget(this);
 			var config = new GoTweenConfig();
-			GoTweenConfig goConfig = config.setEaseType(GoEaseType.ExpoInOut);
-			GoTweenConfig goConfig2 = config.addTweenProperty(new IntTweenProperty("displayedScoreProp", totalRoundScore, false));
+			config.setEaseType(GoEaseType.ExpoInOut);
+			config.addTweenProperty(new IntTweenProperty("displayedScoreProp", totalRoundScore, false));
 			var goTween = new GoTween(this, 1f, config, tween => 
 			{
 				_displayedScore = totalRoundScore;
