@@ -142,9 +142,9 @@ public class SpinAnimator : MonoBehaviour, ISpinAnimator
         for (int i = 0; i < m_reelContinuousMotionTween.Length; i++)
         {
             m_reelContinuousMotionTween[i] = new GoTweenChain();
-            GoTweenChain chain1 = m_reelContinuousMotionTween[i].append(setEaseInTweenForReel(i)
+            m_reelContinuousMotionTween[i].append(setEaseInTweenForReel(i)
             );
-            GoTweenChain chain2 = m_reelContinuousMotionTween[i].append(setContinuousMotionForReel(i)
+            m_reelContinuousMotionTween[i].append(setContinuousMotionForReel(i)
             );
 
             m_reelContinuousMotionTween[i].play();
@@ -162,8 +162,7 @@ public class SpinAnimator : MonoBehaviour, ISpinAnimator
             new Vector3(0.0f, -m_reelSystem.symbolHeight, 0.0f), true, true);
 
         GoTweenConfig easeInMotionTweenConfig = new GoTweenConfig();
-        GoTweenConfig easeInTweenProperty =
-            easeInMotionTweenConfig.addTweenProperty(easeInMotionTweenProperty);
+        easeInMotionTweenConfig.addTweenProperty(easeInMotionTweenProperty);
         easeInMotionTweenConfig.setEaseType(GoEaseType.SineIn);
 
         GoTween reelDelayReducingTween =
@@ -226,8 +225,7 @@ public class SpinAnimator : MonoBehaviour, ISpinAnimator
             new Vector3(0.0f, -m_reelSystem.symbolHeight*tableDimensions.numOfRows, 0.0f), true, true);
 
         GoTweenConfig spinDown1TweenConfig = new GoTweenConfig();
-        GoTweenConfig spinDown1TweenProperties =
-            spinDown1TweenConfig.addTweenProperty(spinDown1TweenProperty);
+        spinDown1TweenConfig.addTweenProperty(spinDown1TweenProperty);
         spinDown1TweenConfig.id = reelIndex;
 
 
@@ -235,8 +233,7 @@ public class SpinAnimator : MonoBehaviour, ISpinAnimator
             new PositionTweenProperty(new Vector3(0.0f, -m_reelSystem.symbolHeight / 2.0f, 0.0f), true, true);
 
         GoTweenConfig bounceDownTweenConfig = new GoTweenConfig();
-        GoTweenConfig bounceDownTweenProperties =
-            bounceDownTweenConfig.addTweenProperty(bounceDownTweenProperty);
+        bounceDownTweenConfig.addTweenProperty(bounceDownTweenProperty);
         bounceDownTweenConfig.setEaseType(GoEaseType.SineOut);
         bounceDownTweenConfig.id = reelIndex;
 
@@ -245,8 +242,7 @@ public class SpinAnimator : MonoBehaviour, ISpinAnimator
             new PositionTweenProperty(new Vector3(0.0f, m_reelSystem.symbolHeight / 2.0f, 0.0f), true, true);
 
         GoTweenConfig bounceUpTweenConfig = new GoTweenConfig();
-        GoTweenConfig bounceUpTweenProperties =
-            bounceUpTweenConfig.addTweenProperty(bounceUpTweenProperty);
+        bounceUpTweenConfig.addTweenProperty(bounceUpTweenProperty);
         bounceUpTweenConfig.id = reelIndex;
 
         GoTween spinDown1Tween =
@@ -277,13 +273,11 @@ public class SpinAnimator : MonoBehaviour, ISpinAnimator
         m_reelStopMotionTween[reelIndex]
                 .append(spinDown1Tween);
 
-        GoTweenChain normalMachineReelStopTweenChain = 
-            m_reelStopMotionTween[reelIndex]
-                    .append(bounceDownTween);
+        m_reelStopMotionTween[reelIndex]
+                .append(bounceDownTween);
 
-        GoTweenChain normalMachineReelStopBounceUpTweenChain =
-            m_reelStopMotionTween[reelIndex]
-                .append(bounceUpTween);
+        m_reelStopMotionTween[reelIndex]
+            .append(bounceUpTween);
 
 
         PositionTweenProperty resettingTweenProperty = new PositionTweenProperty(
@@ -320,8 +314,7 @@ public class SpinAnimator : MonoBehaviour, ISpinAnimator
             new Vector3(0.0f, 0.0f, 0.0f), true, true);
 
         GoTweenConfig resettingTweenConfig = new GoTweenConfig();
-        GoTweenConfig resettingTweenProperties =
-            resettingTweenConfig.addTweenProperty(resettingTweenProperty);
+        resettingTweenConfig.addTweenProperty(resettingTweenProperty);
         resettingTweenConfig.id = reelIndex;
 
         GoTween resettingTween =
@@ -348,9 +341,8 @@ public class SpinAnimator : MonoBehaviour, ISpinAnimator
             new Vector3(0.0f, -m_reelSystem.symbolHeight*tableDimensions.numOfRows, 0.0f), true, true);
 
         GoTweenConfig cancelOutContinuousMotionTweenConfig = new GoTweenConfig();
-        GoTweenConfig cancelOutContinuousMotionProperties =
-            cancelOutContinuousMotionTweenConfig.addTweenProperty(
-    	        cancelOutContinuousMotionTweenProperty);
+        cancelOutContinuousMotionTweenConfig.addTweenProperty(
+	        cancelOutContinuousMotionTweenProperty);
         cancelOutContinuousMotionTweenConfig.id = reelIndex;
 
         GoTween cancelOutContinuousMotionTween =
@@ -374,13 +366,11 @@ public class SpinAnimator : MonoBehaviour, ISpinAnimator
                         classicSlowDownExtraTimeSeconds,
                 resettingShakeTweenConfig);
 
-        GoTweenChain cancelOutContinuousMotionTweenChain =
-            m_reelStopMotionTween[reelIndex]
-                .append(cancelOutContinuousMotionTween);
+        m_reelStopMotionTween[reelIndex]
+            .append(cancelOutContinuousMotionTween);
 
-        GoTweenChain normalMachineReelStopBounceUpTweenChain =
-            m_reelStopMotionTween[reelIndex]
-                .append(gotoResetTweenWithShake);
+        m_reelStopMotionTween[reelIndex]
+            .append(gotoResetTweenWithShake);
 
         m_reelStopMotionTween[reelIndex].play();
 
@@ -445,8 +435,7 @@ public class SpinAnimator : MonoBehaviour, ISpinAnimator
             changeInTopSymbolPosition, true, true);
 
         GoTweenConfig realignTweenConfig = new GoTweenConfig();
-        GoTweenConfig changeTopSpritePosition =
-            realignTweenConfig.addTweenProperty(realignTweenProperty);
+        realignTweenConfig.addTweenProperty(realignTweenProperty);
         realignTweenConfig.id = reelIndex;
 
         float timeForProperFillUp = (distanceToCover/m_reelSystem.symbolHeight)*NORMAL_DISTANCE_PER_SYMBOL;

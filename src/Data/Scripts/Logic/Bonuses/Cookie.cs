@@ -83,7 +83,7 @@ namespace MelriRia.Bonuses {
             Vector3 oldScale = this.cookieButtonImage.transform.localScale;
             var aGoTweenConfig = new GoTweenConfig();
             aGoTweenConfig.setEaseType(GoEaseType.BackIn);
-            var circTween = aGoTweenConfig.addTweenProperty(new ScaleTweenProperty(new Vector3(0, 0, 0), false));
+            aGoTweenConfig.addTweenProperty(new ScaleTweenProperty(new Vector3(0, 0, 0), false));
             var circCrTween = new GoTween(this.cookieButtonImage.transform, 1f, aGoTweenConfig, delegate (AbstractGoTween c) {
                 tk2dSprite s = this.cookieButtonImage.GetComponent<tk2dSprite>();
                 if (isLeft)
@@ -94,7 +94,7 @@ namespace MelriRia.Bonuses {
 
             var circFadeConfig = new GoTweenConfig();
             circFadeConfig.setEaseType(GoEaseType.BackOut);
-            var circTween2 = circFadeConfig.addTweenProperty(new ScaleTweenProperty(oldScale, false));
+            circFadeConfig.addTweenProperty(new ScaleTweenProperty(oldScale, false));
             var circCrTween2 = new GoTween(this.cookieButtonImage.transform, 0.5f, circFadeConfig, delegate (AbstractGoTween c) {
                 if (onCompletion != null)
                     onCompletion();

@@ -78,7 +78,7 @@ namespace MelriRia
 
 					star.particleSystem.Stop();
 
-					var selfDestruct = star.particleSystem.gameObject.AddComponent<CFX_AutoDestructShuriken>();
+					star.particleSystem.gameObject.AddComponent<CFX_AutoDestructShuriken>();
 
 					GameObject.Destroy(star.gameObject);
 				}

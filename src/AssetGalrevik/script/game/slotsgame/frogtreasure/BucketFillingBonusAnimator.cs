@@ -88,9 +88,6 @@ namespace MelriRia {
 			
 			int bucketNumber = (int)result.EntryValue;
 			
-			// Find target bucket picked by randomness system
-			Vector3 bucketPosition = buckets[bucketNumber].gameObject.transform.position;
-			Vector3 itemPosition = item.gameObject.transform.position;
 			SoundManager.sharedManager().playEffect(itemClickSound);
 
 			// Item scale action
@@ -102,12 +99,12 @@ namespace MelriRia {
 				item.sprite.SetSprite(spriteNames[bucketNumber]);
 				});
 			scaleDownTween.easeType = GoEaseType.BackIn;
-			GoTweenChain scaleDownChain = animation.append(scaleDownTween);
+			animation.append(scaleDownTween);
 			
 			// Upscaling animation
 			GoTween scaleUpTween = item.gameObject.transform.scaleTo(ITEM_SCALE_TWEEN_DURATION, new Vector3(1,1,1));
 			scaleUpTween.easeType = GoEaseType.BackOut;
-			GoTweenChain scaleUpChain = animation.append(scaleUpTween);
+			animation.append(scaleUpTween);
 			
 			// Shoot into the bucket
 			GoTweenFlow shootFlow = new GoTweenFlow();
@@ -120,11 +117,11 @@ namespace MelriRia {
 			
 			GoTween moveTween = item.gameObject.transform.positionTo(ITEM_SHOOTING_DURATION, buckets[bucketNumber].gameObject.transform.position + new Vector3(0,0,-0.5f));
 			moveTween.easeType = GoEaseType.BackIn;
-			GoTweenFlow moveTweenFlow = shootFlow.insert(0,moveTween);
+			shootFlow.insert(0,moveTween);
 			
 			GoTween scaleTween = item.gameObject.transform.scaleTo(ITEM_SHOOTING_DURATION, 0.5f);
 			scaleTween.easeType = GoEaseType.BackIn;
-			GoTweenFlow scaleTweenFlow = shootFlow.insert(0, scaleTween);
+			shootFlow.insert(0, scaleTween);
 			
 			shootFlow.setOnCompleteHandler( tween => {
 				item.gameObject.SetActive(false);
@@ -134,7 +131,6 @@ namespace MelriRia {
 			
 			
 			// Bounce buckets
-			Vector3 oversampleBy = bucketPosition + (bucketPosition - itemPosition) / 10f;
 			GoTween oversamplingTween = buckets[bucketNumber].gameObject.transform.scaleTo(0.3f, 0.4f);
 			oversamplingTween.easeType = GoEaseType.BackIn;
 			
@@ -142,13 +138,13 @@ namespace MelriRia {
 			backToNormalTween.easeType = GoEaseType.BackOut;
 
 			
-			GoTweenChain shootFlowAppendChain = animation.append(shootFlow);
+			animation.append(shootFlow);
 			animation.setOnCompleteHandler( (tween) => {
 				return;				
 			});
 
-			GoTweenChain bucketBounceChain = animation.append(oversamplingTween);
-			GoTweenChain bucketBounceChain2 = animation.append(backToNormalTween);
+			animation.append(oversamplingTween);
+			animation.append(backToNormalTween);
 
 			animation.play();
 		}
@@ -192,9 +188,9 @@ namespace MelriRia {
 			
 			GoTweenChain tweenChain = new GoTweenChain();
 			
-			var beforeDelay = tweenChain.appendDelay(DELAY_BEFORE_WIN_ANIMATION);
+			tweenChain.appendDelay(DELAY_BEFORE_WIN_ANIMATION);
 			tweenChain.append(end_animation_flow);
-			var afterDelay = tweenChain.appendDelay(DELAY_AFTER_WIN_ANIMATION);
+			tweenChain.appendDelay(DELAY_AFTER_WIN_ANIMATION);
 			
 			tweenChain.setOnCompleteHandler( (tween) => {
 

@@ -70,9 +70,6 @@ namespace MelriRia {
 			int resultItemNumber = (int)Mathf.Log(additionalScore / presetBonusGenerator.LOWEST_BONUS_DENOMINATOR, 2);
 			currentBonusScore += additionalScore;
 			
-			// Other, static transforms
-			Vector3 itemPosition = item.gameObject.transform.position;
-	
 			// Item scale action
 			GoTweenChain animation = new GoTweenChain();
 			
@@ -82,7 +79,7 @@ namespace MelriRia {
 					item.sprite.SetSprite(spriteNames[resultItemNumber]);
 				});
 			scaleDownTween.easeType = GoEaseType.BackIn;
-			GoTweenChain scaleDownChain = animation.append(scaleDownTween);
+			animation.append(scaleDownTween);
 			
 			// Upscaling animation
 			GoTween scaleUpTween = item.gameObject.transform.scaleTo(ITEM_SCALE_TWEEN_DURATION, new Vector3(1,1,1));
@@ -91,7 +88,7 @@ namespace MelriRia {
 
 			});
 
-			GoTweenChain scaleUpChain = animation.append(scaleUpTween);
+			animation.append(scaleUpTween);
 			
 			// Currency move
 			GoTweenFlow valueAppearFlow = new GoTweenFlow();
@@ -103,7 +100,7 @@ namespace MelriRia {
 			                                  (tween) => {
 				return;
 			});
-			GoTweenFlow scoreTweenState = valueAppearFlow.insert(0, scoreTween);
+			valueAppearFlow.insert(0, scoreTween);
 			
 			valueAppearFlow.setOnBeginHandler( tweem => {
 
@@ -141,11 +138,11 @@ namespace MelriRia {
 			GoTweenFlow end_animation_flow = new GoTweenFlow();
 			
 			// Scale up and quit
-			var thatScaling = end_animation_flow.insert(1.05f, scoreUI.transform.scaleTo(0.7f, MAX_SCALE_FOR_WIN_UI));
+			end_animation_flow.insert(1.05f, scoreUI.transform.scaleTo(0.7f, MAX_SCALE_FOR_WIN_UI));
 
 			// Move to the center
 			GoTween targetPosition = scoreUI.transform.localPositionTo(1, new Vector3(0, 0, scoreUI.transform.position.z));
-			GoTweenFlow movingSession = end_animation_flow.insert(0, targetPosition);
+			end_animation_flow.insert(0, targetPosition);
 				
 			end_animation_flow.setOnBeginHandler( t => {
 				
@@ -155,9 +152,9 @@ namespace MelriRia {
 			
 			GoTweenChain tweenChain = new GoTweenChain();
 			
-			var beforeDelay = tweenChain.appendDelay(DELAY_BEFORE_WIN_ANIMATION);
-			var flow = tweenChain.append(end_animation_flow);
-			var afterDelay = tweenChain.appendDelay(DELAY_AFTER_WIN_ANIMATION);
+			tweenChain.appendDelay(DELAY_BEFORE_WIN_ANIMATION);
+			tweenChain.append(end_animation_flow);
+			tweenChain.appendDelay(DELAY_AFTER_WIN_ANIMATION);
 			
 			tweenChain.setOnCompleteHandler( tween => {				
 				
