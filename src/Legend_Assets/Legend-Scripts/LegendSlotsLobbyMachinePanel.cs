@@ -143,7 +143,7 @@ namespace MelriRia.GUI {
 		private void ShowMachineLockedPopup() {
 			SetButtonState(false);
 			
-			GameObject popupObject = Instantiate(machineLockedPopupPrefab) as GameObject;
+			GameObject popupObject = Instantiate(machineLockedPopupPrefab);
 			popupObject.transform.parent = transform;
 			
 			Vector3 position = transform.position;

@@ -42,7 +42,7 @@ namespace MelriRia
 			
 			for (int i = 0; i < starsLength; i++)
 			{
-				var starObject = (GameObject) GameObject.Instantiate(m_Star);
+				var starObject = GameObject.Instantiate(m_Star);
 				var starComp = starObject.GetComponent<ExperienceGainStar>();
 				
 				var prevColor = starComp.starSprite.color;

@@ -94,7 +94,7 @@ namespace MelriRia.Bonuses
 			
 			for(int i = 0; i < result.Count; ++i)
 			{
-				BonusResultEntry entry = (BonusResultEntry)result[i];
+				BonusResultEntry entry = result[i];
 				if(entry.EntryType == BonusEntryType.DecimalValue)
 				{
 					gameData.Enqueue(new ItemData(CommonMultiSelectionBonusItem.e_CommonBonusItemType.ITEM_SCORE, (int)entry.EntryValue));

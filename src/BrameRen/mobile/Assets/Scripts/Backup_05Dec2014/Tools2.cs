@@ -206,7 +206,7 @@ public static class Tools
        for(int i=0; i<data.numberOfCoins ; i++)
        {
             
-           GameObject clone = (GameObject)GameObject.Instantiate(coinObject);
+           GameObject clone = GameObject.Instantiate(coinObject);
            
            ShootSingleCoinAt(data.shootFrom, data.shootTo, data.speed, currentDelay += data.delayBetweenCoins, clone);
        }
