@@ -74,7 +74,7 @@ namespace MelriRia {
 					    string origSymbol = allSymbol[i][j].itemIdentifier;
 					    int origSymbolIndex = allSymbol[i][j].symbolIdentifier;
 					    allSymbol[i][j].itemIdentifier = "WILD";
-					    allSymbol[i][j].symbolIdentifier = 10;
+					    allSymbol[i][j].symbolIdentifier = (int)OddsData.SYMBOLS.WILD;
                         replaceCount++;
 					    allSymbol[i][j].AddSideExperienceData(new WildDragonSideExperienceSymbolData(origSymbol, origSymbolIndex));
 				    }

@@ -101,11 +101,11 @@ namespace MelriRia.Bonuses
 				}
 				else if(entry.EntryType == BonusEntryType.EnumValue)
 				{
-					if((int)entry.EntryValue == 0)
+					if((int)entry.EntryValue == (int)UnlimitedLengthEnum.AGAIN)
 					{
 						gameData.Enqueue(new ItemData(CommonMultiSelectionBonusItem.e_CommonBonusItemType.ITEM_SHUFFLE, 0));
 					}
-					else if((int)entry.EntryValue == 1)
+					else if((int)entry.EntryValue == (int)UnlimitedLengthEnum.X2)
 					{
 						gameData.Enqueue(new ItemData(CommonMultiSelectionBonusItem.e_CommonBonusItemType.ITEM_X2, 0));
 					}
