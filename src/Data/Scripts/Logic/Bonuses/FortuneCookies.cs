@@ -69,14 +69,14 @@ namespace MelriRia.Bonuses {
         void addToScore(int score) {
             totalWin += score;
             Go.killAllTweensWithTarget(this);
-            GoTweenConfig fadeDownTweenConfig = new GoTweenConfig();
-            fadeDownTweenConfig.setEaseType(GoEaseType.CircOut);
-            fadeDownTweenConfig.addTweenProperty(new IntTweenProperty("displayedScoreProp", totalWin, false));
+            GoTweenConfig scoreTweenConfig = new GoTweenConfig();
+            scoreTweenConfig.setEaseType(GoEaseType.CircOut);
+            scoreTweenConfig.addTweenProperty(new IntTweenProperty("displayedScoreProp", totalWin, false));
 
-            GoTween fadeDownTween = new GoTween(this, 1f, fadeDownTweenConfig, delegate (AbstractGoTween tween) {
+            GoTween scoreTween = new GoTween(this, 1f, scoreTweenConfig, delegate (AbstractGoTween tween) {
                 displayedScore = totalWin;
             });
-            Go.addTween(fadeDownTween);
+            Go.addTween(scoreTween);
         }
 
         public int displayedScoreProp {

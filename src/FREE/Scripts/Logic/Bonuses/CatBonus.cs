@@ -9,7 +9,7 @@ namespace MelriRia.Bonuses {
     [RequireComponent(typeof(Screen))]
     public class CatBonus : AbstractPresetScoreBonus {
 
-        int cats = 25;
+        int lowestDenominator = 25;
         int totalWin = 0;
         int displayedScore = 0;
         int seletectCats = 0;
@@ -43,10 +43,10 @@ namespace MelriRia.Bonuses {
         void onCatPress(Cat cat) {
             if (seletectCats < seletectCatsMax) {
                 int i = UnityEngine.Random.Range(0, winningCats.Count); 
-                int r = winningCats[i];
+                int winAmount = winningCats[i];
                 winningCats.RemoveAt(i);
-                addToScore(r);
-                cat.Display(true, r);
+                addToScore(winAmount);
+                cat.Display(true, winAmount);
                 SoundManager.sharedManager().playEffect(collectBall);
             } else {
                 cat.Display(false, 0);
@@ -82,13 +82,13 @@ namespace MelriRia.Bonuses {
         }
 
         public void Display(int winAmount) {
-            if (winAmount % cats != 0) {
+            if (winAmount % lowestDenominator != 0) {
                 Debug.Log("cant display bonus");
                 return;
             }
 
             var resultsGenerator = (LimitedLengthBonusResultsGenerator)BonusResultsGeneratorFactory.GetResultsGenerator(BonusResultsGeneratorFactory.BonusResultsGeneratorType.LimitedLength);
-            var results = resultsGenerator.GenerateBonusResults(winAmount, 5, cats);
+            var results = resultsGenerator.GenerateBonusResults(winAmount, 5, lowestDenominator);
 
             foreach (BonusResultEntry result in results) {
                 winningCats.Add((int)result.EntryValue);
@@ -101,14 +101,14 @@ namespace MelriRia.Bonuses {
             totalWin += score;
 
             Go.killAllTweensWithTarget(this);
-            GoTweenConfig fadeDownTweenConfig = new GoTweenConfig();
-            fadeDownTweenConfig.setEaseType(GoEaseType.CircOut);
-            fadeDownTweenConfig.addTweenProperty(new IntTweenProperty("displayedScoreProp", totalWin, false));
+            GoTweenConfig scoreTweenConfig = new GoTweenConfig();
+            scoreTweenConfig.setEaseType(GoEaseType.CircOut);
+            scoreTweenConfig.addTweenProperty(new IntTweenProperty("displayedScoreProp", totalWin, false));
 
-            GoTween fadeDownTween = new GoTween(this, 1f, fadeDownTweenConfig, delegate (AbstractGoTween tween) {
+            GoTween scoreTween = new GoTween(this, 1f, scoreTweenConfig, delegate (AbstractGoTween tween) {
                 displayedScore = totalWin;
             });
-            Go.addTween(fadeDownTween);
+            Go.addTween(scoreTween);
         }
 
         public int displayedScoreProp {

@@ -18,8 +18,8 @@ namespace MelriRia.Bonuses
 		public List<Sprite> cardSprites;
 		public tk2dTextMesh scoreText;
 
-		int aScore = 0;
-		int displayedScore = 0; // score from aScore which is displayed
+		int accumulatedScore = 0;
+		int displayedScore = 0; // score from accumulatedScore which is displayed
 		readonly int winAmountLow = 25, winAmountAverage = 50, winAmountHigh = 75, winAmountSuperHigh = 125; // win amounts for results
 		readonly int allInZeroBonus = 5;
 		public GameObject background;
@@ -169,16 +169,16 @@ namespace MelriRia.Bonuses
 		void addToScore(int score)
 		{
 
-			aScore += score;
+			accumulatedScore += score;
 
 			Go.killAllTweensWithTarget (this);
 
             GoTweenConfig scoreConfig = new GoTweenConfig();
             scoreConfig.setEaseType(GoEaseType.ExpoInOut);
-			scoreConfig.addTweenProperty(new IntTweenProperty ("displayedScoreProp", aScore, false));
+			scoreConfig.addTweenProperty(new IntTweenProperty ("displayedScoreProp", accumulatedScore, false));
 			GoTween scoreTween = new GoTween (this, 1f, scoreConfig,
 				delegate(AbstractGoTween tween) {
-					displayedScore = aScore;
+					displayedScore = accumulatedScore;
 				});
 
 			Go.addTween(scoreTween);

@@ -44,7 +44,7 @@ namespace MelriRia.Bonuses
 		private bool isX2on = false;
 		private bool inProcess = false;
 		
-		private Screen s;
+		private Screen screen;
 		
 		public GameObject scoreTextObject;
 		private ITextComponent scoreText;
@@ -66,7 +66,7 @@ namespace MelriRia.Bonuses
 		void Start()
 		{
 			scoreText = (ITextComponent)scoreTextObject.GetComponent(typeof(ITextComponent));
-			s = this.GetComponent<Screen>();
+			screen = this.GetComponent<Screen>();
 		}
 		
 		private void initGame()
@@ -281,7 +281,7 @@ namespace MelriRia.Bonuses
 		{
 			SoundManager.sharedManager().crossOutBackgroundMusic();
 			
-			s.Close(delegate()
+			screen.Close(delegate()
 			{
 				onBonusEnd();
             });	

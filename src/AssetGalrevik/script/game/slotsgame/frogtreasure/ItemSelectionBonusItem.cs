@@ -8,13 +8,13 @@ namespace MelriRia {
 		public Animator animator;
 		public Action<ItemSelectionBonusItem> onItemPressed;
 		
-		bool _locked = true;
+		bool _unlocked = true;
 		void Start() {
 			button.OnClick += handleClick;
 		}
 		
 		void handleClick() {
-			if(!_locked) {
+			if(!_unlocked) {
 				return;
 			}
 			if (onItemPressed != null) {
