@@ -482,10 +482,10 @@ public class SpinAnimator : MonoBehaviour, ISpinAnimator
 
             Symbol newSymbol = currentVisibleSymbols[i];
 
-            int s = newSymbol.symbolIndex;
+            int symbolIndex = newSymbol.symbolIndex;
             List<string> symbolSpriteNames =
-                m_machineSettings.SYMBOL_SPRITES_DEFINITIONS.GetSymbolSpriteNames((OddsData.SYMBOLS)s);
-            paddingSymbol.setSymbol(s, symbolSpriteNames, m_machineSettings.HEIGHT_CONFIGURATION);
+                m_machineSettings.SYMBOL_SPRITES_DEFINITIONS.GetSymbolSpriteNames((OddsData.SYMBOLS)symbolIndex);
+            paddingSymbol.setSymbol(symbolIndex, symbolSpriteNames, m_machineSettings.HEIGHT_CONFIGURATION);
         }
     }
 

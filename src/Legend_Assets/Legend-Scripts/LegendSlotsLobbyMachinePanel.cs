@@ -83,9 +83,9 @@ namespace MelriRia.GUI {
 
 			if(level < RequiredLevel)
 			{
-				SpriteRenderer _machineButtonObject = _machineButton.GetComponent<SpriteRenderer>();
+				SpriteRenderer machineButtonRenderer = _machineButton.GetComponent<SpriteRenderer>();
 				Color newCol = new Color(0.67f, 0.67f, 0.67f, 0.5f);
-				_machineButtonObject.color = newCol;
+				machineButtonRenderer.color = newCol;
 
 				Color col = new Color(0.67f, 0.67f, 0.67f, 1f);
 				_machineTitleText.color = col;
