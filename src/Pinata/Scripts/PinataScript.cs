@@ -33,7 +33,7 @@ public class PinataScript : MonoBehaviour {
 			_damageSpriteObj.SetActive(true);
 			spriteSet = _damageSprite.SetSprite("pinata_damage_2");
 			break;
-		case 3:
+		case MAX_DAMAGE_LEVEL:
 			_damageSpriteObj.SetActive(false);
 			GetComponent<SpriteRenderer>().sprite = _finalStageSprite;
 			break;

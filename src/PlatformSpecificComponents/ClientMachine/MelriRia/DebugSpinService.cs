@@ -99,9 +99,9 @@ namespace MelriRia
 					{
 						for(int k=0; k<lastResult.actualSymbols[j].Length; k++)
 						{
-							if(lastResult.actualSymbols[j][k].symbolIdentifier == 10)
+							if(lastResult.actualSymbols[j][k].symbolIdentifier == (int)OddsData.SYMBOLS.WILD)
 							{
-								finalResultSet.actualSymbols[j][k].symbolIdentifier = 10;
+								finalResultSet.actualSymbols[j][k].symbolIdentifier = (int)OddsData.SYMBOLS.WILD;
 								finalResultSet.actualSymbols[j][k].itemIdentifier = OddsData.SYMBOLS.WILD.ToString();
 							}
 						}
