@@ -25,12 +25,12 @@ namespace MelriRia.GUI
 		
 		public static GUIBalanceComponent Create(ITextComponent balanceLabel, GameObject parent)
 		{
-			var balanceComponent = new GameObject("GUIBalanceComponent");
-			balanceComponent.transform.parent = parent.transform;
-			var balanceTextComponent = balanceComponent.AddComponent<GUIBalanceComponent>();
-			balanceTextComponent.Construct(balanceLabel);
+			var componentObject = new GameObject("GUIBalanceComponent");
+			componentObject.transform.parent = parent.transform;
+			var balanceComponent = componentObject.AddComponent<GUIBalanceComponent>();
+			balanceComponent.Construct(balanceLabel);
 			
-			return balanceTextComponent;
+			return balanceComponent;
 		}
 
 		private void Construct(tk2dTextMesh balanceLabel)

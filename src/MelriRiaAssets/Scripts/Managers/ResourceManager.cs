@@ -445,21 +445,21 @@ using MelriRia;
             }
 
             string path = requestTag + "/" + name;
-            AudioClip audioClip2 = (AudioClip)Resources.Load<AudioClip> (path);
+            AudioClip resourceClip = (AudioClip)Resources.Load<AudioClip> (path);
             
-            if(audioClip2 != null)
+            if(resourceClip != null)
             {
-                return audioClip2;
+                return resourceClip;
             }
 
-            audioClip2 = Resources.Load<AudioClip> (name);
+            resourceClip = Resources.Load<AudioClip> (name);
 
-            if(audioClip2 == null)
+            if(resourceClip == null)
             {
                 MelriRia.LogManager.sharedManager.LogError ("could not find audio clip: " + name);
             }
             
-            return audioClip2;
+            return resourceClip;
         }
 
         public TextAsset LoadTextAsset (string name, string requestTag)

@@ -72,8 +72,8 @@ namespace MelriRia
             int upperTab = 6;
             
             Vector3 bottomCenter = backgroundSpriteRenderer.transform.position - new Vector3 (0, backgroundImage.height * .5f);
-            Vector3 showVideoButtonPosition = bottomCenter + new Vector3 (0, backgroundImage.height / upperTab * .5f);
-            addButtonAt (showVideoButtonPosition,
+            Vector3 coinStoreButtonPosition = bottomCenter + new Vector3 (0, backgroundImage.height / upperTab * .5f);
+            addButtonAt (coinStoreButtonPosition,
                          new Vector2 (backgroundImage.width, backgroundImage.height / upperTab),
                          null,
                          2f, id => screen.Close(openCoinStore)

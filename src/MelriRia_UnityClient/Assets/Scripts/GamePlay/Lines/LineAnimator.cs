@@ -191,22 +191,22 @@ public class LineAnimator
 		int j = winSymbols.Count;
 		j = Mathf.Clamp(j, 0, machineTableDimensions.numOfColumns - 1);
 		int numOfSquaressToAdd = additionalReelNum + 2;
-		List<Vector3> points2 = new List<Vector3> ();
+		List<Vector3> tailPoints = new List<Vector3> ();
 		Vector2[] lineToUse = m_LineDefinitions.lines [l_index];
 		//Get the points to draw the line from the sequence of symbols used
 		for(int k = 0; k < numOfSquaressToAdd; k++){
 			startPosition = reelSystem.reelsList [(int)lineToUse [j].x].symbolList [(int)lineToUse [j].y].sprite.transform.position;
-			if(k == 0) {points2.Add(new Vector3(endPosition.x + symbolSize.x / 2f, endPosition.y, endPosition.z - 3));
+			if(k == 0) {tailPoints.Add(new Vector3(endPosition.x + symbolSize.x / 2f, endPosition.y, endPosition.z - 3));
 				} else if(k == (numOfSquaressToAdd - 1)) {
 					float lineEndXPos = startPosition.x + ((this.reelSystem.symbolWidth/2f + 20));
 					Vector3 endPoint = new Vector3(lineEndXPos, startPosition.y, startPosition.z - 3);
-					points2.Add(endPoint);
+					tailPoints.Add(endPoint);
 				} else {
 					if(additionalReelNum == 0){
 						startPosition = endPosition;
 					}
 					startPosition.z -= 3f;
-					points2.Add(startPosition);
+					tailPoints.Add(startPosition);
 					if(k < (numOfSquaressToAdd - 2)){
 						j++;
 					}
@@ -214,16 +214,16 @@ public class LineAnimator
 		}
 		if(additionalReelNum == 3){
 			if((Math.Abs(lineToUse[1].y - lineToUse[3].y) == 2 && lineToUse[2].y == 1)){
-				points2.RemoveAt(1);
+				tailPoints.RemoveAt(1);
 			}else if ((Math.Abs(lineToUse[2].y - lineToUse[4].y) == 2 && lineToUse[3].y == 1)){
-				points2.RemoveAt(2);
+				tailPoints.RemoveAt(2);
 			}
 		}else if(additionalReelNum == 2){
 			if((Math.Abs(winSymbols[2].y - lineToUse[4].y) == 2 && lineToUse[3].y == 1)){
-				points2.RemoveAt(1);
+				tailPoints.RemoveAt(1);
 			}
 		}
-		m_MachineLines.Add(m_LineDrawer.DrawLine(points2.ToArray(), color, width));
+		m_MachineLines.Add(m_LineDrawer.DrawLine(tailPoints.ToArray(), color, width));
 	}
 
 	private float getAdaptedLineWidth()

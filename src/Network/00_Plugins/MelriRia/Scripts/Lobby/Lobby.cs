@@ -79,8 +79,8 @@ namespace MelriRia
         {
             int coinsCalculation = _player.getLevel() * 500;
             
-            var FQC = FacebookConnectRewardScreen.Create(_player, coinsCalculation);
-            FQC.onFacebookConnectDone = () => {
+            var rewardScreen = FacebookConnectRewardScreen.Create(_player, coinsCalculation);
+            rewardScreen.onFacebookConnectDone = () => {
                 SoundManager.sharedManager().playEffect(ResourceManager.sharedManager.LoadSound("collect_sound", _stageSettings.lobbyTag));
                 _player.addBalance(coinsCalculation);
                 lobbyGUI.setBalance(_player.getBalance());

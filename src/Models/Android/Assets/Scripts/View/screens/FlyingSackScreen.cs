@@ -40,8 +40,8 @@ namespace MelriRia
 		Vector3 sackMoveDirectionRight;
 		float screenHeight;
 		float screenWidth;
-		float particleWidth;
-		float particleHeight;
+		float sackWidth;
+		float sackHeight;
 		GoTween sackMovementTween;
 		Action closeCallback;
 		bool hasSackProceededWithEnding;
@@ -62,8 +62,8 @@ namespace MelriRia
 			rightScreenCorner = Camera.main.ViewportToWorldPoint(new Vector3(1,0.5f,0));
 			topScreenCorner = Camera.main.ViewportToWorldPoint(new Vector3(0.5f,1,0));
 			bottomScreenCorner = Camera.main.ViewportToWorldPoint(new Vector3(0.5f,0,0));
-			particleHeight = (m_SackSprite.bounds.extents.y)*2;
-			particleWidth = (m_SackSprite.bounds.extents.x)*2;
+			sackHeight = (m_SackSprite.bounds.extents.y)*2;
+			sackWidth = (m_SackSprite.bounds.extents.x)*2;
 			random = new System.Random();
 			m_CloseButton.OnClick += startEndSequence;
 			sackAnimatorComponent = m_SackObject.GetComponent<Animator>();
@@ -164,16 +164,16 @@ namespace MelriRia
 			Vector3 startingPosition = new Vector3(0,0,0);
 			switch (StartingPositionOption) {
 			case 1:
-				startingPosition = new Vector3(leftScreenCorner.x-particleWidth, leftScreenCorner.y, transform.position.z);
+				startingPosition = new Vector3(leftScreenCorner.x-sackWidth, leftScreenCorner.y, transform.position.z);
 				break;
 			case 2:
-				startingPosition = new Vector3(topScreenCorner.x, topScreenCorner.y + particleHeight, transform.position.z);
+				startingPosition = new Vector3(topScreenCorner.x, topScreenCorner.y + sackHeight, transform.position.z);
 				break;
 			case 3:
-				startingPosition = new Vector3(rightScreenCorner.x + particleWidth, rightScreenCorner.y, transform.position.z);
+				startingPosition = new Vector3(rightScreenCorner.x + sackWidth, rightScreenCorner.y, transform.position.z);
 				break; 
 			case 4:
-				startingPosition = new Vector3(bottomScreenCorner.x, bottomScreenCorner.y - particleHeight, transform.position.z);
+				startingPosition = new Vector3(bottomScreenCorner.x, bottomScreenCorner.y - sackHeight, transform.position.z);
 				break;
 			}
 			return startingPosition;
