@@ -411,14 +411,14 @@ using MelriRia;
             }
 
             string path = requestTag + "/" + name;
-            GameObject gameObject = (GameObject)Resources.Load<GameObject>(path);
+            GameObject gameObject = Resources.Load<GameObject>(path);
             
             if(gameObject != null)
             {
                 return gameObject;
             }
             
-            gameObject = (GameObject)Resources.Load<GameObject>(name);
+            gameObject = Resources.Load<GameObject>(name);
             
             if(gameObject == null)
             {
@@ -445,7 +445,7 @@ using MelriRia;
             }
 
             string path = requestTag + "/" + name;
-            AudioClip resourceClip = (AudioClip)Resources.Load<AudioClip> (path);
+            AudioClip resourceClip = Resources.Load<AudioClip> (path);
             
             if(resourceClip != null)
             {

@@ -38,7 +38,7 @@ namespace MelriRia {
 			GameObject theResource = ResourceManager.sharedManager.LoadPrefab("Alert", resourceTag);
 			GameObject dialogObject = (GameObject)GameObject.Instantiate(theResource);
 
-			Dialog dialogScript = (Dialog) dialogObject.GetComponent<Dialog>();
+			Dialog dialogScript = dialogObject.GetComponent<Dialog>();
 
 
 			dialogScript.Construct(name, message, button1Text, button1Text);
@@ -58,7 +58,7 @@ namespace MelriRia {
 			GameObject theResource = ResourceManager.sharedManager.LoadPrefab("Dialog", resourceTag);
 			GameObject dialogObject = (GameObject)GameObject.Instantiate(theResource);
 
-			Dialog dialogScript = (Dialog) dialogObject.GetComponent<Dialog>();
+			Dialog dialogScript = dialogObject.GetComponent<Dialog>();
 
 
 			dialogScript.Construct(name, message, button1Text, button2Text);

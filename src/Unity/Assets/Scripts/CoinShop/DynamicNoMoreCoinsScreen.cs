@@ -126,7 +126,7 @@ namespace MelriRia
         private void addButtonAt (Vector3 position, Vector2 size, string identifier, float z, System.Action<string> onPress)
         {
             GameObject itemObject = GameObject.Instantiate (UIItemPrefab) as GameObject;
-            BoxCollider col = (BoxCollider)itemObject.GetComponent <BoxCollider>();
+            BoxCollider col = itemObject.GetComponent <BoxCollider>();
             col.size = new Vector3 (size.x, size.y, z);
             itemObject.transform.position = position;
             itemObject.transform.parent = transform;

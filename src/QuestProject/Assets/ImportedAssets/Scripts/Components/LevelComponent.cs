@@ -49,7 +49,7 @@ namespace MelriRia
 			else
 			{
 			    var levelUpScore = getLevelUpNeededScore(level);
-				var levelTimeMinutes = ((double) levelUpScore) / LEVEL_TIME_MULTIPLIER;
+				var levelTimeMinutes = levelUpScore / LEVEL_TIME_MULTIPLIER;
 				int bonus = Convert.ToInt32(Math.Floor(levelTimeMinutes / (double) LEVEL_UP_INCREMENT) * LEVEL_UP_INCREMENT);
 
 				return bonus;
