@@ -163,7 +163,7 @@ public class PinataGameController : AbstractPresetScoreBonus {
 	}
 	
 	private void InstantiateParticles(GameObject particlesPrefab, Vector2 position) {
-		GameObject particles = (GameObject)Instantiate(particlesPrefab);
+		GameObject particles = Instantiate(particlesPrefab);
 		particles.transform.parent = _particlesLayer.transform;
 		
 		Vector3 particlesPosition = new Vector3(position.x, position.y, _particlesLayer.transform.position.z);

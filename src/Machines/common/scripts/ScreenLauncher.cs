@@ -26,7 +26,7 @@ namespace MelriRia
 			// We have to load this prefab ourselves as screens must be placed in one canvas.
 			GameObject screenPrefab = ResourceManager.sharedManager.LoadPrefab(prefabName, resourceRequestTag);
 			
-			GameObject screenGameObject = GameObject.Instantiate(screenPrefab) as GameObject;
+			GameObject screenGameObject = GameObject.Instantiate(screenPrefab);
 			Screen screen = screenGameObject.GetComponent<Screen>();
 			
 			setupAction.Invoke(screen);

@@ -28,7 +28,7 @@ namespace MelriRia
 		{
 			if (freeSymbols.Count == 0)
 			{
-				GameObject symbolObject = (GameObject)Instantiate(ResourceManager.sharedManager.LoadPrefab("Symbol", resourceRequestTag));
+				GameObject symbolObject = Instantiate(ResourceManager.sharedManager.LoadPrefab("Symbol", resourceRequestTag));
 				return symbolObject.GetComponent<Symbol>();
 			}
 			Symbol symbol = freeSymbols[freeSymbols.Count - 1];

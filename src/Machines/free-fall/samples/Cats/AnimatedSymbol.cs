@@ -43,7 +43,7 @@ namespace MelriRia
 		/// </summary>
 		public IEnumerator getAnimationForEvent(SymbolAnimationEvents animationEvent, int reelIndex)
 		{
-			GameObject animation = (GameObject)Instantiate(ResourceManager.sharedManager.LoadPrefab(dimensions.itemIdentifier + "_animation", resourceRequestString));
+			GameObject animation = Instantiate(ResourceManager.sharedManager.LoadPrefab(dimensions.itemIdentifier + "_animation", resourceRequestString));
 			animation.transform.parent = transform;
 			animation.transform.localPosition = Vector3.zero;
 			tk2dSpriteAnimator animator = animation.GetComponent<tk2dSpriteAnimator>();

@@ -36,7 +36,7 @@ namespace MelriRia {
 				return null;
 			}
 			GameObject theResource = ResourceManager.sharedManager.LoadPrefab("Alert", resourceTag);
-			GameObject dialogObject = (GameObject)GameObject.Instantiate(theResource);
+			GameObject dialogObject = GameObject.Instantiate(theResource);
 
 			Dialog dialogScript = dialogObject.GetComponent<Dialog>();
 
@@ -56,7 +56,7 @@ namespace MelriRia {
 			}
 
 			GameObject theResource = ResourceManager.sharedManager.LoadPrefab("Dialog", resourceTag);
-			GameObject dialogObject = (GameObject)GameObject.Instantiate(theResource);
+			GameObject dialogObject = GameObject.Instantiate(theResource);
 
 			Dialog dialogScript = dialogObject.GetComponent<Dialog>();
 

@@ -51,7 +51,7 @@ namespace MelriRia
             AnalyticsManager.sharedManager ().logEvent ("Opened Regular Coin Store");
             
             GameObject prefab = ResourceManager.sharedManager.LoadPrefab("CoinStoreScreen", resourceRequestTag);;
-            GameObject obj = Instantiate(prefab) as GameObject;
+            GameObject obj = Instantiate(prefab);
             
             CoinStoreScreen coinStoreScreen = obj.GetComponent<CoinStoreScreen>();
             

@@ -25,7 +25,7 @@ namespace MelriRia
             string resourceRequestTag
         ){
             GameObject prefab = ResourceManager.sharedManager.LoadPrefab("DynamicNoMoreCoins", resourceRequestTag);
-            GameObject obj = GameObject.Instantiate (prefab) as GameObject;
+            GameObject obj = GameObject.Instantiate (prefab);
             obj.transform.parent = parent;
             
             DynamicNoMoreCoinsScreen screen = obj.GetComponent<DynamicNoMoreCoinsScreen> ();
@@ -125,7 +125,7 @@ namespace MelriRia
         
         private void addButtonAt (Vector3 position, Vector2 size, string identifier, float z, System.Action<string> onPress)
         {
-            GameObject itemObject = GameObject.Instantiate (UIItemPrefab) as GameObject;
+            GameObject itemObject = GameObject.Instantiate (UIItemPrefab);
             BoxCollider col = itemObject.GetComponent <BoxCollider>();
             col.size = new Vector3 (size.x, size.y, z);
             itemObject.transform.position = position;

@@ -56,7 +56,7 @@ namespace MelriRia
 			AnalyticsManager.sharedManager().logEvent ("Opened Horizontal Offers Coin Store");
 			
 			GameObject prefab = ResourceManager.sharedManager.LoadPrefab("HorizontalOffersCoinStoreScreen", resourceRequestTag);;
-			GameObject obj = Instantiate(prefab) as GameObject;
+			GameObject obj = Instantiate(prefab);
 			
 			HorizontalOffersCoinStoreScreen horizontalOffersCoinStoreScreen = obj.GetComponent<HorizontalOffersCoinStoreScreen>();
 			

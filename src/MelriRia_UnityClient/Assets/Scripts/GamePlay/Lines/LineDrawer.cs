@@ -48,7 +48,7 @@ public class LineDrawer
 	//This method will make a fireball move around the position of a selected symbol. Currently positions are set in the line drawer class
 	void DrawFireballAnimation(Vector3 lowerLeftCorner, Vector3 upperLeftCorner, Vector3 upperRightCorner, Vector3 lowerRightCorner){
 		GameObject fireBallPrefab = (GameObject)Resources.Load("Prefabs/Effect_Fireball_trail");
-		GameObject fireBall = Object.Instantiate(fireBallPrefab) as GameObject;
+		GameObject fireBall = Object.Instantiate(fireBallPrefab);
 		FireBallMovement fireBallComponent = fireBall.GetComponent<FireBallMovement>();
 
 		fireBallComponent.setResourceRequestTag(this.resourceRequestTag);
@@ -66,7 +66,7 @@ public class LineDrawer
 		float speed = animationDuration / (points.Length - 1);
 
 		GameObject fireLineGameObj = (GameObject)Resources.Load("Prefabs/Effect/Effect_LineDraw_trail");
-		GameObject fireLine = Object.Instantiate(fireLineGameObj) as GameObject;
+		GameObject fireLine = Object.Instantiate(fireLineGameObj);
 		FireLineMovement fireLineComponent = fireLine.GetComponent<FireLineMovement>();
 		
 		fireLineComponent.onAnimationComplete += OnAnimationComplete;

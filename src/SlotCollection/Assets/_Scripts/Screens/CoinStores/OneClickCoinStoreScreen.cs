@@ -48,7 +48,7 @@ namespace MelriRia {
 			AnalyticsManager.sharedManager().logEvent("Opened One Click Coin Store");
 
 			GameObject theResource = ResourceManager.sharedManager.LoadPrefab("OneClickCoinStoreScreen", resourceRequestTag);
-			GameObject storeObject = (GameObject)Instantiate(theResource);
+			GameObject storeObject = Instantiate(theResource);
 			OneClickCoinStoreScreen requestedScreen = storeObject.GetComponent<OneClickCoinStoreScreen>();
 
 			requestedScreen.coinPacks = AppEnvironment.instance.getCoinPacks();

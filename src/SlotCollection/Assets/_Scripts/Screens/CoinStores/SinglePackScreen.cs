@@ -23,7 +23,7 @@ namespace MelriRia {
 		public static SinglePackScreen Create(CoinPackData coinPack, string resourceRequestTag) {
 			
 			GameObject theResource = ResourceManager.sharedManager.LoadPrefab("SinglePackScreen", resourceRequestTag);
-			GameObject dialogObject = (GameObject)Instantiate(theResource);
+			GameObject dialogObject = Instantiate(theResource);
 			SinglePackScreen requestedScreen = dialogObject.GetComponent<SinglePackScreen>();
 			requestedScreen.coinPack = coinPack;
 			
