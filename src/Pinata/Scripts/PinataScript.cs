@@ -27,11 +27,11 @@ public class PinataScript : MonoBehaviour {
 			break;
 		case 1:
 			_damageSpriteObj.SetActive(true);
-			bool spriteSet = _damageSprite.SetSprite("pinata_damage_1");
+			_damageSprite.SetSprite("pinata_damage_1");
 			break;
 		case 2:
 			_damageSpriteObj.SetActive(true);
-			spriteSet = _damageSprite.SetSprite("pinata_damage_2");
+			_damageSprite.SetSprite("pinata_damage_2");
 			break;
 		case MAX_DAMAGE_LEVEL:
 			_damageSpriteObj.SetActive(false);

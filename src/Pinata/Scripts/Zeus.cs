@@ -16,7 +16,7 @@ public class Zeus : MonoBehaviour {
 	}
 
 	public void StrikeWithLightnings(float withPeriodBetween) {
-		Coroutine c = StartCoroutine("strikeWithLightnings", withPeriodBetween);
+		StartCoroutine("strikeWithLightnings", withPeriodBetween);
 	}
 
 	IEnumerator strikeWithLightnings(float withPeriodBetween) {

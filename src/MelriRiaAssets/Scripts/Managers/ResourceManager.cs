@@ -234,7 +234,7 @@ using MelriRia;
 
                 IEnumerator loadAssetBundle = this.loadAssetBundle (stageName + ".unity3d", stageName, stageConfiguration.version, true);
 
-                Coroutine assetBundleDownload = this.StartCoroutine(loadAssetBundle);
+                this.StartCoroutine(loadAssetBundle);
 
             }
         }
@@ -341,7 +341,7 @@ using MelriRia;
         void RemoveAssetBundleFromCache (string url,int version)
         {
             uint crc = 305402420;
-            var www = WWW.LoadFromCacheOrDownload(url, version, crc); 
+            WWW.LoadFromCacheOrDownload(url, version, crc); 
         }
 
         public GameObject LoadPrefab(string name)

@@ -69,7 +69,7 @@ namespace MelriRia {
 		
 		private void dialogClosedEventListener(Dialog dialog) {
 			dialog.onDialogClose -= dialogClosedEventListener;
-			bool dialogPresent = dialogDictionary.Remove(dialog.dialogName);
+			dialogDictionary.Remove(dialog.dialogName);
 		}
 	}
 }

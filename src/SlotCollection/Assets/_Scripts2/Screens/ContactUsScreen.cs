@@ -93,7 +93,7 @@ namespace MelriRia {
 				LoadingManager.sharedManager().stopLoading();
 				canSendForm = true;
 				LogManager.sharedManager.LogError("Failed to send support form: " + www.error);
-				var dialog = DialogManager.sharedManager().displayAlert("Error Sending Support Form", "Oops!\nPlease check your internet\nconnection.", "Okay", resourceTag);
+				DialogManager.sharedManager().displayAlert("Error Sending Support Form", "Oops!\nPlease check your internet\nconnection.", "Okay", resourceTag);
 			});
 		}
 

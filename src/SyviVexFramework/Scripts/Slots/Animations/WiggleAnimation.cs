@@ -22,13 +22,13 @@ public class WiggleAnimation : MonoBehaviour
         rotationTweenChain.autoRemoveOnComplete = true;
         for (int i=0; i<numberOfWiggles; i++)
         {
-            GoTweenChain tween1 = rotationTweenChain.append(goodLuckSpriteRenderer.transform.localRotationTo(rotateDuration, rotateAngle, false));
+            rotationTweenChain.append(goodLuckSpriteRenderer.transform.localRotationTo(rotateDuration, rotateAngle, false));
 
             Vector3 oppositeAngle = new Vector3(0, 0, -rotateAngle.z);
-            GoTweenChain tween2 = rotationTweenChain.append(goodLuckSpriteRenderer.transform.localRotationTo(rotateDuration, oppositeAngle, false));
+            rotationTweenChain.append(goodLuckSpriteRenderer.transform.localRotationTo(rotateDuration, oppositeAngle, false));
         }
         
-        GoTweenChain tween3 = rotationTweenChain.appendDelay(delayBetweenWiggles);
+        rotationTweenChain.appendDelay(delayBetweenWiggles);
         rotationTweenChain.play();
     }
 

@@ -125,7 +125,7 @@ namespace MelriRia
 			GoTween bigDowntween = _bigWinTitle.transform.scaleTo(1.2f, bigWinOriginalScale, false);
 			bigDowntween.easeType = GoEaseType.SineInOut;
 			
-			GoTweenChain stepDownTween =  _bigWinScaleAnimation.append(bigDowntween);
+			_bigWinScaleAnimation.append(bigDowntween);
 			
 			_bigWinScaleAnimation.play();
 		}

@@ -124,7 +124,7 @@ namespace MelriRia
 
 		public void onLanternOut(FlyingSackLantern lantern)
 		{
-			bool removed = mLanterns.Remove (lantern);
+			mLanterns.Remove (lantern);
 			if (isOver)
 				StartCoroutine(endCoroutine());
 		}

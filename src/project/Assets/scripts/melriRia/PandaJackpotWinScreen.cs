@@ -96,8 +96,8 @@ namespace MelriRia
 		{
 			_jackpotScaleAnimation = new GoTweenChain(new GoTweenCollectionConfig().setIterations(-1));
 
-			GoTweenChain bigUpTween =  _jackpotScaleAnimation.append(_jackpotText.transform.scaleTo(1, new Vector3(0.05f, 0.05f, 0), true));
-			GoTweenChain smallDownTween =  _jackpotScaleAnimation.append(_jackpotText.transform.scaleTo(1, new Vector3(-0.05f, -0.05f, 0), true));
+			_jackpotScaleAnimation.append(_jackpotText.transform.scaleTo(1, new Vector3(0.05f, 0.05f, 0), true));
+			_jackpotScaleAnimation.append(_jackpotText.transform.scaleTo(1, new Vector3(-0.05f, -0.05f, 0), true));
 
 			_jackpotScaleAnimation.play();
 		}
@@ -109,8 +109,8 @@ namespace MelriRia
 
 			GoTweenFlow flow = new GoTweenFlow();
 
-			GoTweenFlow left = flow.insert(0, _leftDragonAnimation.transform.localPositionFrom(0.75f, new Vector3(-800, 0, 0), true));
-			GoTweenFlow right = flow.insert(0, _rightDragonAnimation.transform.localPositionFrom(0.75f, new Vector3(800, 0, 0), true));
+			flow.insert(0, _leftDragonAnimation.transform.localPositionFrom(0.75f, new Vector3(-800, 0, 0), true));
+			flow.insert(0, _rightDragonAnimation.transform.localPositionFrom(0.75f, new Vector3(800, 0, 0), true));
 			
 			flow.setOnCompleteHandler( (t) =>
 			                          {
@@ -143,15 +143,15 @@ namespace MelriRia
 		private void RunDragonsUpDownAnimations()
 		{
 			_leftDragonTween = new GoTweenChain(new GoTweenCollectionConfig().setIterations(-1));
-			GoTweenChain up = _leftDragonTween.append(_leftDragonParent.transform.positionTo(2.5f, new Vector3(0, 30, 0), true));
-			GoTweenChain down = _leftDragonTween.append(_leftDragonParent.transform.positionTo(5, new Vector3(0, -60, 0), true));
-			GoTweenChain up2 = _leftDragonTween.append(_leftDragonParent.transform.positionTo(2.5f, new Vector3(0, 30, 0), true));
+			_leftDragonTween.append(_leftDragonParent.transform.positionTo(2.5f, new Vector3(0, 30, 0), true));
+			_leftDragonTween.append(_leftDragonParent.transform.positionTo(5, new Vector3(0, -60, 0), true));
+			_leftDragonTween.append(_leftDragonParent.transform.positionTo(2.5f, new Vector3(0, 30, 0), true));
 			_leftDragonTween.play();
 
 			_rightDragonTween = new GoTweenChain(new GoTweenCollectionConfig().setIterations(-1));
-			GoTweenChain down2 = _rightDragonTween.append(_rightDragonParent.transform.positionTo(2.5f, new Vector3(0, -30, 0), true));
-			GoTweenChain up3 = _rightDragonTween.append(_rightDragonParent.transform.positionTo(5, new Vector3(0, 60, 0), true));
-			GoTweenChain down3 = _rightDragonTween.append(_rightDragonParent.transform.positionTo(2.5f, new Vector3(0, -30, 0), true));
+			_rightDragonTween.append(_rightDragonParent.transform.positionTo(2.5f, new Vector3(0, -30, 0), true));
+			_rightDragonTween.append(_rightDragonParent.transform.positionTo(5, new Vector3(0, 60, 0), true));
+			_rightDragonTween.append(_rightDragonParent.transform.positionTo(2.5f, new Vector3(0, -30, 0), true));
 			_rightDragonTween.play();
 		}
 

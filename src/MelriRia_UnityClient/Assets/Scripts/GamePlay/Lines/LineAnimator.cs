@@ -294,7 +294,7 @@ public class LineAnimator
 	public void ShootCoinsFromClassicMachine(float duration,MonoBehaviour caller, bool withSound)
     {
         soundOn = withSound;
-		Coroutine coin_animation = caller.StartCoroutine (ShootCoins(duration));
+		caller.StartCoroutine (ShootCoins(duration));
 	}
 
 	IEnumerator ShootCoins(float duration)

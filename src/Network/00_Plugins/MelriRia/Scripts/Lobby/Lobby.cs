@@ -107,7 +107,7 @@ namespace MelriRia
 
         private void OnInterstitialClosed()
         {
-            bool didRemove = _activeWindows.Remove(INTERSTITIAL_WINDOW_OPEN_STRING);
+            _activeWindows.Remove(INTERSTITIAL_WINDOW_OPEN_STRING);
         }
 
         private void onSpecialGift(int coins, int levels)
@@ -122,7 +122,7 @@ namespace MelriRia
             _activeWindows.Add(SETTINGS_WINDOW_OPEN_STRING);
             settingsScreen.OnClose = delegate ()
             {
-                var removed = _activeWindows.Remove(SETTINGS_WINDOW_OPEN_STRING);
+                _activeWindows.Remove(SETTINGS_WINDOW_OPEN_STRING);
             };
 
             AnalyticsManager.sharedManager().logEvent("Opened Settings");
@@ -213,7 +213,7 @@ namespace MelriRia
 
             salePromo.onSalePromoClosed = delegate ()
             {
-                var removed = _activeWindows.Remove(SALE_PROMO_OPEN_STRING);
+                _activeWindows.Remove(SALE_PROMO_OPEN_STRING);
             };
         }
 
@@ -248,7 +248,7 @@ namespace MelriRia
 
                 coinStore.onCoinStoreClosed += delegate ()
                 {
-                    var removed = _activeWindows.Remove(COIN_STORE_OPEN_STRING);
+                    _activeWindows.Remove(COIN_STORE_OPEN_STRING);
                 };
             }
             return coinStore;
@@ -256,7 +256,7 @@ namespace MelriRia
 
         private void onOpenCoinStore()
         {
-            var coinStore = tryOpenCoinStore();
+            tryOpenCoinStore();
         }
 
         public override void setPlayer(Player player)
@@ -392,7 +392,7 @@ namespace MelriRia
                     _activeWindows.Add(MORE_GAMES_WINDOW_OPEN_STRING);
                     moreGames.OnClose = delegate ()
                     {
-                        var removed = _activeWindows.Remove(MORE_GAMES_WINDOW_OPEN_STRING);
+                        _activeWindows.Remove(MORE_GAMES_WINDOW_OPEN_STRING);
                     };
                 });
 

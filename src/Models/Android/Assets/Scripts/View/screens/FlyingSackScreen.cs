@@ -191,18 +191,18 @@ namespace MelriRia
 		}
 		void startMovement(Vector3 startingPosition){
 			m_SackObject.transform.position = startingPosition;
-			Coroutine movementDaemon = StartCoroutine (moveToNextPosition ());
+			StartCoroutine (moveToNextPosition ());
 		}
 		void chooseNextDirection (bool isNextMoveDirectionIsRight){
 			float initXscale = m_SackSprite.transform.localScale.x;
 			if(isDirectionRight){
 				if(!isNextMoveDirectionIsRight){
-					GoTween turnAround = m_SackSprite.transform.scaleTo(0.2f,new Vector3(initXscale*(-1),1,1));
+					m_SackSprite.transform.scaleTo(0.2f,new Vector3(initXscale*(-1),1,1));
 					isDirectionRight = !isDirectionRight;
 				}
 			}else{
 				if(isNextMoveDirectionIsRight){
-					GoTween turnAround = m_SackSprite.transform.scaleTo(0.2f,new Vector3(initXscale*(-1),1,1));
+					m_SackSprite.transform.scaleTo(0.2f,new Vector3(initXscale*(-1),1,1));
 					isDirectionRight = !isDirectionRight;
 				}
 			}

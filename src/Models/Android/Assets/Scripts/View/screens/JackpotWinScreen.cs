@@ -17,8 +17,8 @@ namespace MelriRia
 
 			SoundManager.sharedManager ().stopSpinSound();
 			SoundManager.sharedManager().playEffect(ResourceManager.sharedManager.LoadSound("jackpot_win_sound",resourceRequestTag));
-			Coroutine closeButtonCoroutine = StartCoroutine (registerCloseButton());
-			Coroutine autoCloseCoroutine = StartCoroutine(scheduleAutomaticClose());
+			StartCoroutine (registerCloseButton());
+			StartCoroutine(scheduleAutomaticClose());
 		}
 		public long WinAmount{
 			get{ 
