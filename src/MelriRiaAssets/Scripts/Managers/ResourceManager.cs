@@ -193,9 +193,7 @@ using MelriRia;
 
                                 LogManager.sharedManager.Log("downloadURL=" + downloadURL);
 
-                                IEnumerator loadAssetBundle = this.loadAssetBundle (downloadURL,stageName,stageConfiguration.version, false);
-
-                                this.StartCoroutine(loadAssetBundle);
+                                this.StartCoroutine(loadAssetBundle (downloadURL,stageName,stageConfiguration.version, false));
                             }
                             else{
                                 currentlyDownloadingStages.Remove(stageName);
@@ -232,9 +230,7 @@ using MelriRia;
             else
             {
 
-                IEnumerator loadAssetBundle = this.loadAssetBundle (stageName + ".unity3d", stageName, stageConfiguration.version, true);
-
-                this.StartCoroutine(loadAssetBundle);
+                this.StartCoroutine(loadAssetBundle (stageName + ".unity3d", stageName, stageConfiguration.version, true));
 
             }
         }

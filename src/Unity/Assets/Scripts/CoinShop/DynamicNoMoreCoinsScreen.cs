@@ -102,20 +102,16 @@ namespace MelriRia
 
         private CoinPackData getCoinPackByTag (string coinPackTag)
         {
-            CoinPackData result = coinPacks.Find(pack => {
+            return coinPacks.Find(pack => {
                 return pack.coinPackTag == coinPackTag;
             });
-            
-            return result;
         }
         
         private CoinPackData getCoinPackByTag (PurchasableItem item)
         {
-            CoinPackData result = coinPacks.Find(pack => {
+            return coinPacks.Find(pack => {
                 return pack.coinPackTag == item.Id;
             });
-            
-            return result;
         }
         
         public void Close ()

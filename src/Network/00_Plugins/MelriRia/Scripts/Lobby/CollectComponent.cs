@@ -81,8 +81,7 @@ namespace MelriRia
 
         public DateTime makeNextCollectDate()
         {
-            var currentDate = DateTime.Now;
-            return currentDate.AddMinutes((int)Math.Round(this.getCollectInterval() * 60));
+            return DateTime.Now.AddMinutes((int)Math.Round(this.getCollectInterval() * 60));
         }
 
         public bool canCollect()
