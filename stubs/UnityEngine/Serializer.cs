@@ -1,4 +1,4 @@
-// Stand-in for Unity's serialisation: the fields Instantiate copies and prefab files set (plain JSON, see DESIGN section 3).
+// Stand-in for Unity's serialisation: the fields Instantiate copies and prefab files set (plain JSON).
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -161,7 +161,7 @@ namespace MelriRia.Tests
 			Assert.Null(Object.FindObjectOfType<FacebookConnectRewardScreen>());
 		}
 
-		// J70: at UniRate's fifth event the machine opens its RateWindow, which rates (opening the store) or declines.
+		// At UniRate's fifth event the machine opens its RateWindow, which rates (opening the store) or declines.
 		[Theory]
 		[InlineData("rate", "rate was pressed")]
 		[InlineData("close", "rate was declined")]

@@ -13,7 +13,7 @@ namespace MelriRia.Tests
 			return picks.Where(e => e.EntryType == BonusEntryType.DecimalValue).Sum(e => (int)e.EntryValue);
 		}
 
-		// J40: a machine's bonus score (lowest denomination 25), split by each game's generator call into picks that add up to it.
+		// A machine's bonus score (lowest denomination 25), split by each game's generator call into picks that add up to it.
 		[Fact]
 		public void BonusScoresSplitIntoPicksThatAddUpToTheScore()
 		{
@@ -41,7 +41,7 @@ namespace MelriRia.Tests
 			}
 		}
 
-		// J41-J51: each game started as the host's `-- Lobby <tag>` starts it (BonusInstantingComponent, win 250 of lowest denomination 25, or another pair; Random seeded so that the
+		// Each game started as the host's `-- Lobby <tag>` starts it (BonusInstantingComponent, win 250 of lowest denomination 25, or another pair; Random seeded so that the
 		// results hold AGAIN, VIP, SHUFFLE and x2 picks), played by taps on its enabled buttons until it closes (Screen.Close calls back first).
 		[Theory]
 		[InlineData("FrogTreasure", "score_panel/score", 2)]

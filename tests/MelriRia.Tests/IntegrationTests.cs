@@ -39,7 +39,7 @@ namespace MelriRia.Tests
 			view.onSpinEnd += () => spins++;
 		}
 
-		// J06, J55: LobbyGUI swaps stage prefabs; the Unicorn lobby goes through the StageLoader, into PandaJungle's scene and back
+		// LobbyGUI swaps stage prefabs; the Unicorn lobby goes through the StageLoader, into PandaJungle's scene and back
 		// to its prefab (a special gift of 2 levels unlocks PandaJungle at level 3). The machine's BACK button returns, after asking when puzzle pieces would be lost.
 		[Theory]
 		[InlineData("Lobby", "FrogTreasure")]
@@ -71,7 +71,7 @@ namespace MelriRia.Tests
 			Assert.Null(Object.FindObjectOfType<StageLoader>());
 		}
 
-		// J27, J65: BONUS symbols start FrogTreasure's bonus game, during which the sliding ad waits; its end shows WinBonusScreen
+		// BONUS symbols start FrogTreasure's bonus game, during which the sliding ad waits; its end shows WinBonusScreen
 		// with the bonus win, which is added; then the sliding ad comes back.
 		[Fact]
 		public void BonusSymbolsStartTheBonusGameWhoseWinIsShownAndAdded()
@@ -99,7 +99,7 @@ namespace MelriRia.Tests
 			Assert.True(Slides() > slides);
 		}
 
-		// J61, J62: a spin that cannot be paid reports NO_MORE_COINS and shows getdynamicnomorecoins.php's offer and the "NoMoreCoins"
+		// A spin that cannot be paid reports NO_MORE_COINS and shows getdynamicnomorecoins.php's offer and the "NoMoreCoins"
 		// promotion; their packs (paid by the test) are added, and the offer's store strip opens the coin store.
 		[Fact]
 		public void ASpinThatCannotBePaidOffersTheServersPacks()
@@ -127,7 +127,7 @@ namespace MelriRia.Tests
 			Commands.Tap("CoinStoreScreen(Clone)/close");
 		}
 
-		// J63, J60: the machine's sale promo (shown at start) opens the coin store, whose purchase (paid by the test) is added;
+		// The machine's sale promo (shown at start) opens the coin store, whose purchase (paid by the test) is added;
 		// closing the store closes the promo.
 		[Fact]
 		public void TheMachinesSalePromoOpensTheStoreWhosePurchaseIsAdded()
@@ -146,7 +146,7 @@ namespace MelriRia.Tests
 			Assert.Null(Object.FindObjectOfType<SalePromoScreen>());
 		}
 
-		// J66: with no lobby, the machine's MORE GAMES button shows getmoregames.php's tiles.
+		// With no lobby, the machine's MORE GAMES button shows getmoregames.php's tiles.
 		[Fact]
 		public void WithoutALobbyTheMachineShowsMoreGames()
 		{
@@ -157,7 +157,7 @@ namespace MelriRia.Tests
 			Assert.Equal(3, Object.FindObjectsOfType<MoreGamesTile>().Length);
 		}
 
-		// J70, J67: a big win is reported and logged to UniRate; at the fifth event, the machine shows its RateWindow.
+		// A big win is reported and logged to UniRate; at the fifth event, the machine shows its RateWindow.
 		[Fact]
 		public void ABigWinAfterFourRateEventsBringsTheRateWindow()
 		{

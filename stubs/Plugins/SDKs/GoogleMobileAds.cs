@@ -4,7 +4,7 @@ using UnityEngine.StandIn;
 
 namespace GoogleMobileAds.Api
 {
-	// Named by the banner client interface of the first commit; no script makes one.
+	// Named by IGoogleMobileAdsBannerClient in src/Plugins/AdvertisingPlugin; no script makes one.
 	public class AdSize
 	{
 	}
