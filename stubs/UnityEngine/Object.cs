@@ -37,7 +37,7 @@ namespace UnityEngine
 		public override int GetHashCode() { return _id; }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-		internal Object CopyAsset() { Object o = (Object)MemberwiseClone(); return o; }
+		internal Object CopyAsset() { return (Object)MemberwiseClone(); }
 
 		public static Object Instantiate(Object original) { return Engine.Instantiate(original, null, false, null, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Instantiate(original, null, false, position, rotation); }

@@ -151,7 +151,7 @@ namespace MelriRia.Tests
 		[Fact]
 		public void BetsStayWithinTheLevelsBetsAutoSpinRunsUntilStoppedAndATapStopsTheReels()
 		{
-			MachineView view = Open("FrogTreasure");
+			Open("FrogTreasure");
 			float started = Time.time;
 			Spin();
 			float spinTime = Time.time - started;
