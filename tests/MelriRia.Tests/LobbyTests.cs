@@ -248,7 +248,7 @@ namespace MelriRia.Tests
 			World.Start("Lobby");
 			for (int i = 0; i < 250; i++)
 				LogManager.sharedManager.Log("line " + i);
-			Assert.Equal(200, LogManager.sharedManager.getRecentLogs().Count);
+			Assert.Equal(LogManager.MAX_NUMBER_OF_LOGS, LogManager.sharedManager.getRecentLogs().Count);
 			string url = "http://" + World.Server.Host + "/images/more_game_1.png";
 			Texture2D image = null;
 			CachingManager.instance.LoadImageFromCacheOrWeb(url, null, (texture, sender) => image = texture, null);

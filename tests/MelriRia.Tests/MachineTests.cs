@@ -223,7 +223,7 @@ namespace MelriRia.Tests
 			Tap("WildToggle");
 			Tap("WinScatterScreen(Clone)/Close");
 			Until(() => results.Count == 4, 120, "WinBigScreen(Clone)/Close");
-			Func<ISpinResult, IEnumerable<Vector2>> wilds = r => r.resultSet.actualSymbols.SelectMany((reel, x) => reel.Take(3).Select((s, y) => s.symbolIdentifier == 10 ? new Vector2(x, y) : new Vector2(-1, -1))).Where(v => v.x >= 0);
+			Func<ISpinResult, IEnumerable<Vector2>> wilds = r => r.resultSet.actualSymbols.SelectMany((reel, x) => reel.Take(3).Select((s, y) => s.symbolIdentifier == (int)OddsData.SYMBOLS.WILD ? new Vector2(x, y) : new Vector2(-1, -1))).Where(v => v.x >= 0);
 			for (int i = 1; i + 1 < results.Count; i++)
 				Assert.Empty(wilds(results[i]).Except(wilds(results[i + 1])));
 			Assert.True(stuck > 0);
