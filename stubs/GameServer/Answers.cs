@@ -8,7 +8,7 @@ namespace GameServerStandIn
 {
 	public partial class GameServer
 	{
-		readonly object gifted = new object();
+		readonly object giftedFileLock = new object();
 
 		JsonNode Answer(string endpoint, Dictionary<string, string> f)
 		{
@@ -189,7 +189,7 @@ namespace GameServerStandIn
 
 		JsonNode Gift(Dictionary<string, string> f)
 		{
-			lock (gifted)
+			lock (giftedFileLock)
 			{
 				string device = Field(f, "deviceId") ?? "";
 				if (File.Exists(GiftedFile) && Array.IndexOf(File.ReadAllLines(GiftedFile), device) >= 0)
